@@ -1,0 +1,118 @@
+using UnityEngine;
+
+/// <summary>
+/// Rune master pop-up. Upgrades are paid for with an inhibitor from globalVals.inhibitors_amount.
+/// Instance points at the most recently enabled dialog.
+/// </summary>
+public class EventDialog_RuneMaster : EventDialogHandler
+{
+	public static EventDialog_RuneMaster Instance;
+
+	[SerializeField]
+	private tk2dTextMesh name_text;
+
+	[SerializeField]
+	private tk2dTextMesh priceVal_text;
+
+	[SerializeField]
+	private GameObject obj_priceText;
+
+	[SerializeField]
+	private tk2dSprite crystalSprite;
+
+	[SerializeField]
+	private tk2dSprite artifactSprite;
+
+	[SerializeField]
+	private tk2dSprite artifactRaritySprite;
+
+	[SerializeField]
+	private tk2dSpriteAnimator splashSprite;
+
+	private int inhibitorIndex;
+
+	private void OnEnable()
+	{
+		Instance = this;
+		splashSprite.gameObject.SetActive(value: false);
+		Messenger.AddListener("eventMasterRune_nextArtifact", eventMasterRune_nextArtifact);
+		Messenger.AddListener("eventRuneMaster_goAway", eventRuneMaster_goAway);
+		Messenger.AddListener("eventRuneMaster_upgrade", eventRuneMaster_upgrade);
+		ChooseArtifact();
+	}
+
+	private void OnDisable()
+	{
+		Messenger.RemoveListener("eventMasterRune_nextArtifact", eventMasterRune_nextArtifact);
+		Messenger.RemoveListener("eventRuneMaster_goAway", eventRuneMaster_goAway);
+		Messenger.RemoveListener("eventRuneMaster_upgrade", eventRuneMaster_upgrade);
+	}
+
+	private void eventMasterRune_nextArtifact()
+	{
+	}
+
+	/// <summary>
+	/// Hides the splash when its animation ends and unsubscribes itself, so later clips do not call
+	/// it again.
+	/// </summary>
+	private void splashCompleted(tk2dSpriteAnimator anim, tk2dSpriteAnimationClip clip)
+	{
+		splashSprite.gameObject.SetActive(value: false);
+		splashSprite.AnimationCompleted -= splashCompleted;
+	}
+
+	private void ChooseArtifact()
+	{
+	}
+
+	private void SetArtifactRarityPrice()
+	{
+	}
+
+	/// <summary>
+	/// An index of -1 means there is no inhibitor to pay with. The price display is hidden and the
+	/// upgrade button locked.
+	/// </summary>
+	private void SetInhibitorPrice(int index)
+	{
+		if (index == -1)
+		{
+			SetBtnDissalow(1, dissalow: true);
+			crystalSprite.transform.parent.gameObject.SetActiveRecursively(state: false);
+			priceVal_text.gameObject.SetActive(value: false);
+			return;
+		}
+		crystalSprite.transform.parent.gameObject.SetActiveRecursively(state: true);
+		priceVal_text.gameObject.SetActive(value: true);
+		int num = globalVals.inhibitors_amount[index];
+		// The cost is always one inhibitor. Green with the button enabled when at least one is
+		// owned, red with it locked otherwise.
+		priceVal_text.text = num + "/1";
+		if (num >= 1)
+		{
+			priceVal_text.color = new Color(0.21568628f, 1f, 0f, 1f);
+			SetBtnDissalow(1, dissalow: false);
+			obj_priceText.gameObject.SetActive(value: true);
+		}
+		else
+		{
+			priceVal_text.color = new Color(1f, 0f, 0f, 1f);
+			SetBtnDissalow(1, dissalow: true);
+			obj_priceText.gameObject.SetActive(value: false);
+		}
+		priceVal_text.Commit();
+	}
+
+	public void eventRuneMaster_goAway()
+	{
+		StartCoroutine(coEnd());
+	}
+
+	private void eventRuneMaster_upgrade()
+	{
+		// Spends one inhibitor of the current type and saves the counts straight away.
+		globalVals.inhibitors_amount[inhibitorIndex]--;
+		globalVals.SAVEINHIBITORS();
+	}
+}

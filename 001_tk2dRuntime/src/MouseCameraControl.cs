@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component; attaching it adds no behaviour.
+/// </summary>
+public class MouseCameraControl : MonoBehaviour {
+}

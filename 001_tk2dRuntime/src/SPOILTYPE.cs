@@ -1,0 +1,4 @@
+public enum SPOILTYPE
+{
+	alchemy,food,tech
+}
