@@ -17,5 +17,7 @@ public enum ACTIONTYPE
     afterMonsterHit,
     afterGlobalMonsterDead,
     perBlock,
+    STEP,
+    perTurn,
 
 }

@@ -251,7 +251,7 @@ public class Artifact: Item {
 		if ( Random.Range(0.0f, 100f) > Traits["wContr"].curVal) return;
 		if ( MonsterClass.tempInstance != null) {	
 			battleManager.Instance.HeroAttack();
-			Instantiate(res.gamePrefabs["efx_conterBlow"], MonsterClass.tempInstance.transform.position - new Vector3(0, 0, 1.0f), Quaternion.identity);
+			UnityEngine.Object.Instantiate(res.gamePrefabs["efx_conterBlow"], MonsterClass.tempInstance.transform.position - new Vector3(0, 0, 1.0f), Quaternion.identity);
 		}		
 	}
 	

@@ -385,7 +385,7 @@ public class BuffListener : MonoBehaviour
         GameObject go = res.pools["damageFlow"].Spawn(pos - new Vector3(0,0,5), Quaternion.identity);
         Tween.MoveSlerp(go.transform, go.transform.position, m.transform.position - new Vector3(0,0,4),0.35f, null, EasingType.Linear, Easing.EaseOut);
         int dmg = 0;
-        if(m.monster_type == MONSTER_TYPE.ghost)
+        if(m.monster_type == MONSTERTYPE.ghost)
         {
             dmg = Mathf.CeilToInt(m._HP.baseVal * 0.5f);
         }
@@ -407,7 +407,7 @@ public class BuffListener : MonoBehaviour
     /// </summary>
     private void gItems_MonsterKillHandler(MonsterClass m, Vector3 pos)
     {
-        if(m.monster_type == MONSTER_TYPE.ghost)
+        if(m.monster_type == MONSTERTYPE.ghost)
         {
             base.StartCoroutine(CoGitems_MonsterKillHandler(m, pos));
         }
@@ -1131,7 +1131,7 @@ public class BuffListener : MonoBehaviour
     private void h_maraderHandler(MonsterClass m)
     {
         int val = 2;
-        if (m.monster_type != MONSTER_TYPE.ghost)
+        if (m.monster_type != MONSTERTYPE.ghost)
         {
             val = 5;
         }

@@ -74,7 +74,7 @@ public class EventDialogHandler : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.1f);
 		soundManager.playSound((AudioClip)Resources.Load("sounds/chains"), 0.7f, 1f, false);
-		Tween.MoveLerp(parent.transform, parent.transform.localPosition, new Vector3(0f, parent.transform.localPosition.y, Z_DEPTH), 0.25f, null, EasingType.Sine, Easing.EaseOut, isLocal: false);
+		Tween.MoveLerp(parent.transform, parent.transform.localPosition, new Vector3(0f, parent.transform.localPosition.y, Z_DEPTH), 0.25f, null, EasingType.Sine, Easing.EaseOut, isAbsolute: false);
 	}
 
 	/// <summary>
@@ -143,7 +143,7 @@ public class EventDialogHandler : MonoBehaviour
 			// Waits for the buttons' 0.4 s exit before sliding the panel out and fading the
 			// splash.
 			yield return new WaitForSeconds(0.5f);
-			Tween.MoveLerp(parent.transform, parent.transform.localPosition, new Vector3(-640f, parent.transform.localPosition.y, Z_DEPTH), 0.3f, null, EasingType.Sine, Easing.EaseIn, isLocal: false);
+			Tween.MoveLerp(parent.transform, parent.transform.localPosition, new Vector3(-640f, parent.transform.localPosition.y, Z_DEPTH), 0.3f, null, EasingType.Sine, Easing.EaseIn, isAbsolute: false);
 			Tween.ChangeAlpha<tk2dBaseSprite>(bgSplash, 0.8f, 0f, 0.3f, null, EasingType.Sine, Easing.EaseIn);
 			yield return new WaitForSeconds(0.4f);
 			if (changeLayer)

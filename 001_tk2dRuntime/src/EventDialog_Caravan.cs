@@ -38,7 +38,7 @@ public class EventDialog_Caravan : EventDialogHandler
 		}
 		// The gold indicator is created here and handed to the GUI. Both exit paths call back() on
 		// it.
-		indicatorObj = new resIndicatorObject(0, isDown: true, isLeftDisable: true, resIndicator.TYPE.gold);
+		indicatorObj = new resIndicatorObject(0, true, true, resIndicator.TYPE.gold);
 		guiController.Instance.rIndicator = indicatorObj.rIndicator;
 	}
 

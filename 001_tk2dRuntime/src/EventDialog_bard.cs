@@ -24,7 +24,7 @@ public class EventDialog_bard : EventDialogHandler
 		}
 		text_goldVal.text = goldPrice.ToString();
 		text_goldVal.Commit();
-		indicatorObj = new resIndicatorObject(0, isDown: true, isLeftDisable: true, resIndicator.TYPE.gold);
+		indicatorObj = new resIndicatorObject(0, true, true, resIndicator.TYPE.gold);
 		guiController.Instance.rIndicator = indicatorObj.rIndicator;
 	}
 

@@ -3,5 +3,5 @@ public enum GAMEPLATFORMTYPE
     /// <summary>
     /// pc is 0, so a platform field that was never set reads as pc.
     /// </summary>
-    pc,mobile
+    pc,mobile,local,custom
 }

@@ -4,5 +4,5 @@ public enum MONSTERTYPE
     /// normal is 0, elite is 1 and boss is 2, by declaration order. Reordering them changes stored
     /// values.
     /// </summary>
-    normal, elite, boss
+    normal, elite, boss, ghost, enemy, Chest
 }

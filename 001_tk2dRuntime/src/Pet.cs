@@ -56,8 +56,8 @@ public class Pet
             obj_dragon.transform.position,
             m.monsterPrefabParent.transform.position - new Vector3(0, 0, 25),
             0.4f,
-            easingType: EasingType.Quadratic,
-            direciton: Easing.EaseIn
+            ease: EasingType.Quadratic,
+            easingFunction: Easing.EaseIn
             );
 
         yield return new WaitForSeconds(0.3f);
@@ -75,8 +75,8 @@ public class Pet
             obj_dragon.transform.position,
             obj_dragon.transform.position - new Vector3(900, 0, 0),
             0.4f,
-            easingType: EasingType.Quadratic,
-            direciton: Easing.EaseIn
+            ease: EasingType.Quadratic,
+            easingFunction: Easing.EaseIn
             );
         yield return new WaitForSeconds(0.41f);
         res.pools["dragon_fly"].Unspawn(obj_dragon);

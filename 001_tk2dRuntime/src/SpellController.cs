@@ -107,7 +107,8 @@ public class SpellController : MonoBehaviour
 		globalVals.notAllowedToTapGlobal = true;
 		
 		GameObject o = Instantiate(res.gamePrefabs["deck_card"],new Vector3(320,75,25), Quaternion.identity) as GameObject;
-		spellBtn.end();
+		// Spell-bar casts come without a scroll.
+		if (spellBtn != null) spellBtn.end();
 		o.GetComponent<SpellCard>().INI(card, 2, true);
 		
 		yield return new WaitForSeconds(0.7f);
@@ -119,6 +120,7 @@ public class SpellController : MonoBehaviour
 		}
 		
 		Messenger.Broadcast("cardListener", card);
+		if (Messenger.eventTable.ContainsKey("Perform_Magic")) Messenger.Broadcast("Perform_Magic");
 		
 		globalVals.notAllowedToTapGlobal = false;
 		

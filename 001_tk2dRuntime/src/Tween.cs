@@ -366,6 +366,13 @@ public static class Tween
             act();
     }
 
+    // Calls without a type argument take the type the typed callers use most for each tween.
+    public static void Scale(GameObject o, float startSize, float endSize, float time, Action act = null, EasingType ease = EasingType.Linear, Func<double, EasingType, float> easingFunction = null) { Scale<GameObject>(o, startSize, endSize, time, act, ease, easingFunction); }
+    public static void Scale(Transform o, float startSize, float endSize, float time, Action act = null, EasingType ease = EasingType.Linear, Func<double, EasingType, float> easingFunction = null) { Scale<Transform>(o.gameObject, startSize, endSize, time, act, ease, easingFunction); }
+    public static void ChangeAlpha(GameObject o, float startA, float endA, float time, Action act = null, EasingType ease = EasingType.Linear, Func<double, EasingType, float> easingFunction = null) { ChangeAlpha<tk2dBaseSprite>(o, startA, endA, time, act, ease, easingFunction); }
+    public static void ChangeColor(GameObject o, Color StartColor, Color EndColor, float time, Action act = null, EasingType ease = EasingType.Linear, Func<double, EasingType, float> easingFunction = null, bool isSlerp = false, float pauseTime = 0f) { ChangeColor<tk2dBaseSprite>(o, StartColor, EndColor, time, act, ease, easingFunction, isSlerp, pauseTime); }
+    public static void Fill(GameObject o, float startSize, float endSize, float time, Action act = null, EasingType ease = EasingType.Linear, Func<double, EasingType, float> easingFunction = null, TWEENSIDE tweenSide = TWEENSIDE.HOR) { Fill<tk2dTiledSprite>(o, startSize, endSize, time, act, ease, easingFunction, tweenSide); }
+
     public static void Scale<T>(GameObject o, float startSize, float endSize, float time, [Optional, DefaultParameterValue(null)]Action act, [Optional, DefaultParameterValue(EasingType.Linear)]EasingType ease, Func<double, EasingType, float> easingFunction = null)
     {
         gameState.Instance.StartCoroutine(_Scale<T>(o, startSize, endSize, time, act, ease, easingFunction));

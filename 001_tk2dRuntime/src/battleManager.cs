@@ -403,7 +403,7 @@ public class battleManager : MonoBehaviour
     /// </summary>
     public void fleeFromBattle()
     {
-        gameState.Instance.gameLayer = (int)gameLayerState.normal;
+        gameState.Instance.gameLayer = 0;
         MonsterClass.Instance.LeaveMonster();
         globalVals.notAllowedToTap = false;
     }

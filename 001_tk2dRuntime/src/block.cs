@@ -226,7 +226,7 @@ public class block {
 	/// same kind of tile later. When the dungeon has no variants for sprType, the variant comes
 	/// from exceptionType.
 	/// </summary>
-	public void generateSprite(SPRITETYPE sprType,bool flip ,SPRITETYPE exceptionType = SPRITETYPE.none ,bool extraFlip = false) {
+	public void generateSprite(SPRITETYPE sprType,bool flip = false,SPRITETYPE exceptionType = SPRITETYPE.none ,bool extraFlip = false) {
 		if(tempSpriteType == SPRITETYPE.none){
 			tempSpriteType = sprType;
 			tempFlip = flip;
@@ -2536,7 +2536,7 @@ public class block {
 		public string		poolID;
 		public int			poolNum;
 		public tk2dSprite selfSprite;
-		public tempObject(GameObject o, string poolID, int poolNum ){
+		public tempObject(GameObject o, string poolID = "", int poolNum = 0 ){
 			this.o			= o;
 			this.poolID		= poolID;
 			this.poolNum	= poolNum;

@@ -16,7 +16,7 @@ public class bubblespeech : MonoBehaviour {
 	void SetSpeech(){
 		// For this language both lists are replaced, and the replacement stays for the rest of
 		// this component's life.
-		if(gameState.Instance.language == LANGUAGE.Inha){
+		if(gameState.Instance.language == gameState.LANG.en){
 			txts_trader = new string[] {"Best goods!","Greetings!"};
 			txts_scholar = new string[] {"Greetings"};
 		}
@@ -55,15 +55,15 @@ public class bubblespeech : MonoBehaviour {
 		// Any lootType other than 0, 1 or 2 leaves s as three nulls, so a null text gets picked.
 		if(lootType == 0){
 			s = new string[] {"Aaa.. "+itemName+". Защитит от любого удара!","Щит высочайшего качества!",itemName+" надежно прикроет тебя. Бери!"};
-			if(gameState.Instance.language == LANGUAGE.Inha)s = new string[] {"Aaa.. "+itemName+". Protect from any strike!","Best quality shield!"};
+			if(gameState.Instance.language == gameState.LANG.en)s = new string[] {"Aaa.. "+itemName+". Protect from any strike!","Best quality shield!"};
 		}
 		else if(lootType == 1){
 			s = new string[] {"Очень мощное оружие!",itemName+" веский аргумент в любой драке.","C такой штукой и мне бы было не страшно!"};
-			if(gameState.Instance.language == LANGUAGE.Inha)s = new string[] {"Very powerfull weapon!",itemName+" great argument in any fight"};
+			if(gameState.Instance.language == gameState.LANG.en)s = new string[] {"Very powerfull weapon!",itemName+" great argument in any fight"};
 		}
 		else if(lootType == 2){
 			s = new string[] {"Достойно короля!","Эх..сам бы взял да размерчик не тот.","Отличный выбор!"};
-			if(gameState.Instance.language == LANGUAGE.Inha)s = new string[] {"Very powerfull weapon!",itemName+" great argument in any fight"};
+			if(gameState.Instance.language == gameState.LANG.en)s = new string[] {"Very powerfull weapon!",itemName+" great argument in any fight"};
 		}
 		isExist = true;
 		bubbleText.text = s[Random.Range(0,s.Length)];

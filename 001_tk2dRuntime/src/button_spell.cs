@@ -154,7 +154,7 @@ public class button_spell : MonoBehaviour
 				{ 
     			    if( card.usedOn != "enemy" )
 	    		    {
-	                    Messenger.Broadcast<deck_cardInfo,button_spell>( "menuScrollSpell_cast" , card , this );
+	                    Messenger.Broadcast<deck_cardInfo,Scroll_spell>( "menuScrollSpell_cast" , card , null );
                         BlockSpell();
 				    }
                     else 
@@ -238,7 +238,7 @@ public class button_spell : MonoBehaviour
                         if( selectedBlock.blockObject != null  && selectedBlock.openAction != new Action(selectedBlock.free) )
                         {
                             MonsterClass.tempInstance = selectedBlock.blockObject.GetComponent<monsterPrefab>().MonsterClass;
-                            Messenger.Broadcast<deck_cardInfo,button_spell>("menuScrollSpell_cast", card, this);
+                            Messenger.Broadcast<deck_cardInfo,Scroll_spell>("menuScrollSpell_cast", card, null);
                             BlockSpell();
                         }
                     }

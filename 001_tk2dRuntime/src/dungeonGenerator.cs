@@ -1236,6 +1236,8 @@ public class dungeonGenerator {
         public GameObject o;
         public string poolID;
         public int poolNum;
+        // Floor objects: pooled ones go back to their pool on floor cleanup, others are destroyed.
+        public static class KILLTYPE { public const int floor = 1; }
         public tempObject(GameObject o, string poolID, int poolNum)
         {
             this.o = o;

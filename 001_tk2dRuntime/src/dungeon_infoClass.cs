@@ -241,7 +241,7 @@ public class dungeon_infoClass {
 	/// Only local saves are read. Missing keys leave the current field values as they are.
 	/// </summary>
 	public void Load() {
-		if (globalVals.saveType == globalVals.GAMESAVETYPE.local) {
+		if (globalVals.saveType == SAVETYPE.local) {
 			if (ES2.Exists("gmisc.rw?tag=lInfo_d" + id)) {
 				Dictionary<string,int> dInfo = new Dictionary<string, int>();
 
@@ -279,7 +279,7 @@ public class dungeon_infoClass {
 	/// under separate tags.
 	/// </summary>
 	public void Save() {
-		if (globalVals.saveType == globalVals.GAMESAVETYPE.local) {
+		if (globalVals.saveType == SAVETYPE.local) {
 			Dictionary<string,int> dInfo = new Dictionary<string, int>();
             dInfo.Add("levelReached", bestDungeonRun);
             dInfo.Add("monstersKilled",monstersKilled);				

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 
-public delegate void globalDelegate();
-public delegate void MENUSCROLLSPELLS_DELEGATE (ref int degat);
 public delegate void ColorDelegate(Color toConvert);
 
 public class gameController : MonoBehaviour
@@ -664,7 +662,7 @@ public class gameController : MonoBehaviour
 		if (Input.GetMouseButtonDown (0)) {
 			Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit = new RaycastHit ();
-			if (Physics.Raycast (ray, out hit, Mathf.Infinity) && gameState.Instance.gameLayer == gameState.LAYER.dungeon) {
+			if (Physics.Raycast (ray, out hit, Mathf.Infinity) && gameState.Instance.gameLayer == 0) {
 				string dName = hit.collider.gameObject.name;
 				if (!returnBlockName (dName))
 					return;
@@ -703,7 +701,7 @@ public class gameController : MonoBehaviour
 			Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit = new RaycastHit ();
 			if (Physics.Raycast (ray, out hit, Mathf.Infinity)) {
-				if (gameState.Instance.gameLayer != gameState.LAYER.dungeon)
+				if (gameState.Instance.gameLayer != 0)
 					return;
 				string dName = hit.collider.gameObject.name;
 				if (!returnBlockName (dName))

@@ -309,6 +309,7 @@ public class gameState : MonoBehaviour
 			res.perks = xmlParser.Instance.LoadPerksInfo();
 			res.dungeonItems_List = xmlParser.Instance.LoadDungeonItems();
 			new Pet();
+			resLoader.LoadAll();
 		}
 		Pet.Instance.Load();
 		AddCurseBools();

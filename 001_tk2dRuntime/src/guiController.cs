@@ -500,7 +500,7 @@ target.GetComponent<poolHandler>().ReturnToPool));
 	/// The timer delay lets the reward effect play before the counters change. Example: val 10 with
 	/// GOLDRATE_DUNGEONTRAIT 2 adds 10 to goldGrabbed and 20 to the global gold.
 	/// </summary>
-	public IEnumerator AddGold(int val,float timer)
+	public IEnumerator AddGold(int val,float timer = 0f)
 	{
 		yield return new WaitForSeconds(timer);
 		gameVals.Instance.goldGrabbed += val;

@@ -195,7 +195,7 @@ public class menu_globalMap : MonoBehaviour {
 		soundManager.FadeMusic("gameMusic",0.1f,0.8f,1f,null,EasingType.Sine,Easing.EaseOut);
 		}
 		MeatBarHandler.Instance.CheckMeatSupplies();
-		if(gameState.Instance.gamePlatformType == GAMESTORE.local) {
+		if(gameState.Instance.gamePlatformType == GAMEPLATFORMTYPE.local) {
 			btn_shop.SetActive(false);
 		}
 		// With the ship intro pending the shop button keeps its current state; otherwise it is

@@ -243,7 +243,7 @@ public class monsterTraitListener : MonoBehaviour {
 	/// </summary>
 	void coward(){
 		if(MonsterClass.Instance == null || MonsterClass.Instance._HP.current_val == 0)return;
-		if (MonsterClass.Instance.monster_type != MONSTER_TYPE.enemy)return;
+		if (MonsterClass.Instance.monster_type != MONSTERTYPE.enemy)return;
 		if(UnityEngine.Random.value < HeroClass.Instance.AllRates["HeroMagicResist"]._curVal)return;
 		// Flees at or below half of base HP, rounded: base 15 gives a threshold of 8.
 		int baseVal = Mathf.RoundToInt(MonsterClass.Instance._HP.baseVal*0.5f);

@@ -119,6 +119,7 @@ public class deck_cardInfo
         Spell = 1,
         Loot = 2,
         Debuff = 3,
+        Buff = 4,
     }
     //VARIABLES
     public Hashtable Values = new Hashtable();

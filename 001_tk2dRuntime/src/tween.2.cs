@@ -440,7 +440,7 @@ public class tween : MonoBehaviour {
 	/// Waits delay seconds, moves linearly to end over timer seconds, then runs act; act is skipped
 	/// if the transform is destroyed on the way.
 	/// </summary>
-	public IEnumerator moveTo(Transform tempTransform, Vector3 end, float delay, float timer, Action act)
+	public IEnumerator moveTo(Transform tempTransform, Vector3 end, float delay, float timer, Action act = null)
     {
         // The start is read before the delay, so movement made by others during the delay is
         // overwritten by the first lerp step.
@@ -498,7 +498,7 @@ public class tween : MonoBehaviour {
     /// Moves over timer seconds while spinning at 600 degrees per second; it can destroy the object
     /// and then run act.
     /// </summary>
-    public IEnumerator moveAndrot(Transform obTransform, Vector3 end, float timer, Action act, OBJSTATE objState)
+    public IEnumerator moveAndrot(Transform obTransform, Vector3 end, float timer, Action act, OBJSTATE objState = OBJSTATE.None)
     {
         if (obTransform == null)
         {
@@ -1672,7 +1672,7 @@ public class tween : MonoBehaviour {
     /// Fades from start to end and stops early if the object is destroyed or deactivated; color2 is
     /// always faded.
     /// </summary>
-    public IEnumerator alphaT(tk2dTextMesh objSpr, float start, float end, float timer, bool on)
+    public IEnumerator alphaT(tk2dTextMesh objSpr, float start, float end, float timer, bool on = true)
     {
         if (objSpr == null)
         {
@@ -2072,7 +2072,7 @@ public class tween : MonoBehaviour {
     /// <summary>
     /// Scales from a given start, which the sprite jumps to in the first frame; the start z is 0.1.
     /// </summary>
-    public IEnumerator ScaleSprite(tk2dBaseSprite obSprite,float start, float end, float timer, OBJSTATE objState)
+    public IEnumerator ScaleSprite(tk2dBaseSprite obSprite,float start, float end, float timer, OBJSTATE objState = OBJSTATE.None)
     {
 
         Vector3 startScale = new Vector3(start, start, 0.1f);

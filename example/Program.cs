@@ -1,0 +1,51 @@
+// The start: does the engine's part (save folder, scenes, frames, input, screen) and boots the game.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+string save = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".dungeon-game", "save");
+Console.WriteLine("save folder: " + save);
+Scenes.Boot(save);
+
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+	string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+	if (w.Length == 0) continue;
+	if (w[0] == "quit") break;
+	if (w[0] == "click" && w.Length == 3 && Num(w[1], out float x) && Num(w[2], out float y))
+	{
+		EngineHost.SetMouse(new Vector3(x, y, 0), true);
+		EngineHost.Frame();
+		EngineHost.SetMouse(new Vector3(x, y, 0), false);
+		EngineHost.Frame();
+	}
+	else if (w[0] == "wait" && w.Length == 2 && Num(w[1], out float s)) EngineHost.Run(s);
+	else if (w[0] == "show" && w.Length == 1) Show();
+	else Console.WriteLine("usage: click X Y | wait SECONDS | show | quit");
+}
+EngineHost.Quit();
+
+static bool Num(string s, out float v) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
+
+// Each active object showing a text, and each active button with its action id.
+static void Show()
+{
+	foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy))
+	{
+		string path = go.name;
+		for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		tk2dTextMesh text = go.GetComponent<tk2dTextMesh>();
+		if (text != null && text.text != "") Console.WriteLine("text   " + path + ": " + text.text);
+		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+		{
+			FieldInfo f = mb.GetType().GetField("ACTION_ID") ?? mb.GetType().GetField("ACTIONID", BindingFlags.Instance | BindingFlags.NonPublic);
+			if (f == null) continue;
+			string extra = mb is button_level b && b.dInfo != null ? " (dungeon " + b.id + ", " + b.dInfo.status + ")" : "";
+			Console.WriteLine("button " + path + ": " + f.GetValue(mb) + extra);
+		}
+	}
+}

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The host's part of the game's scenes and prefabs: the objects the code finds (by Instance, Find, tag or a
+/// serialized reference it reads) but never creates, with those references set. Serialized art fields left
+/// empty here get the engine stand-in's blank placeholders.
+/// </summary>
+public static class TmpScenes
+{
+	// The build list: every Application.LoadLevel name, index 0 the loading scene and 1 the map ("game").
+	public static readonly string[] Levels = { "loading", "game", "dungeon", "chooseHero", "shop", "inventory", "GameOver" };
+
+	/// <summary>Starts the game as the engine does: a fresh engine, the save folder, level 0.</summary>
+	public static void Boot(string saveFolder)
+	{
+		EngineHost.Reset();
+		Application.persistentDataPath = saveFolder;
+		EngineHost.Levels = Levels.ToList();
+		EngineHost.LevelLoading = Build;
+		Prefabs();
+		Application.LoadLevel(0);
+		EngineHost.Frame();
+	}
+
+	static void Build(int level)
+	{
+		switch (Levels[level])
+		{
+			case "loading":
+				NewCamera();
+				new GameObject("loading_game").AddComponent<loading_game>();
+				break;
+			case "game":
+				Map();
+				break;
+			default:
+				NewCamera();
+				break;
+		}
+	}
+
+	// The map scene. Creation order is wake-up order: the ship and the camera's GUI wake before gameState, which
+	// reads them in its Awake; the map wakes after it, as its OnEnable reads gameState.Instance and "loader".
+	static void Map()
+	{
+		GameObject cam = NewCamera();
+		cam.AddComponent<cameraScript>();
+		cam.AddComponent<tween>();
+		GameObject bar = Child("main_barGUI", cam.transform, new Vector3(0, 0, 100));
+		GlobalGUI gui = bar.AddComponent<GlobalGUI>();
+		gui.bar_gold = Bar("bar_gold", bar.transform, 60, false);
+		gui.bar_runes = Bar("bar_runes", bar.transform, 260, false);
+		gui.bar_hearts = Bar("bar_hearts", bar.transform, 460, true);
+		MeatBarHandler meat = gui.bar_hearts.selfObject.AddComponent<MeatBarHandler>();
+		Set(meat, "TMesh_Val", gui.bar_hearts.tMesh_value);
+		Set(meat, "TMesh_Time", gui.bar_hearts.tMesh_timer);
+
+		ShipIntroScript ship = new GameObject("shipIntro").AddComponent<ShipIntroScript>();
+		List<GameObject> signs = Get<List<GameObject>>(ship, "list_signs");
+		for (int i = 0; i < 3; i++) signs.Add(Child("sign" + i, Get<GameObject>(ship, "obj_sign").transform, Vector3.zero));
+		new GameObject("border").AddComponent<border_sprite>();
+		new GameObject("level_pointerArrow") { tag = "levelPointArrow" };
+		LoaderScript loader = new GameObject("loader").AddComponent<LoaderScript>();
+		menu_preperation prep = new GameObject("dungeonMenu").AddComponent<menu_preperation>();
+
+		new GameObject("gameState").AddComponent<gameState>();
+		gameState.Instance.gameDoors.AddComponent<Animation>();
+
+		GameObject map = new GameObject("globalMap");
+		map.SetActive(false);
+		menu_globalMap m = map.AddComponent<menu_globalMap>();
+		m.loader = loader;
+		m.dungeonMenu = prep;
+		m.btn_options = Button("btn_options", map.transform, new Vector3(580, 60, 0), "press_mapMenu_options");
+		// One level button per dungeon, spread over the map, hidden until the game renders it; the ship intro walks to the first.
+		for (int i = 0; i < res.dungeonInfos.Count; i++)
+		{
+			GameObject b = Child("level_" + i, map.transform, new Vector3(160 + 160 * (i % 3), 380 + 200 * (i / 3), 0));
+			b.SetActive(false);
+			m.listButton_levels.Add(b.AddComponent<button_level>());
+			b.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		}
+		Set(ship, "btnLevel", m.listButton_levels[0]);
+		map.SetActive(true);
+	}
+
+	static GameObject NewCamera()
+	{
+		GameObject go = new GameObject("MainCamera") { tag = "MainCamera" };
+		go.transform.position = cameraScript.currentPos_temp;
+		Camera c = go.AddComponent<Camera>();
+		c.orthographic = true;
+		c.orthographicSize = Screen.height / 2f;
+		go.AddComponent<AudioListener>();
+		return go;
+	}
+
+	// What the game's prefabs hold that the code reads after instantiating them.
+	static void Prefabs()
+	{
+		GameObject cinematic = Prefab("cinematic");
+		cinematic_logo c = cinematic.AddComponent<cinematic_logo>();
+		foreach (string f in new[] { "_white", "bg_white", "bg_logo" }) Get<GameObject>(c, f).AddComponent<tk2dSprite>();
+
+		GameObject first = Prefab("first_start");
+		start_logo s = first.AddComponent<start_logo>();
+		foreach (string f in new[] { "bg", "logo" }) Get<GameObject>(s, f).AddComponent<tk2dSprite>();
+		Get<GameObject>(s, "obj_blink").AddComponent<Animation>();
+		GameObject txt = EngineHost.NewPrefabObject("txt");
+		txt.transform.SetParent(first.transform, false);
+		EngineHost.FillArtFields = false;
+		s.txt = txt.AddComponent<textHandler>();
+		EngineHost.FillArtFields = true;
+		s.txt.txt = txt.AddComponent<tk2dTextMesh>();
+
+		Prefab("prefabs/audioClip").AddComponent<AudioSource>();
+	}
+
+	// The prefab Resources.Load returns for that path (the engine's placeholder, outside the scene), to fill.
+	static GameObject Prefab(string path) => (GameObject)Resources.Load(path);
+
+	static GameObject Child(string name, Transform parent, Vector3 localPosition)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	static GlobalGUIBar Bar(string name, Transform parent, float x, bool timer)
+	{
+		GameObject go = Child(name, parent, new Vector3(x, 920, 0));
+		return new GlobalGUIBar
+		{
+			selfObject = go,
+			tMesh_value = Child("value", go.transform, Vector3.zero).AddComponent<tk2dTextMesh>(),
+			tMesh_timer = timer ? Child("timer", go.transform, new Vector3(0, -30, 0)).AddComponent<tk2dTextMesh>() : null,
+		};
+	}
+
+	static GameObject Button(string name, Transform parent, Vector3 localPosition, string actionID)
+	{
+		GameObject go = Child(name, parent, localPosition);
+		go.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
+		go.AddComponent<button>().ACTION_ID = actionID;
+		return go;
+	}
+
+	// Serialized fields the scene sets, private ones included.
+	static FieldInfo Field(object o, string name)
+	{
+		for (Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return f;
+		}
+		throw new MissingFieldException(o.GetType().Name, name);
+	}
+	static void Set(object o, string name, object value) => Field(o, name).SetValue(o, value);
+	static T Get<T>(object o, string name) => (T)Field(o, name).GetValue(o);
+}
