@@ -115,6 +115,7 @@ public class Artifact: Item {
 			Traits.Add(vals[0], new ArtifactTrait(vals[0], System.Convert.ToSingle(vals[1]), System.Convert.ToSingle(vals[2]), System.Convert.ToSingle(vals[3]), 0f, this));
 		}
 		
+		heroID = (int)hash["heroID"];
 		dungeonID = (int)hash["dungeonID"];
 		artifactID = (int)hash["artifactID"];
 		level = (int)hash["artifactLevel"];

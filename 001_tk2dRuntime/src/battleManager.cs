@@ -149,7 +149,6 @@ public class battleManager : MonoBehaviour
                     delay_timer = 0.1f;
                 }
                 actions.Push(() => HeroAttack());
-                actions.Push(() => MonsterAttack());
 
 
                 fighting = false;

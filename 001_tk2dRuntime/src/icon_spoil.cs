@@ -53,7 +53,7 @@ public class icon_spoil : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A coin spoil; the type index picks nothing else yet.
+	/// A coin spoil (the loot menu's second kind); every type shows coins.
 	/// </summary>
 	public void iniSpoil(int type)
 	{

@@ -25,6 +25,7 @@ public class CombatTests : IDisposable
 		MonsterClass.Instance = MonsterClass.tempInstance = null;
 		globalVals.heroData = null;
 		globalVals.dInfo = null;
+		globalVals.MUTE_SOUND = false;
 		Application.persistentDataPath = oldPath;
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
@@ -100,7 +101,6 @@ public class CombatTests : IDisposable
 		gameController.Instance.dGenerator = new dungeonGenerator(5, 6);
 		for (int f = 0; f < 2; f++)
 		{
-			gameController.Instance.dGenerator.dungeonBlocksDict[f] = new System.Collections.Generic.List<block>();
 			for (int i = 0; i < 30; i++)
 				gameController.Instance.dGenerator.dungeonBlocksDict[f].Add(new block(BlockObject(i), i % 5, i / 5));
 		}
@@ -124,9 +124,10 @@ public class CombatTests : IDisposable
 		return go;
 	}
 
-	// A monster from the game's data on block 12, revealed the way a tile opening does it.
-	static MonsterClass Reveal(string id)
+	// The first monster of the dungeon's data, on block 12, revealed the way a tile opening does it.
+	static MonsterClass Reveal()
 	{
+		string id = globalVals.dInfo.monstersInLevels[0][0];
 		block b = gameController.Instance.dGenerator.dungeonBlocksDict[0][12];
 		GameObject go = Obj("monster");
 		go.AddComponent<monsterGUI>();
@@ -160,7 +161,7 @@ public class CombatTests : IDisposable
 	public void HeroFightsAMonsterFromTheDataUntilOneOfThemDies()
 	{
 		HeroClass hero = EnterDungeon();
-		MonsterClass m = Reveal("rat");
+		MonsterClass m = Reveal();
 		Assert.Same(m, MonsterClass.Instance);
 		int heroHP = hero._HP.current_val + hero._SH.current_val;
 		int monsterHP = m._HP.current_val;
@@ -258,7 +259,7 @@ public class CombatTests : IDisposable
 	{
 		EnterDungeon();
 		PoolPrefab<tk2dTextMesh>("textObject");
-		MonsterClass m = Reveal("rat");
+		MonsterClass m = Reveal();
 		int hp = m._HP.current_val;
 		m.UpdateSH(3 - m._SH.current_val);
 		m.ApplyWound(2);

@@ -5,7 +5,7 @@ using System.Linq;
 
 public enum PurchaseType { Consumable, NonConsumable }
 
-public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+public enum UnibillState { SUCCESS, CRITICAL_ERROR }
 
 public class PurchasableItem
 {
@@ -21,7 +21,7 @@ public class PurchasableItem
 public class PurchaseEvent
 {
 	public PurchasableItem PurchasedItem { get; private set; }
-	public PurchaseEvent(PurchasableItem item) { PurchasedItem = item; }
+	internal PurchaseEvent(PurchasableItem item) { PurchasedItem = item; }
 }
 
 public static class Unibiller
