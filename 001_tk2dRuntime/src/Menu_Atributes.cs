@@ -30,27 +30,20 @@ public class Menu_Atributes : MonoBehaviour
 	public void INI()
 	{
 		heroValues h = Menu_ChooseHero.Instance._heroData;
-		SetText(tMesh_hp, h.hp.ToString());
-		SetText(tMesh_at, h.at.ToString());
-		SetText(tMesh_armor, h.armor.ToString());
-		SetText(tMesh_mana, h.mana.ToString());
+		creatureGUI.SetText(tMesh_hp, h.hp.ToString());
+		creatureGUI.SetText(tMesh_at, h.at.ToString());
+		creatureGUI.SetText(tMesh_armor, h.armor.ToString());
+		creatureGUI.SetText(tMesh_mana, h.mana.ToString());
 		// Rates are fractions, shown as whole percents: 0.05 shows "5%".
-		SetText(tMesh_accuracy, Mathf.RoundToInt(h.accuracy * 100f) + "%");
-		SetText(tMesh_crit, Mathf.RoundToInt(h.crit * 100f) + "%");
-		SetText(tMesh_resist, Mathf.RoundToInt(h.magicResist * 100f) + "%");
+		creatureGUI.SetText(tMesh_accuracy, Mathf.RoundToInt(h.accuracy * 100f) + "%");
+		creatureGUI.SetText(tMesh_crit, Mathf.RoundToInt(h.crit * 100f) + "%");
+		creatureGUI.SetText(tMesh_resist, Mathf.RoundToInt(h.magicResist * 100f) + "%");
 		ChangeDescriptionText(res.localization["MenuAtributes"]["Tip"], res.localization["MenuAtributes"]["Tip_Description"]);
 	}
 
 	void ChangeDescriptionText(string leib, string description)
 	{
-		SetText(tMesh_descriptionLeib, leib);
-		SetText(tMesh_description, description);
-	}
-
-	static void SetText(tk2dTextMesh t, string s)
-	{
-		t.text = s;
-		t.maxChars = s.Length;
-		t.Commit();
+		creatureGUI.SetText(tMesh_descriptionLeib, leib);
+		creatureGUI.SetText(tMesh_description, description);
 	}
 }

@@ -45,13 +45,13 @@ public class Menu_AtributesInGame : MonoBehaviour
 	public void INI()
 	{
 		HeroClass h = HeroClass.Instance;
-		SetText(tMesh_hp, h._HP.current_val + "/" + h._HP.maxVal);
-		SetText(tMesh_at, h._AT.current_val.ToString());
-		SetText(tMesh_armor, h._SH.current_val.ToString());
-		SetText(tMesh_mana, gameVals.Instance.mana.ToString());
-		SetText(tMesh_accuracy, Mathf.RoundToInt(h.AllRates["Accuracy"]._curVal * 100f) + "%");
-		SetText(tMesh_crit, Mathf.RoundToInt(h.AllRates["CriticalChance"]._curVal * 100f) + "%");
-		SetText(tMesh_resist, Mathf.RoundToInt(h.AllRates["HeroMagicResist"]._curVal * 100f) + "%");
+		creatureGUI.SetText(tMesh_hp, h._HP.current_val + "/" + h._HP.maxVal);
+		creatureGUI.SetText(tMesh_at, h._AT.current_val.ToString());
+		creatureGUI.SetText(tMesh_armor, h._SH.current_val.ToString());
+		creatureGUI.SetText(tMesh_mana, gameVals.Instance.mana.ToString());
+		creatureGUI.SetText(tMesh_accuracy, Mathf.RoundToInt(h.AllRates["Accuracy"]._curVal * 100f) + "%");
+		creatureGUI.SetText(tMesh_crit, Mathf.RoundToInt(h.AllRates["CriticalChance"]._curVal * 100f) + "%");
+		creatureGUI.SetText(tMesh_resist, Mathf.RoundToInt(h.AllRates["HeroMagicResist"]._curVal * 100f) + "%");
 
 		int i = 0;
 		foreach (BasePerk p in h.activatedPerks)
@@ -97,14 +97,7 @@ public class Menu_AtributesInGame : MonoBehaviour
 
 	void ChangeDescriptionText(string leib, string description)
 	{
-		SetText(tMesh_descriptionLeib, leib);
-		SetText(tMesh_description, description);
-	}
-
-	static void SetText(tk2dTextMesh t, string s)
-	{
-		t.text = s;
-		t.maxChars = s.Length;
-		t.Commit();
+		creatureGUI.SetText(tMesh_descriptionLeib, leib);
+		creatureGUI.SetText(tMesh_description, description);
 	}
 }

@@ -26,7 +26,7 @@ public class SpellCard : MonoBehaviour
 	{
 		this.level = level;
 		Render(card);
-		SetText(tMesh_level, level.ToString());
+		creatureGUI.SetText(tMesh_level, level.ToString());
 		if (isCast)
 		{
 			StartCoroutine(coCast());
@@ -41,9 +41,9 @@ public class SpellCard : MonoBehaviour
 	{
 		this.card = card;
 		sprite_icon.SetSprite(card.sprID);
-		SetText(tMesh_name, card.cardName);
-		SetText(tMesh_description, card.description);
-		SetText(tMesh_price, card.priceVal.ToString());
+		creatureGUI.SetText(tMesh_name, card.cardName);
+		creatureGUI.SetText(tMesh_description, card.description);
+		creatureGUI.SetText(tMesh_price, card.priceVal.ToString());
 	}
 
 	/// <summary>
@@ -57,12 +57,5 @@ public class SpellCard : MonoBehaviour
 		Tween.ChangeAlpha<tk2dBaseSprite>(sprite_icon.gameObject, 1f, 0f, 0.2f, null, EasingType.Sine, Easing.EaseIn);
 		yield return new WaitForSeconds(0.2f);
 		Destroy(gameObject);
-	}
-
-	protected static void SetText(tk2dTextMesh t, string s)
-	{
-		t.text = s;
-		t.maxChars = s.Length;
-		t.Commit();
 	}
 }
