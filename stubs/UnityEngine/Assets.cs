@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources, Application, Debug, PlayerPrefs and state-only audio, animation, particles, rendering.
+// Stand-in for the Unity engine: Resources, Application, Debug and state-only audio, animation, particles, rendering.
 using System;
 using System.Collections.Generic;
 using System.IO;
