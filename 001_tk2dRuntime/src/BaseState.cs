@@ -107,13 +107,13 @@ public class BaseState
         BuffListener.Instance.AddHealth_Amount(val);
     }
 
+    // The form the per-floor event handler takes.
+    public void RemoveState() { RemoveState(true); }
+
     /// <summary>
     /// Unsubscribes every handler the constructor may have added; doRemove false leaves the state
     /// in parentList, for callers already taking it out.
     /// </summary>
-    // The form the per-floor event handler takes.
-    public void RemoveState() { RemoveState(true); }
-
     public void RemoveState(bool doRemove = true)
     {
         if (actionType == ACTIONTYPE.perBlock)

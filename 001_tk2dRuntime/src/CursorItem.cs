@@ -14,9 +14,7 @@ public class CursorItem : MonoBehaviour
 	public void INI(string spriteID, int level, bool animated)
 	{
 		selfSprite.SetSprite(spriteID);
-		tMesh_level.text = level.ToString();
-		tMesh_level.maxChars = tMesh_level.text.Length;
-		tMesh_level.Commit();
+		creatureGUI.SetText(tMesh_level, level.ToString());
 		if (animated)
 		{
 			Tween.Scale<GameObject>(gameObject, 0f, 1f, 0.2f, null, EasingType.Sine, Easing.EaseOut);

@@ -13,16 +13,12 @@ public class GlobalGUIBar
 
 	public void SetText(string text)
 	{
-		tMesh_value.text = text;
-		tMesh_value.maxChars = text.Length;
-		tMesh_value.Commit();
+		creatureGUI.SetText(tMesh_value, text);
 	}
 
 	public void SetTimer(string text)
 	{
 		tMesh_timer.gameObject.SetActive(true);
-		tMesh_timer.text = text;
-		tMesh_timer.maxChars = text.Length;
-		tMesh_timer.Commit();
+		creatureGUI.SetText(tMesh_timer, text);
 	}
 }

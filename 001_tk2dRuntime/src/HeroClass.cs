@@ -152,8 +152,7 @@ public class HeroClass : CreatureClass
 			return;
 		}
 		event_dead();
-		if (Messenger.eventTable.ContainsKey("event_gameOver"))
-			Messenger.Broadcast("event_gameOver");
+		Fire("event_gameOver");
 		gameController.Instance.gameOver();
 		gameController.Instance.gameOverProceed();
 	}

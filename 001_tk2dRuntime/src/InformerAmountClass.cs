@@ -9,9 +9,7 @@ public class InformerAmountClass : MonoBehaviour
 
 	public void UpdateAmount(int amount)
 	{
-		tMesh_amount.text = amount.ToString();
-		tMesh_amount.maxChars = tMesh_amount.text.Length;
-		tMesh_amount.Commit();
+		creatureGUI.SetText(tMesh_amount, amount.ToString());
 		Tween.Scale<GameObject>(tMesh_amount.gameObject, 1f, 1.2f, 0.15f, null, EasingType.Sine, Easing.EaseWithReturn);
 	}
 }

@@ -17,27 +17,34 @@ public class Menu_Atributes : MonoBehaviour
 	public tk2dTextMesh tMesh_descriptionLeib;
 	public tk2dTextMesh tMesh_description;
 
-	void OnEnable()
+	protected virtual void OnEnable()
 	{
 		Messenger.AddListener<string, string>("ChangeDescriptionText", ChangeDescriptionText);
 	}
 
-	void OnDisable()
+	protected virtual void OnDisable()
 	{
 		Messenger.RemoveListener<string, string>("ChangeDescriptionText", ChangeDescriptionText);
 	}
 
-	public void INI()
+	public virtual void INI()
 	{
 		heroValues h = Menu_ChooseHero.Instance._heroData;
-		creatureGUI.SetText(tMesh_hp, h.hp.ToString());
-		creatureGUI.SetText(tMesh_at, h.at.ToString());
-		creatureGUI.SetText(tMesh_armor, h.armor.ToString());
-		creatureGUI.SetText(tMesh_mana, h.mana.ToString());
-		// Rates are fractions, shown as whole percents: 0.05 shows "5%".
-		creatureGUI.SetText(tMesh_accuracy, Mathf.RoundToInt(h.accuracy * 100f) + "%");
-		creatureGUI.SetText(tMesh_crit, Mathf.RoundToInt(h.crit * 100f) + "%");
-		creatureGUI.SetText(tMesh_resist, Mathf.RoundToInt(h.magicResist * 100f) + "%");
+		Show(h.hp.ToString(), h.at, h.armor, h.mana, h.accuracy, h.crit, h.magicResist);
+	}
+
+	/// <summary>
+	/// Rates are fractions, shown as whole percents: 0.05 shows "5%".
+	/// </summary>
+	protected void Show(string hp, int at, int armor, int mana, float accuracy, float crit, float resist)
+	{
+		creatureGUI.SetText(tMesh_hp, hp);
+		creatureGUI.SetText(tMesh_at, at.ToString());
+		creatureGUI.SetText(tMesh_armor, armor.ToString());
+		creatureGUI.SetText(tMesh_mana, mana.ToString());
+		creatureGUI.SetText(tMesh_accuracy, Mathf.RoundToInt(accuracy * 100f) + "%");
+		creatureGUI.SetText(tMesh_crit, Mathf.RoundToInt(crit * 100f) + "%");
+		creatureGUI.SetText(tMesh_resist, Mathf.RoundToInt(resist * 100f) + "%");
 		ChangeDescriptionText(res.localization["MenuAtributes"]["Tip"], res.localization["MenuAtributes"]["Tip_Description"]);
 	}
 

@@ -6,19 +6,8 @@ using System.Collections.Generic;
 /// In-dungeon hero sheet: current stats, one icon per activated perk and per carried spoil, and the
 /// text of the chosen icon (sent on "ChangeDescriptionText"). A tap outside the panel closes it.
 /// </summary>
-public class Menu_AtributesInGame : MonoBehaviour
+public class Menu_AtributesInGame : Menu_Atributes
 {
-	public tk2dTextMesh tMesh_hp;
-	public tk2dTextMesh tMesh_at;
-	public tk2dTextMesh tMesh_armor;
-	public tk2dTextMesh tMesh_mana;
-	public tk2dTextMesh tMesh_accuracy;
-	public tk2dTextMesh tMesh_crit;
-	public tk2dTextMesh tMesh_resist;
-
-	public tk2dTextMesh tMesh_descriptionLeib;
-	public tk2dTextMesh tMesh_description;
-
 	/// <summary>
 	/// Icon slots, filled in order with perks, then spoils; unused slots are hidden.
 	/// </summary>
@@ -27,14 +16,9 @@ public class Menu_AtributesInGame : MonoBehaviour
 
 	bool isOpen;
 
-	void OnEnable()
+	protected override void OnDisable()
 	{
-		Messenger.AddListener<string, string>("ChangeDescriptionText", ChangeDescriptionText);
-	}
-
-	void OnDisable()
-	{
-		Messenger.RemoveListener<string, string>("ChangeDescriptionText", ChangeDescriptionText);
+		base.OnDisable();
 		if (isOpen)
 		{
 			isOpen = false;
@@ -42,16 +26,11 @@ public class Menu_AtributesInGame : MonoBehaviour
 		}
 	}
 
-	public void INI()
+	public override void INI()
 	{
 		HeroClass h = HeroClass.Instance;
-		creatureGUI.SetText(tMesh_hp, h._HP.current_val + "/" + h._HP.maxVal);
-		creatureGUI.SetText(tMesh_at, h._AT.current_val.ToString());
-		creatureGUI.SetText(tMesh_armor, h._SH.current_val.ToString());
-		creatureGUI.SetText(tMesh_mana, gameVals.Instance.mana.ToString());
-		creatureGUI.SetText(tMesh_accuracy, Mathf.RoundToInt(h.AllRates["Accuracy"]._curVal * 100f) + "%");
-		creatureGUI.SetText(tMesh_crit, Mathf.RoundToInt(h.AllRates["CriticalChance"]._curVal * 100f) + "%");
-		creatureGUI.SetText(tMesh_resist, Mathf.RoundToInt(h.AllRates["HeroMagicResist"]._curVal * 100f) + "%");
+		Show(h._HP.current_val + "/" + h._HP.maxVal, h._AT.current_val, h._SH.current_val, gameVals.Instance.mana,
+			h.AllRates["Accuracy"]._curVal, h.AllRates["CriticalChance"]._curVal, h.AllRates["HeroMagicResist"]._curVal);
 
 		int i = 0;
 		foreach (BasePerk p in h.activatedPerks)
@@ -72,7 +51,6 @@ public class Menu_AtributesInGame : MonoBehaviour
 		{
 			slots[i].gameObject.SetActive(false);
 		}
-		ChangeDescriptionText(res.localization["MenuAtributes"]["Tip"], res.localization["MenuAtributes"]["Tip_Description"]);
 
 		if (!isOpen)
 		{
@@ -93,11 +71,5 @@ public class Menu_AtributesInGame : MonoBehaviour
 				gameObject.SetActive(false);
 			}
 		}
-	}
-
-	void ChangeDescriptionText(string leib, string description)
-	{
-		creatureGUI.SetText(tMesh_descriptionLeib, leib);
-		creatureGUI.SetText(tMesh_description, description);
 	}
 }

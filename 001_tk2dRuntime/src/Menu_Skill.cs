@@ -48,11 +48,7 @@ public class Menu_Skill : MonoBehaviour
 
 	void ChangeDescriptionText(string leib, string description)
 	{
-		tMesh_descriptionLeib.text = leib;
-		tMesh_descriptionLeib.maxChars = leib.Length;
-		tMesh_descriptionLeib.Commit();
-		tMesh_description.text = description;
-		tMesh_description.maxChars = description.Length;
-		tMesh_description.Commit();
+		creatureGUI.SetText(tMesh_descriptionLeib, leib);
+		creatureGUI.SetText(tMesh_description, description);
 	}
 }

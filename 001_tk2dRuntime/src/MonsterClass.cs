@@ -321,20 +321,6 @@ public class MonsterClass : CreatureClass
 		UpdateAll_GUI();
 	}
 
-	public override void UpdateAT(int val)
-	{
-		_AT.AddBaseVal(val);
-		_AT.AddVal(val);
-		UpdateAll_GUI();
-	}
-
-	public override void ApplyHeal(int val, Action act = null, bool isEffectPlaying = false)
-	{
-		UpdateHP(val);
-		if (act != null)
-			act();
-	}
-
 	/// <summary>
 	/// A resurrecting monster rises once; otherwise the death events run, the kill is counted and
 	/// the tile's kill code (drops, key, ash) takes over.
@@ -399,11 +385,6 @@ public class MonsterClass : CreatureClass
 			_gui.UpdateVals(this);
 		if (monsterPrefabParent != null)
 			monsterPrefabParent.updateHPBAR((float)_HP.current_val / Mathf.Max(1, _HP.maxVal));
-	}
-
-	public override void UpdateAT_GUI()
-	{
-		UpdateHP_GUI();
 	}
 
 	public void UpdateAll_GUI()

@@ -36,7 +36,7 @@ public class Scroll_spell : MonoBehaviour
 		card = pool[UnityEngine.Random.Range(0, pool.Count)];
 		price = card.priceVal + gameVals.Instance.extraManaPrice;
 		sprite_icon.SetSprite(card.sprID);
-		RenderPrice();
+		creatureGUI.SetText(tMesh_price, price.ToString());
 		spells.Add(this);
 		if (HeroClass.Instance.States.Find(s => s.stateType == STATETYPE.stuned) != null)
 		{
@@ -154,16 +154,13 @@ public class Scroll_spell : MonoBehaviour
 	}
 
 	/// <summary>
-	/// val may be negative; the price does not drop below 0.
+	/// val may be negative (crystals lower the price).
 	/// </summary>
 	public void changePrice(int val)
 	{
-		price = Mathf.Max(0, price + val);
-		RenderPrice();
-		if (res.pools.ContainsKey("efx_level_less"))
-		{
-			res.pools["efx_level_less"].Spawn(tMesh_price.transform.position - new Vector3(0f, 0f, 1f), Quaternion.identity);
-		}
+		price += val;
+		creatureGUI.SetText(tMesh_price, price.ToString());
+		res.pools["efx_level_less"].Spawn(tMesh_price.transform.position - new Vector3(0f, 0f, 1f), Quaternion.identity);
 	}
 
 	void SetAlpha(float a)
@@ -171,12 +168,5 @@ public class Scroll_spell : MonoBehaviour
 		Color c = selfSprite.color;
 		c.a = a;
 		selfSprite.color = c;
-	}
-
-	void RenderPrice()
-	{
-		tMesh_price.text = price.ToString();
-		tMesh_price.maxChars = tMesh_price.text.Length;
-		tMesh_price.Commit();
 	}
 }

@@ -15,13 +15,7 @@ public class TraitInfoClass : MonoBehaviour
 	public void INI(string traitCode)
 	{
 		trait_iconSprite.SetSprite((string)res.traitsDescription[traitCode]["sprID"]);
-
-		trait_name.text = (string)res.traitsDescription[traitCode]["Name"];
-		trait_name.maxChars = trait_name.text.Length;
-		trait_name.Commit();
-
-		trait_descr.text = res.localization["traits"][traitCode];
-		trait_descr.maxChars = trait_descr.text.Length;
-		trait_descr.Commit();
+		creatureGUI.SetText(trait_name, (string)res.traitsDescription[traitCode]["Name"]);
+		creatureGUI.SetText(trait_descr, res.localization["traits"][traitCode]);
 	}
 }

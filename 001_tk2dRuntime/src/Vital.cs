@@ -11,7 +11,6 @@ public class Vital
 	public int current_val;
 	public int maxVal;
 	public int minVal;
-	public int buffVal;
 	public STAT_TYPE statType;
 	public CreatureClass owner;
 	public List<baseVitalBuff> statBuffs = new List<baseVitalBuff>();
@@ -51,7 +50,6 @@ public class Vital
 	{
 		b.stat = this;
 		statBuffs.Add(b);
-		buffVal += b.value;
 		AddVal(b.value);
 	}
 
@@ -62,7 +60,6 @@ public class Vital
 	{
 		if (b == null || !statBuffs.Remove(b))
 			return;
-		buffVal -= b.value;
 		AddVal(-b.value);
 	}
 

@@ -34,9 +34,7 @@ public class button_buyLoot : MonoBehaviour
 			default: tier = controller_inventory.Instance.armorTIER + 1; break;
 		}
 		iconSprite.SetSprite(lootSpriteID);
-		tMesh_name.text = lootName;
-		tMesh_name.maxChars = lootName.Length;
-		tMesh_name.Commit();
+		creatureGUI.SetText(tMesh_name, lootName);
 		bgSprite.SetSprite("btn_inGameShopInactive");
 	}
 

@@ -2,14 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// A dungeon on the world map. INI binds it to res.dungeonInfos[id]; render shows it by the
-/// dungeon's status (hidden while inactive, sprite spritePrefix + status otherwise); a tap on an
+/// dungeon's status (hidden while inactive, sprite "level_" + status otherwise); a tap on an
 /// opened or captured dungeon opens its dungeon menu, any other tap only shakes the button.
 /// </summary>
 public class button_level : base_button
 {
 	public int id;
 	public dungeon_infoClass dInfo;
-	public string spritePrefix = "level_";
 
 	public void INI(int id)
 	{
@@ -33,7 +32,7 @@ public class button_level : base_button
 		{
 			selfSprite = transform.Find("sprite").GetComponent<tk2dBaseSprite>();
 		}
-		selfSprite.SetSprite(spritePrefix + dInfo.status.ToString());
+		selfSprite.SetSprite("level_" + dInfo.status);
 		if (animated)
 		{
 			Tween.Scale<GameObject>(gameObject, 0f, 1f, 0.3f, null, EasingType.Sine, Easing.EaseOut);

@@ -32,8 +32,6 @@ public class cardListener : MonoBehaviour
 	{
 		actions.Add("dmg", dmg);
 		actions.Add("heal", heal);
-		actions.Add("shield", shield);
-		actions.Add("mana", mana);
 		Messenger.AddListener<deck_cardInfo>("cardListener", Use);
 	}
 
@@ -74,15 +72,5 @@ public class cardListener : MonoBehaviour
 	{
 		Vital hp = HeroClass.Instance._HP;
 		HeroClass.Instance.ApplyHeal(Amount(value, hp.maxVal - hp.current_val));
-	}
-
-	void shield(deck_cardInfo card, object value)
-	{
-		HeroClass.Instance.UpdateSH(Amount(value, 0));
-	}
-
-	void mana(deck_cardInfo card, object value)
-	{
-		gameVals.Instance.mana += Amount(value, gameVals.Instance.MAX_mana - gameVals.Instance.mana);
 	}
 }

@@ -16,7 +16,7 @@ public class creatureGUI : MonoBehaviour
 	public static Vector3 POS_MONSTERICON = new Vector3(320f, 480f, 24f);
 
 	/// <summary>
-	/// Shows a number on a text mesh; a HUD piece that is not there is skipped.
+	/// Shows a text on a text mesh; a piece that is not there is skipped.
 	/// </summary>
 	public static void SetText(tk2dTextMesh t, string s)
 	{

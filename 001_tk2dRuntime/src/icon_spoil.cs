@@ -65,7 +65,6 @@ public class icon_spoil : MonoBehaviour
 	{
 		// A count is shown only for more than one.
 		tMesh_amount.gameObject.SetActive(amount > 1);
-		tMesh_amount.text = amount.ToString();
-		tMesh_amount.Commit();
+		creatureGUI.SetText(tMesh_amount, amount.ToString());
 	}
 }

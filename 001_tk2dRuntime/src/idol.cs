@@ -31,7 +31,7 @@ public class idol : MonoBehaviour
 		this.price = price;
 		this.idolType = idolType;
 		selfSprite.SetSprite(spriteID);
-		RenderPrice();
+		creatureGUI.SetText(tMesh_price, price.ToString());
 
 		floor = gameController.Instance.currentFLoor;
 		gameVals.Instance.idols[floor].Add(this);
@@ -101,16 +101,13 @@ public class idol : MonoBehaviour
 	}
 
 	/// <summary>
-	/// val may be negative; the price does not drop below 0.
+	/// val may be negative (crystals lower the price).
 	/// </summary>
 	public void changePrice(int val)
 	{
-		price = Mathf.Max(0, price + val);
-		RenderPrice();
-		if (res.pools.ContainsKey("efx_level_less"))
-		{
-			res.pools["efx_level_less"].Spawn(tMesh_price.transform.position - new Vector3(0f, 0f, 1f), Quaternion.identity);
-		}
+		price += val;
+		creatureGUI.SetText(tMesh_price, price.ToString());
+		res.pools["efx_level_less"].Spawn(tMesh_price.transform.position - new Vector3(0f, 0f, 1f), Quaternion.identity);
 	}
 
 	public void DestroyIdol()
@@ -125,12 +122,5 @@ public class idol : MonoBehaviour
 		// The release disables the idol, which unhooks it (OnDisable).
 		t.deleteObject();
 		OnDisable();
-	}
-
-	void RenderPrice()
-	{
-		tMesh_price.text = price.ToString();
-		tMesh_price.maxChars = tMesh_price.text.Length;
-		tMesh_price.Commit();
 	}
 }

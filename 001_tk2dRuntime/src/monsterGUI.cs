@@ -27,18 +27,10 @@ public class monsterGUI : creatureGUI
 	}
 
 	/// <summary>
-	/// Shakes the tile sideways for 0.3 s and puts it back where it was.
+	/// Shakes the tile for 0.3 s and puts it back where it was.
 	/// </summary>
 	public IEnumerator shuffleMonster()
 	{
-		Vector3 start = transform.localPosition;
-		float t = 0f;
-		while (t < 0.3f)
-		{
-			t += Time.deltaTime;
-			transform.localPosition = start + new Vector3(Mathf.Sin(t * 60f) * 4f * (1f - t / 0.3f), 0f, 0f);
-			yield return null;
-		}
-		transform.localPosition = start;
+		return tween.use.dribbling(transform, 4f, 0.3f);
 	}
 }

@@ -18,23 +18,12 @@ namespace UnityEngine
 		public Renderer renderer => go.renderer;
 		public Collider collider => go.collider;
 		public Animation animation => go.animation;
-		public AudioSource audio => go.audio;
-		public ParticleSystem particleSystem => go.particleSystem;
-		public Camera camera => go.camera;
 
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(string type) => go.GetComponent(type);
-		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
 
 		internal virtual void CopyFrom(Component src, Dictionary<object, object> map)
 		{
@@ -73,30 +62,21 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, enableCalled;
-		public bool useGUILayout = true;
 
 		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => EngineState.StartCoroutine(this, routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = EngineState.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+			MethodInfo m = EngineState.FindMethod(GetType(), methodName, 0);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			object r = EngineState.Call(this, m, value == null ? null : new[] { value });
+			object r = EngineState.Call(this, m, null);
 			return r is IEnumerator e ? EngineState.StartCoroutine(this, e, methodName) : null;
 		}
 		public void StopCoroutine(string methodName) => EngineState.StopCoroutines(this, c => c.method == methodName);
-		public void StopCoroutine(IEnumerator routine) => EngineState.StopCoroutines(this, c => ReferenceEquals(c.routine, routine));
-		public void StopCoroutine(Coroutine routine) => EngineState.StopCoroutines(this, c => ReferenceEquals(c, routine));
 		public void StopAllCoroutines() => EngineState.StopCoroutines(this, c => true);
 
-		public void Invoke(string methodName, float time) => EngineState.invokes.Add(new EngineState.Invocation { owner = this, method = methodName, due = Time.time + time, rate = -1 });
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineState.invokes.Add(new EngineState.Invocation { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
-		public void CancelInvoke() => EngineState.invokes.RemoveAll(i => i.owner == (object)this);
-		public void CancelInvoke(string methodName) => EngineState.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-		public bool IsInvoking() => EngineState.invokes.Exists(i => i.owner == (object)this);
-		public bool IsInvoking(string methodName) => EngineState.invokes.Exists(i => i.owner == (object)this && i.method == methodName);
+		public void Invoke(string methodName, float time) => EngineState.invokes.Add(new EngineState.Invocation { owner = this, method = methodName, due = Time.time + time });
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -105,14 +85,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { }
-	}
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public Type m_Type0, m_Type1, m_Type2;
-		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
-		public RequireComponent(Type t, Type t2, Type t3) { m_Type0 = t; m_Type1 = t2; m_Type2 = t3; }
+		public AddComponentMenu(string menuName) { }
 	}
 }

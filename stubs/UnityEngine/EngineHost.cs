@@ -32,7 +32,6 @@ namespace UnityEngine
 			Input.ResetInput();
 			Resources.cache.Clear();
 			LevelLoading = null;
-			Application.loadedLevel = 0; Application.loadedLevelName = Levels.Count > 0 ? Levels[0] : "";
 			Exceptions.Clear();
 		}
 
@@ -58,7 +57,7 @@ namespace UnityEngine
 
 	static class EngineState
 	{
-		internal class Invocation { internal MonoBehaviour owner; internal string method; internal double due; internal float rate; }
+		internal class Invocation { internal MonoBehaviour owner; internal string method; internal double due; }
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -85,7 +84,7 @@ namespace UnityEngine
 					}
 				if (!any) break;
 			}
-			while (Time.fixedDeltaTime > 0 && Time.fixedTimeD + Time.fixedDeltaTime <= Time.timeD + 1e-6)
+			while (Time.fixedTimeD + Time.fixedDeltaTime <= Time.timeD + 1e-6)
 			{
 				Time.fixedTimeD += Time.fixedDeltaTime;
 				foreach (MonoBehaviour mb in behaviours.ToArray()) if (Live(mb) && mb.started && mb.enabledF) Message(mb, "FixedUpdate");
@@ -93,9 +92,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours.ToArray()) if (Live(mb) && mb.started && mb.enabledF) Message(mb, "Update");
 			foreach (Invocation inv in invokes.ToArray())
 			{
-				if (inv.due > Time.timeD + 1e-6 || !invokes.Contains(inv)) continue;
-				if (!Object.Alive(inv.owner)) { invokes.Remove(inv); continue; }
-				if (inv.rate > 0) inv.due += inv.rate; else invokes.Remove(inv);
+				if (inv.due > Time.timeD + 1e-6 || !invokes.Remove(inv) || !Object.Alive(inv.owner)) continue;
 				MethodInfo m = FindMethod(inv.owner.GetType(), inv.method, 0);
 				if (m != null) Call(inv.owner, m, null); else Debug.LogError("Trying to Invoke method: " + inv.method + " couldn't be called.");
 			}
@@ -103,8 +100,6 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray())
 				if (!go.destroyed && go.wasActive) foreach (Component c in go.comps.ToArray()) if (!c.destroyed) c.Tick(Time.deltaTime);
 			foreach (MonoBehaviour mb in behaviours.ToArray()) if (Live(mb) && mb.started && mb.enabledF) Message(mb, "LateUpdate");
-			foreach (Coroutine c in coroutines.ToArray())
-				if (!c.done && c.wait is WaitForEndOfFrame) { if (OwnerLive(c)) Step(c); else c.done = true; }
 			foreach (var kv in destroyQueue.ToArray())
 				if (kv.Value <= Time.timeD + 1e-6) { destroyQueue.Remove(kv); DestroyNow(kv.Key); }
 			Compact();
@@ -127,8 +122,6 @@ namespace UnityEngine
 				if (!go.destroyed && go.transform.parentT == null && !go.kept) DestroyNow(go);
 			destroyQueue.RemoveAll(kv => !Object.Alive(kv.Key));
 			Compact();
-			Application.loadedLevel = index;
-			Application.loadedLevelName = index < EngineHost.Levels.Count ? EngineHost.Levels[index] : "";
 			Time.timeSinceLevelLoadD = 0;
 			try { EngineHost.LevelLoading?.Invoke(index); }
 			catch (Exception e) { LogException(e); }
@@ -258,25 +251,9 @@ namespace UnityEngine
 			Debug.LogException(e);
 		}
 
-		internal static bool Send(GameObject go, string name, object value)
-		{
-			if (!go.activeInHierarchy) return false;
-			bool found = false;
-			foreach (Component c in go.comps.ToArray())
-			{
-				if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
-				MethodInfo m = FindMethod(mb.GetType(), name, 1);
-				if (m != null) { found = true; Call(mb, m, new[] { value }); continue; }
-				m = FindMethod(mb.GetType(), name, 0);
-				if (m != null) { found = true; object r = Call(mb, m, null); if (r is IEnumerator e) StartCoroutine(mb, e, name); }
-			}
-			return found;
-		}
-
 		internal static Type Concrete(Type t)
 		{
 			if (!t.IsAbstract) return t;
-			if (t == typeof(Collider)) return typeof(BoxCollider);
 			return t.Assembly.GetTypes().Where(x => !x.IsAbstract && t.IsAssignableFrom(x)).OrderBy(x => x.Name.Length).ThenBy(x => x.Name).FirstOrDefault() ?? t;
 		}
 
@@ -334,7 +311,6 @@ namespace UnityEngine
 			switch (c.wait)
 			{
 				case WaitForSeconds _: return Time.timeD + 1e-6 >= c.resumeAt;
-				case WaitForEndOfFrame _: return false;
 				case Coroutine cc: return cc.done;
 				case AsyncOperation op: return op.done;
 				default: return true;
@@ -373,28 +349,16 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		internal static double timeD, timeSinceLevelLoadD, realD, fixedTimeD;
-		public static float time => (float)timeD;
+		internal static double timeD, timeSinceLevelLoadD, fixedTimeD;
+		internal const float fixedDeltaTime = 0.02f;
+		internal static float time => (float)timeD;
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float timeSinceLevelLoad => (float)timeSinceLevelLoadD;
-		public static float realtimeSinceStartup => (float)realD;
-		public static float fixedTime => (float)fixedTimeD;
-		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
-		public static float smoothDeltaTime => deltaTime;
-		public static int frameCount => EngineState.frameCount;
 		internal static void Advance(float frame)
 		{
-			unscaledDeltaTime = frame;
-			deltaTime = frame * timeScale;
-			timeD += deltaTime; timeSinceLevelLoadD += deltaTime; realD += frame;
+			deltaTime = frame;
+			timeD += frame; timeSinceLevelLoadD += frame;
 		}
-		internal static void ResetClock()
-		{
-			timeD = timeSinceLevelLoadD = realD = fixedTimeD = 0;
-			deltaTime = unscaledDeltaTime = 0; timeScale = 1f;
-		}
+		internal static void ResetClock() { timeD = timeSinceLevelLoadD = fixedTimeD = 0; deltaTime = 0; }
 	}
 }

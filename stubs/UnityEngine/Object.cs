@@ -7,8 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
 	public class Object
 	{
 		static int nextId = 1;
@@ -16,7 +14,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		string objName = "";
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() => id;
 		internal static bool Alive(Object o) => (object)o != null && !o.destroyed;
 		public static bool operator ==(Object a, Object b)
 		{
@@ -47,20 +44,6 @@ namespace UnityEngine
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (Alive(go)) go.kept = true;
 		}
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var list = new List<Object>();
-			foreach (GameObject go in EngineState.objects)
-			{
-				if (go.destroyed || !go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) list.Add(go);
-				foreach (Component c in go.comps) if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
-			}
-			return list.ToArray();
-		}
-		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 	}
 
 	public sealed class GameObject : Object
@@ -73,10 +56,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool scene)
 		{
 			this.name = name;
@@ -116,9 +95,6 @@ namespace UnityEngine
 		{
 			if (type == null || destroyed) return null;
 			if (type == typeof(Transform)) return transform;
-			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (r != null && GetComponent(r) == null) AddComponent(r);
 			if (type.IsAbstract) type = EngineState.Concrete(type);
 			var c = (Component)EngineState.New(type);
 			c.gameObject = this;
@@ -139,12 +115,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in comps) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-		public Component[] GetComponents(Type type) => comps.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		public T[] GetComponents<T>() => comps.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
 		public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type, false).FirstOrDefault();
 		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T));
@@ -166,17 +136,6 @@ namespace UnityEngine
 		public Renderer renderer => GetComponent<Renderer>();
 		public Collider collider => GetComponent<Collider>();
 		public Animation animation => GetComponent<Animation>();
-		public AudioSource audio => GetComponent<AudioSource>();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-		public Camera camera => GetComponent<Camera>();
-
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!EngineState.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -197,9 +156,8 @@ namespace UnityEngine
 				if (!go.destroyed && go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject[] FindGameObjectsWithTag(string tag) =>
-			EngineState.objects.Where(go => !go.destroyed && go.tagName == tag && go.activeInHierarchy).ToArray();
+		public static GameObject FindGameObjectWithTag(string tag) =>
+			EngineState.objects.FirstOrDefault(go => !go.destroyed && go.tagName == tag && go.activeInHierarchy);
 	}
 
 	static class Cloner

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => button == 0 && held;
 		public static bool GetMouseButtonDown(int button) => button == 0 && down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && up;
-		public static int touchCount => 0;
 	}
 
 	public static class Screen
@@ -30,14 +29,11 @@ namespace UnityEngine
 
 
 	// Screen space is in pixels with (0,0) at the bottom left; the camera's position is the world point seen at the
-	// bottom-left pixel, and one pixel is 2*orthographicSize/pixelHeight world units (1 by default).
+	// bottom-left pixel, and one pixel is 2*orthographicSize/Screen.height world units (1 by default).
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 480f;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
-		float Unit => 2f * orthographicSize / pixelHeight;
+		float Unit => 2f * orthographicSize / Screen.height;
 
 		public static Camera main
 		{
@@ -55,11 +51,6 @@ namespace UnityEngine
 		public static Camera mainCamera => main;
 
 		public Vector3 ScreenToWorldPoint(Vector3 p) => transform.position + transform.rotation * new Vector3(p.x * Unit, p.y * Unit, p.z);
-		public Vector3 WorldToScreenPoint(Vector3 w)
-		{
-			Vector3 l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
-			return new Vector3(l.x / Unit, l.y / Unit, l.z);
-		}
 		public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.rotation * Vector3.forward);
 	}
 
@@ -76,7 +67,6 @@ namespace UnityEngine
 	{
 		internal bool enabledF = true;
 		public bool enabled { get { return enabledF; } set { enabledF = value; } }
-		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = default;
@@ -89,17 +79,6 @@ namespace UnityEngine
 	{
 		public Vector3 center = Vector3.zero, size = Vector3.one;
 		public Vector3 extents { get { return size * 0.5f; } set { size = value * 2f; } }
-		public override Bounds bounds
-		{
-			get
-			{
-				var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-				Vector3 e = extents;
-				for (int i = 0; i < 8; i++)
-					b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-				return b;
-			}
-		}
 		internal override bool HitTest(Ray ray, float distance, ref RaycastHit hit)
 		{
 			if (size.x == 0 || size.y == 0) return false;

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
 using Xunit;
 
 [Collection("engine")]
@@ -54,22 +52,14 @@ public class BootTests
 		}
 	}
 
-	// One run of the example program as its own process has it: the game, engine and host assemblies loaded
-	// afresh, so every static starts new (and the other tests' state is left alone).
-	sealed class Run : AssemblyLoadContext
+	// One run of the example program as its own process has it.
+	sealed class Run : FreshGame
 	{
-		static readonly string[] Own = { "Game", "UnityEngine", "Plugins", "example" };
-
-		public Run(string saveFolder) : base(true)
+		public Run(string saveFolder)
 		{
 			Type("UnityEngine.EngineHost").GetField("Quiet").SetValue(null, true);
 			Call("Scenes", "Boot", saveFolder);
 		}
-
-		protected override Assembly Load(AssemblyName name) =>
-			Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-
-		Type Type(string name) => Own.Select(a => LoadFromAssemblyName(new AssemblyName(a)).GetType(name)).First(t => t != null);
 
 		public dynamic Static(string type, string member) =>
 			Type(type).GetField(member)?.GetValue(null) ?? Type(type).GetProperty(member).GetValue(null);

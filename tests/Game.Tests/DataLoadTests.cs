@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
-using System.Runtime.Loader;
 using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,8 +12,7 @@ using Xunit;
 [Collection("engine")]
 public class DataLoadTests
 {
-	// gameState.Awake parses the data once per process and the tables are static, so each check runs in a
-	// fresh load of the game, engine and test assemblies, where every static starts new as at program start.
+	// gameState.Awake parses the data once per process and the tables are static, so each check runs in a FreshGame.
 	[Fact]
 	public void AwakeLoadsEveryTableAsTheFilesHoldThem() => Fresh(nameof(AwakeLoadsEveryTable));
 
@@ -71,8 +69,28 @@ public class DataLoadTests
 
 		XElement crafts = Data("crafts");
 		Assert.Equal(crafts.Elements().Select(s => s.Name.LocalName), res.CraftReceipts.Keys);
+		// The salvage menu needs these three sections.
+		Assert.Subset(res.CraftReceipts.Keys.ToHashSet(), new HashSet<string> { "consumables", "mechanics", "foodmaking" });
+		Assert.NotEmpty(crafts.Elements().Elements());
 		foreach (XElement s in crafts.Elements())
+		{
 			Assert.Equal(s.Elements().Select(r => Att(r, "itemID")), res.CraftReceipts[s.Name.LocalName].Keys);
+			foreach (XElement x in s.Elements())
+			{
+				CraftReceiptClass r = res.CraftReceipts[s.Name.LocalName][Att(x, "itemID")];
+				Assert.Equal(Att(x, "itemID"), r.craftID);
+				Assert.Equal(Int(x, "price"), r.goldPrice);
+				Assert.Equal(Num(x, "chance"), r.chance);
+				Assert.Equal(0, r.priceMod);
+				Assert.Equal(3, r.reagents.Count);
+				for (int i = 0; i < 3; i++)
+				{
+					string[] g = Att(x, "reagent" + (i + 1)).Split('^');
+					Assert.Equal(g[0], r.reagents[i].id);
+					Assert.Equal(int.Parse(g[1]), r.reagents[i].amount);
+				}
+			}
+		}
 		Assert.All(res.CraftReceipts.Values.SelectMany(s => s.Values).SelectMany(r => r.reagents),
 			r => Assert.True(r.id == "none" || res.craftLoot.ContainsKey(r.id)));
 		Assert.Equal(Data("craft_loot").Elements().Select(x => Att(x, "id")), res.craftLoot.Keys);
@@ -126,11 +144,10 @@ public class DataLoadTests
 	static void Fresh(string method)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "dataload_" + Guid.NewGuid().ToString("N"));
-		var context = new FreshLoad();
+		var context = new FreshGame();
 		try
 		{
-			context.LoadFromAssemblyName(typeof(DataLoadTests).Assembly.GetName()).GetType(nameof(DataLoadTests))
-				.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { dir });
+			context.Type(nameof(DataLoadTests)).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { dir });
 		}
 		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 		finally
@@ -138,15 +155,5 @@ public class DataLoadTests
 			context.Unload();
 			if (Directory.Exists(dir)) Directory.Delete(dir, true);
 		}
-	}
-
-	sealed class FreshLoad : AssemblyLoadContext
-	{
-		static readonly string[] Own = { "Game", "UnityEngine", "Plugins", typeof(DataLoadTests).Assembly.GetName().Name };
-
-		public FreshLoad() : base(true) { }
-
-		protected override Assembly Load(AssemblyName name) =>
-			Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
 	}
 }

@@ -34,15 +34,7 @@ public class SaveLoadTests
 			globalVals.SaveData();
 
 			// Next run: the defaults gameState puts in place, including a key the save lacks.
-			globalVals.gold_Amount = 0;
-			globalVals.saveRunesAmount = 0;
-			globalVals.HCE = false;
-			globalVals.heartContainer_amount = 5;
-			globalVals.BestGameScore = 0;
-			globalVals.MUTE_SOUND = false;
-			globalVals.carrot_amount = 0;
-			globalVals.heroData = null;
-			globalVals.TavernData = new tavernStruct(0, 0, 100);
+			Defaults();
 			globalVals.notifyInfo_bools["notify_firstDoor"] = false;
 			globalVals.notifyInfo_bools["notify_newInThisRun"] = false;
 			globalVals.LEVELSAVED[0] = -1;
@@ -69,11 +61,7 @@ public class SaveLoadTests
 		finally
 		{
 			res.heroes.Remove(7);
-			globalVals.heroData = null;
-			globalVals.gold_Amount = globalVals.saveRunesAmount = globalVals.BestGameScore = globalVals.carrot_amount = 0;
-			globalVals.heartContainer_amount = 5;
-			globalVals.HCE = globalVals.MUTE_SOUND = false;
-			globalVals.TavernData = new tavernStruct(0, 0, 100);
+			Defaults();
 			globalVals.notifyInfo_bools.Clear();
 			globalVals.LEVELSAVED.Clear();
 			globalVals.STASHSAVED.Clear();
@@ -81,6 +69,15 @@ public class SaveLoadTests
 			Application.persistentDataPath = oldPath;
 			if (Directory.Exists(dir)) Directory.Delete(dir, true);
 		}
+	}
+
+	static void Defaults()
+	{
+		globalVals.gold_Amount = globalVals.saveRunesAmount = globalVals.BestGameScore = globalVals.carrot_amount = 0;
+		globalVals.heartContainer_amount = 5;
+		globalVals.HCE = globalVals.MUTE_SOUND = false;
+		globalVals.heroData = null;
+		globalVals.TavernData = new tavernStruct(0, 0, 100);
 	}
 
 	[Fact]

@@ -57,8 +57,6 @@ public static class ES2
 
 	public static Dictionary<K, V> LoadDictionary<K, V>(string path) => Load<Dictionary<K, V>>(path);
 
-	public static List<T> LoadList<T>(string path) => Load<List<T>>(path);
-
 	public static bool Exists(string path)
 	{
 		Split(path, out string file, out string tag);

@@ -10,8 +10,8 @@ public enum UnibillState { SUCCESS, CRITICAL_ERROR }
 public class PurchasableItem
 {
 	public string Id { get; private set; }
-	// No store catalogue exists here; tests may change the type of an item they use.
-	public PurchaseType PurchaseType { get; set; } = PurchaseType.NonConsumable;
+	// No store catalogue exists here: every item is non-consumable.
+	public PurchaseType PurchaseType { get; } = PurchaseType.NonConsumable;
 	public string localizedTitle { get; private set; }
 	public string localizedDescription { get; private set; } = "";
 	public string localizedPriceString { get; private set; }
@@ -27,7 +27,6 @@ public class PurchaseEvent
 public static class Unibiller
 {
 	static readonly Dictionary<string, PurchasableItem> items = new Dictionary<string, PurchasableItem>();
-	static readonly Dictionary<string, int> counts = new Dictionary<string, int>();
 
 	public static event Action<UnibillState> onBillerReady;
 	public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
@@ -54,21 +53,8 @@ public static class Unibiller
 	public static PurchasableItem[] AllNonConsumablePurchasableItems =>
 		items.Values.Where(i => i.PurchaseType == PurchaseType.NonConsumable).ToArray();
 
-	public static int GetPurchaseCount(string id) => id != null && counts.TryGetValue(id, out int n) ? n : 0;
-
-	// Only tests call this: it stands for the store's record of past purchases.
-	public static void SetPurchaseCountForTest(string id, int count)
-	{
-		GetPurchasableItemById(id);
-		if (count > 0) counts[id] = count; else counts.Remove(id);
-	}
-
-	// Only tests call this: forgets items, counts, handlers and the initialised flag (static state shared by tests).
-	public static void ResetForTest()
-	{
-		items.Clear(); counts.Clear(); Initialised = false;
-		onBillerReady = null; onPurchaseCompleteEvent = null; onPurchaseFailed = null; onPurchaseCancelled = null; onTransactionsRestored = null;
-	}
+	// No purchase is ever recorded.
+	public static int GetPurchaseCount(string id) => 0;
 
 	// No store: a purchase never completes.
 	public static void initiatePurchase(string id) => onPurchaseFailed?.Invoke(GetPurchasableItemById(id));

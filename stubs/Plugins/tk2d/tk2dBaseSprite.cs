@@ -22,7 +22,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 	}
 
 	public bool FlipX { get { return scale.x < 0; } set { scale.x = value ? -Mathf.Abs(scale.x) : Mathf.Abs(scale.x); } }
-	public bool FlipY { get { return scale.y < 0; } set { scale.y = value ? -Mathf.Abs(scale.y) : Mathf.Abs(scale.y); } }
 
 	public int GetSpriteIdByName(string name) => Collection.GetSpriteIdByName(name);
 	public void SetSprite(int newSpriteId) { spriteId = newSpriteId; }
