@@ -10,11 +10,9 @@ public class GameObjectPool
 	public GameObject prefab;
 	Stack<GameObject> available = new Stack<GameObject>();
 
-	public GameObjectPool(GameObject prefab, int initialCount = 0)
+	public GameObjectPool(GameObject prefab)
 	{
 		this.prefab = prefab;
-		for (int i = 0; i < initialCount; i++)
-			Unspawn(Create(Vector3.zero, Quaternion.identity));
 	}
 
 	public GameObject Spawn(Vector3 position)
