@@ -31,7 +31,8 @@ EngineHost.Quit();
 
 static bool Num(string s, out float v) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
 
-// Each active object showing a text, and each active button with its action id.
+// Each active object showing a text, each active button with its action id and screen point, and on the dungeon
+// level each tile of the board.
 static void Show()
 {
 	foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy))
@@ -45,7 +46,23 @@ static void Show()
 			FieldInfo f = mb.GetType().GetField("ACTION_ID") ?? mb.GetType().GetField("ACTIONID", BindingFlags.Instance | BindingFlags.NonPublic);
 			if (f == null) continue;
 			string extra = mb is button_level b && b.dInfo != null ? " (dungeon " + b.id + ", " + b.dInfo.status + ")" : "";
-			Console.WriteLine("button " + path + ": " + f.GetValue(mb) + extra);
+			Console.WriteLine("button " + path + ": " + f.GetValue(mb) + extra + " at " + At(go));
 		}
 	}
+	gameController gc = gameController.instance;
+	if (gc == null || gc.dGenerator == null) return;
+	foreach (block b in gc.dGenerator.dungeonBlocksDict[gc.currentFLoor])
+	{
+		string what = !b.opened ? (b.undiscovered ? "hidden" : "closed") : "open " + b.blockType;
+		MonsterClass m = b.blockObject != null ? b.blockObject.GetComponent<monsterPrefab>()?.MonsterClass : null;
+		if (b.opened && m != null && m.mVals != null) what += " " + m.mVals.mName + " HP " + m._HP.current_val + " AT " + m._AT.current_val;
+		Console.WriteLine("tile   " + b.selfObject.name + " at " + At(b.selfObject) + ": " + what);
+	}
+}
+
+// Where a user taps to hit the object: its screen point under the main camera.
+static string At(GameObject go)
+{
+	Vector3 p = go.transform.position - (Camera.main != null ? Camera.main.transform.position : Vector3.zero);
+	return Math.Round(p.x) + " " + Math.Round(p.y);
 }

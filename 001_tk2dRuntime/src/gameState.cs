@@ -84,10 +84,9 @@ public class gameState : MonoBehaviour
 		{
 			return _gameLayer;
 		}
-		// The setter ignores its value and always stores 0.
 		set
 		{
-			_gameLayer = 0;
+			_gameLayer = value;
 		}
 	}
 
@@ -531,8 +530,9 @@ public class gameState : MonoBehaviour
 			Debug.Log(num + " in seconds  ");
 			// Elapsed time shows up as a negative gap, so the floored quotient is negated to count
 			// whole regen periods. With timer_base 1 and timer_heartTemp 30, a gap of -95 s gives
-			// floor(-95/30) = -4, so 4 hearts are restored.
-			int num2 = Mathf.FloorToInt((float)num / (timer_base * (float)timer_heartTemp)) * -1;
+			// floor(-95/30) = -4, so 4 hearts are restored. A gap still ahead restores none and keeps its
+			// whole wait.
+			int num2 = Mathf.Max(0, Mathf.FloorToInt((float)num / (timer_base * (float)timer_heartTemp)) * -1);
 			Debug.Log(num2 + " hearts restored");
 			if (num2 > 0)
 			{

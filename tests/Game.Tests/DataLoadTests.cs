@@ -141,19 +141,5 @@ public class DataLoadTests
 	static int Int(XElement x, string name) => int.Parse(Att(x, name), CultureInfo.InvariantCulture);
 	static float Num(XElement x, string name) => float.Parse(Att(x, name), CultureInfo.InvariantCulture);
 
-	static void Fresh(string method)
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "dataload_" + Guid.NewGuid().ToString("N"));
-		var context = new FreshGame();
-		try
-		{
-			context.Type(nameof(DataLoadTests)).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { dir });
-		}
-		catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-		finally
-		{
-			context.Unload();
-			if (Directory.Exists(dir)) Directory.Delete(dir, true);
-		}
-	}
+	static void Fresh(string method) => FreshGame.Run(typeof(DataLoadTests), method);
 }

@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A session of the start as a user types it: taps at screen points and waits, found the way `show` lists them
+/// (buttons by action id, tiles by index). Runs inside a FreshGame (see FreshGame.Run), so the game's statics
+/// start new as in a new process.
+/// </summary>
+sealed class Play
+{
+	public readonly string Save;
+
+	/// <summary>Launches the start on a save folder and taps through the title, as after "wait 6, click".</summary>
+	public Play(string save)
+	{
+		Save = save;
+		EngineHost.Quiet = true;
+		Scenes.Boot(save);
+		Wait(5.5f);
+		Click(320, 480);
+	}
+
+	/// <summary>From a fresh save: the first launch, its ship intro played out to the world map.</summary>
+	public static Play FirstLaunch(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(20);
+		p.NoExceptions();
+		return p;
+	}
+
+	public void Wait(float seconds) => EngineHost.Run(seconds);
+
+	/// <summary>click X Y: press and release at a screen point, a frame each.</summary>
+	public void Click(float x, float y)
+	{
+		foreach (bool held in new[] { true, false })
+		{
+			EngineHost.SetMouse(new Vector3(x, y, 0), held);
+			EngineHost.Frame();
+		}
+	}
+
+	public void Quit() => EngineHost.Quit();
+
+	/// <summary>Taps the active button that broadcasts the action id, where `show` places it.</summary>
+	public void Tap(string actionID)
+	{
+		GameObject b = Button(actionID);
+		Assert.True(b != null, "no active button " + actionID);
+		Click(At(b).x, At(b).y);
+	}
+
+	public GameObject Button(string actionID) =>
+		EngineHost.Objects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponents<MonoBehaviour>().Any(mb => ActionID(mb) == actionID));
+
+	static string ActionID(MonoBehaviour mb) =>
+		(mb.GetType().GetField("ACTION_ID") ?? mb.GetType().GetField("ACTIONID", BindingFlags.Instance | BindingFlags.NonPublic))?.GetValue(mb) as string;
+
+	/// <summary>A dungeon's button on the map.</summary>
+	public void TapDungeon(int id) => Tap(menu_globalMap.Instance.listButton_levels[id].gameObject);
+
+	/// <summary>A tile of the board (dBlock_i on the shown floor).</summary>
+	public void TapTile(int i) => Tap(Tiles[i].selfObject);
+
+	public System.Collections.Generic.List<block> Tiles => gameController.Instance.dGenerator.dungeonBlocksDict[gameController.Instance.currentFLoor];
+
+	void Tap(GameObject go) => Click(At(go).x, At(go).y);
+
+	static Vector3 At(GameObject go) => go.transform.position - Camera.main.transform.position;
+
+	/// <summary>From the map: dungeon id's menu, its start, the gates and the first level laid out.</summary>
+	public void EnterDungeon(int id = 0)
+	{
+		TapDungeon(id);
+		Wait(1.5f);
+		Tap("dungeonMenu_start");
+		Wait(6);
+	}
+
+	public void NoExceptions() => Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
+}
