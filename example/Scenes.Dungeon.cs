@@ -32,6 +32,7 @@ public static partial class Scenes
 		Button("btn_back", panel.transform, new Vector3(100, 150, 0), "dungeonMenu_back");
 		Button("btn_switch", panel.transform, new Vector3(540, 150, 0), "dungeonMenu_switchMenu");
 		panel.SetActive(false);
+		PrepPages(prep, panel.transform);
 		return prep;
 	}
 

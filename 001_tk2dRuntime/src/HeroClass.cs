@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// The player's hero in the dungeon. INI_hero builds the stats from globalVals.heroData at the
-/// start of a run; damage goes through the shield first, and reaching 0 HP uses a queued
-/// resurrection or ends the run.
+/// The player's hero in the dungeon. INI_hero builds the stats from globalVals.heroData and the
+/// tavern's bonus at the start of a run; damage goes through the shield first, and reaching 0 HP
+/// uses a queued resurrection or ends the run.
 /// </summary>
 public class HeroClass : CreatureClass
 {
@@ -35,8 +35,11 @@ public class HeroClass : CreatureClass
 		activatedPerks.Clear();
 		Misc_Status.Clear();
 
-		_HP = new Vital(h.hp, h.hp, h.hp, 0, STAT_TYPE.health, this);
-		_AT = new Vital(h.at, h.at, 999, 1, STAT_TYPE.attack, this);
+		// The health and attack bought at the tavern (QuestClass) are added to the hero's own.
+		int hp = h.hp + globalVals.TavernData.hp;
+		int at = h.at + globalVals.TavernData.at;
+		_HP = new Vital(hp, hp, hp, 0, STAT_TYPE.health, this);
+		_AT = new Vital(at, at, 999, 1, STAT_TYPE.attack, this);
 		_SH = new Vital(h.armor, h.armor, 999, 0, STAT_TYPE.armor, this);
 
 		AllRates.Clear();

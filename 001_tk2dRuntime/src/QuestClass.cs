@@ -43,6 +43,8 @@ public class QuestClass : MonoBehaviour {
     {
         Messenger.AddListener("tavern_buyHP", tavern_buyHP);
         Messenger.AddListener("tavern_buyAT", tavern_buyAT);
+        // The page opens with the map's dungeon menu.
+        _INI();
     }
 
     public void _INI()
