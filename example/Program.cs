@@ -44,7 +44,7 @@ static void Show()
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
 			FieldInfo f = mb.GetType().GetField("ACTION_ID") ?? mb.GetType().GetField("ACTIONID", BindingFlags.Instance | BindingFlags.NonPublic);
-			if (f == null) continue;
+			if (f == null || (string)f.GetValue(mb) == "") continue;
 			string extra = mb is button_level b && b.dInfo != null ? " (dungeon " + b.id + ", " + b.dInfo.status + ")" : "";
 			Console.WriteLine("button " + path + ": " + f.GetValue(mb) + extra + " at " + At(go));
 		}
@@ -54,6 +54,7 @@ static void Show()
 	foreach (block b in gc.dGenerator.dungeonBlocksDict[gc.currentFLoor])
 	{
 		string what = !b.opened ? (b.undiscovered ? "hidden" : "closed") : "open " + b.blockType;
+		if (b.opened) foreach (string held in b.TempObjectsDict.Keys.Where(k => k != "blockMisk" && k != "efx_ray")) what += " " + held;
 		MonsterClass m = b.blockObject != null ? b.blockObject.GetComponent<monsterPrefab>()?.MonsterClass : null;
 		if (b.opened && m != null && m.mVals != null) what += " " + m.mVals.mName + " HP " + m._HP.current_val + " AT " + m._AT.current_val;
 		Console.WriteLine("tile   " + b.selfObject.name + " at " + At(b.selfObject) + ": " + what);

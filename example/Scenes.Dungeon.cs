@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 // The dungeon menu of the map, the "dungeon" level and the prefabs a run spawns.
@@ -47,8 +48,11 @@ public static partial class Scenes
 		GameObject game = new GameObject("game");
 		GameObject gui = Child("!gui", game.transform, Vector3.zero);
 		Child("val_mana", Child("hero", gui.transform, new Vector3(455, 820, 0)).transform, Vector3.zero).AddComponent<tk2dTextMesh>();
+		GameObject tip = Child("chooseTargetTip", gui.transform, new Vector3(320, 880, 0));
+		Set(Text(tip, "words", "chooseTarget"), "prerendered", true);
 		Child("gates", gui.transform, Vector3.zero);
 		guiController g = gui.AddComponent<guiController>();
+		Replace(g, "chooseTargetTip", tip);
 		g.txt_hero_hp.transform.localPosition = new Vector3(128, 800, 0);
 		g.txt_hero_val.transform.localPosition = new Vector3(128, 765, 0);
 		g.txt_hero_at.transform.localPosition = new Vector3(128, 730, 0);
@@ -89,23 +93,93 @@ public static partial class Scenes
 		sprite.AddComponent<MeshRenderer>();
 		sprite.AddComponent<tk2dSprite>();
 
-		// Pools whose copies the code draws or writes on; effects go back to their pool once played.
-		foreach (string id in new[] { "sprite", "cross", "coin", "weapon", "sword", "hex_heart", "hex_mana", "hex_carrot", "efx_deadTotem" })
+		// Pools whose copies the code draws or writes on; what flies or fades goes back to its pool by itself.
+		foreach (string id in new[] { "sprite", "cross", "coin", "sword", "hex_heart", "hex_mana", "hex_carrot" })
 			Pooled(id, 0).AddComponent<tk2dSprite>();
-		Pooled("textObject", 0).AddComponent<tk2dTextMesh>();
+		foreach (string id in new[] { "weapon", "damageFlow", "DamageFlowEnemy", "box_death", "tileDieMetallPool", "trapDamage", "kniveThroughing" })
+			Pooled(id, 1).AddComponent<tk2dSprite>();
+		Pooled("textObject", 2).AddComponent<tk2dTextMesh>();
+		GameObject bubble = Pooled("bubbleSpeech", 2);
+		bubble.AddComponent<Animation>();
+		bubble.AddComponent<bubblespeech>();
 		Child("spr", Pooled("crystall", 0).transform, Vector3.zero).AddComponent<tk2dSprite>();
+		// Every effect of the pools (resLoader's list) plays its particles for a second and goes back to its pool;
+		// the altar sparks and the sleep cloud loop until the code ends them, the flows fly where the code sends them.
+		foreach (string id in (string[])typeof(resLoader).GetField("poolIDs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+			if (id.StartsWith("efx_")) Effect(Pooled(id, 0));
+		foreach (string id in new[] { "efx_altarHealSpark", "efx_altarManaSpark", "efx_altarSkills", "efx_sleep" })
+			Set(Prefab("effects/" + id).GetComponent<effectHandler>(), "isLoop", true);
+		foreach (string id in new[] { "efx_redFlow", "efx_greyFlow", "efx_blueFlow", "efx_yellowFlow", "efx_coinsMove", "efx_deadTotem" })
+			Prefab("effects/" + id).AddComponent<tk2dSprite>();
 		foreach (string id in new[] { "efx_redFlow", "efx_greyFlow", "efx_blueFlow", "efx_yellowFlow", "efx_coinsMove" })
-		{
-			GameObject flow = Pooled(id, 0);
-			flow.AddComponent<tk2dSprite>();
-			flow.AddComponent<movingEffectHandler>();
-		}
-		foreach (GameObject tutor in new[] { Prefab("menus/tutor_gameKey"), Prefab("menus/tutor_idol") })
-			Set(tutor.AddComponent<TutorHandler>(), "tMesh_text", Text(tutor.transform, "text", "null", ""));
+			Prefab("effects/" + id).AddComponent<movingEffectHandler>();
+		Effect(Prefab("effects/efx_blink_goldenBlock"));
+		Effect(Prefab("effects/efx_ressurection"));
 
 		GameObject price = Pooled("valuePriceAnimation", 1f);
 		price.AddComponent<tk2dAnimationAdapter>();
 		Text(price, "null", "");
+
+		GameObject monster = Prefab("prefabs/monsterPrefab");
+		monster.AddComponent<monsterGUI>();
+		MonsterClass mc = monster.AddComponent<MonsterClass>();
+		monsterPrefab mp = monster.AddComponent<monsterPrefab>();
+		mp.parObj.AddComponent<Animation>();
+		mp.MonsterClass = mc;
+		mc.monsterPrefabParent = mp;
+		foreach (string id in new[] { "menus/notify_enemy", "menus/notify_battle" })
+			Notice(id);
+		foreach (string id in new[] { "menus/tutor_gameKey", "menus/tutor_idol", "menus/tutor_firstMonster" })
+			Texts(Prefab(id).AddComponent<TutorHandler>(), "tMesh_text");
+
+		// What opened tiles hold. Things tapped through their tile carry no collider; a chest, a scroll and a
+		// curse card take their own taps.
+		foreach (string id in new[] { "hex_bag", "hex_banner", "DungeonKey" })
+			Prefab("prefabs/" + id).AddComponent<tk2dSprite>();
+		Prefab("prefabs/buff_show").AddComponent<ShowBuffVal>();
+		Prefab("prefabs/buff_show").AddComponent<movingEffectHandler>();
+		Prefab("prefabs/showVal").AddComponent<showVal>();
+		Prefab("prefabs/icon_spoil").AddComponent<icon_spoil>();
+		Prefab("prefabs/objIcon").AddComponent<tk2dSprite>();
+		Prefab("prefabs/objIcon").AddComponent<ObjIcon>();
+		Prefab("prefabs/idol").AddComponent<idol>();
+		Prefab("prefabs/hex_ally").AddComponent<Ally>();
+		Prefab("prefabs/hex_portal").AddComponent<tk2dSprite>();
+		Prefab("prefabs/hex_portal").AddComponent<hex_portal>();
+		Prefab("prefabs/prefab_traitInfo").AddComponent<TraitInfoClass>();
+		Prefab("prefabs/itemSpoil").AddComponent<LootSpoilScript>();
+		Prefab("prefabs/resIndicator").AddComponent<resIndicator>();
+		Prefab("prefabs/hex_scroll").AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		Prefab("prefabs/hex_scroll").AddComponent<Scroll_spell>();
+		GameObject door = Pooled("greedyDoor", 0);
+		door.AddComponent<GreedyDoorHandler>();
+		Tapped(door, "Clicked");
+		GameObject chest = Prefab("prefabs/chestPrefab");
+		chest.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		Part<FallenChestCinematics>(chest.AddComponent<Chest>(), "cin", chest.transform, Vector3.zero).gameObject.AddComponent<Animation>();
+		Prefab("prefabs/hex_curse").AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		Prefab("prefabs/hex_curse").AddComponent<hex_curse>();
+		Notify_curse curse = Prefab("prefabs/curse_notify").AddComponent<Notify_curse>();
+		Sprites(curse, "bg");
+		Texts(curse, "tMesh_text");
+
+		// The menus a run queues over the board, each closed by its own buttons or a tap.
+		foreach (string id in new[] { "menus/menu_reward", "menus/notify_notEnoughMana", "menus/notify_firstSpoil", "menus/notify_crystals" })
+			Notice(id);
+		Menu_tavern tavern = Prefab("menus/menu_tavern").AddComponent<Menu_tavern>();
+		Backdrop(tavern, "obj_bg");
+		Transform tavernMenu = Get<GameObject>(tavern, "obj_menu").transform;
+		string[] tavernIDs = { "Tavern_AddHp", "Tavern_AddSh", "Tavern_AddMana", "Tavern_close" };
+		for (int i = 0; i < tavernIDs.Length; i++)
+			Button("btn_" + tavernIDs[i], tavernMenu, new Vector3(-240 + 160 * i, -200, 0), tavernIDs[i]);
+		PerkShop("menus/menu_goblinShop");
+		PerkShop("menus/menu_choosePerk");
+		SimpleItemNotify item = Prefab("menus/menu_simpleItemNotify").AddComponent<SimpleItemNotify>();
+		Backdrop(item, "bg");
+		DialogHandlerAnalog keeper = Prefab("menus/dialog_gateKeeperFirstKey").AddComponent<DialogHandlerAnalog>();
+		Child("part_0", Get<GameObject>(keeper, "parent").transform, Vector3.zero);
+		Set(keeper, "EndActionID", "GenerateMasterChest");
+		Set(keeper, "actionID", "");
 
 		Prefab("prefabs/cursor_item").AddComponent<CursorItem>();
 		Dialog<Event_BuyGoldenMeat>("prefabs/event_lackOfMeat", new Vector3(320, 480, 0), "EventDialog_buyGoldenMeat", "EventDialog_exit");
@@ -117,6 +191,55 @@ public static partial class Scenes
 		GameObject go = Prefab((id.StartsWith("efx_") ? "effects/" : "prefabs/") + id);
 		if (timer > 0) go.AddComponent<poolHandler>().timer = timer;
 		return go;
+	}
+
+	// The perk shop (goblinSpellShop): three perk icons taken with a tap (their tk2d items), a button that learns
+	// the chosen one.
+	static void PerkShop(string path)
+	{
+		goblinSpellShop shop = Prefab(path).AddComponent<goblinSpellShop>();
+		Backdrop(shop, "bg");
+		Texts(shop, "tMesh_description");
+		Transform menu = Get<GameObject>(shop, "obj_shop").transform;
+		for (int i = 0; i < 3; i++)
+		{
+			ButtonGamePerk perk = Child("perk_" + i, menu, new Vector3(-150 + 150 * i, 0, 0)).AddComponent<ButtonGamePerk>();
+			Get<tk2dUIItem>(perk, "uiItem").gameObject.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+			shop.skill_list.Add(perk);
+		}
+		speech_handler speech = Part<speech_handler>(shop, "goblinSpeech", menu, new Vector3(0, 200, 0));
+		Set(speech, "LOCID", "words");
+		Set(speech, "LOC_WordsID", "goblinShop");
+		Button("btn_learn", menu, new Vector3(0, -200, 0), "menu_goblinShopEnd");
+	}
+
+	// A part the user taps through its tk2d item, which sends the named message to the part's behaviours.
+	static void Tapped(GameObject go, string method)
+	{
+		go.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		tk2dUIItem item = go.AddComponent<tk2dUIItem>();
+		item.sendMessageTarget = go;
+		item.SendMessageOnClickMethodName = method;
+	}
+
+	// A particle effect that plays for a second (effectHandler returns it to its pool or destroys it).
+	static void Effect(GameObject go)
+	{
+		ParticleSystem ps = go.AddComponent<ParticleSystem>();
+		ps.duration = ps.startLifetime = 0.5f;
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<effectHandler>();
+	}
+
+	// A first-time notice (NotifyMessenger_handler): a backdrop and a page, closed by its button's next page.
+	static NotifyMessenger_handler Notice(string path)
+	{
+		GameObject root = Prefab(path);
+		Child("bg_black", root.transform, Vector3.zero).AddComponent<tk2dSprite>();
+		GameObject bg = Child("bg", root.transform, new Vector3(320, 480, 0));
+		Child("part_0", bg.transform, Vector3.zero);
+		Button("btn_choose", bg.transform, new Vector3(0, -150, 0), "notify_nextPage");
+		return root.AddComponent<NotifyMessenger_handler>();
 	}
 
 	// A paged event dialog (EventDialogHandler): a backdrop, one page and its buttons, which slide 265 down into

@@ -735,6 +735,8 @@ public class gameController : MonoBehaviour
 		GameObject tempObj = res.pools ["DungeonKey"].Spawn (pos - new Vector3(0,0,10), Quaternion.identity);
 		dungeonGenerator.Instance.TempObjectsList[currentFLoor].Add (new dungeonGenerator.tempObject (tempObj, "DungeonKey",
 		                                                                                              dungeonGenerator.tempObject.KILLTYPE.floor));
+		// The found key opens the level door, as the master chest does on a boss level.
+		openLevelDoor ();
 	}
 	public void OpenMonster ()
 	{
@@ -1160,6 +1162,7 @@ public class gameController : MonoBehaviour
 		if (Messenger.eventTable.ContainsKey ("event_EachFloor"))
 			Messenger.Broadcast ("event_EachFloor");
 		StartCoroutine (ListenToEvent ("event_LevelStart", 0.3f,true));
+		StartCoroutine (checkPerks ());
 		AddGameEvent ();
 		HeroClass.Instance.ClearTempData ();
 	}

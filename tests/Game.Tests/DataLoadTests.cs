@@ -44,7 +44,7 @@ public class DataLoadTests
 		{
 			monsterValues m = res.monsters[Att(x, "id")];
 			Assert.Equal(Att(x, "name"), m.mName);
-			Assert.Equal(Att(x, "traits").Split('_'), m.traitsIDs);
+			Assert.Equal(Att(x, "traits")?.Split('_') ?? new string[0], m.traitsIDs);
 			Assert.Equal(Num(x, "chance"), m.chance);
 		}
 		Assert.Contains(res.monsters["m_dragon"], res.monstersBiom["Forest02"]);
