@@ -49,7 +49,7 @@ public static partial class Scenes
 
 		Menu_pet pet = Child("petMenu", panel, Vector3.zero).AddComponent<Menu_pet>();
 		Replace(pet, "obj_buttonPet", Button("btn_pet", panel, new Vector3(320, 250, 0), "prepMenu_pet"));
-		Get<GameObject>(pet, "obj_bgSplash").AddComponent<tk2dSprite>();
+		Sprites(pet, "obj_bgSplash");
 		Get<GameObject>(pet, "obj_bgSplash").SetActive(false);
 		Transform menu = Get<GameObject>(pet, "obj_menu").transform;
 		Part<DragonHandler>(pet, "script_dragon", menu, Vector3.zero);
@@ -71,7 +71,7 @@ public static partial class Scenes
 		GameObject root = new GameObject("chooseHero");
 		root.SetActive(false);
 		Menu_ChooseHero m = root.AddComponent<Menu_ChooseHero>();
-		Get<GameObject>(m, "bg_splash").AddComponent<tk2dSprite>();
+		Sprites(m, "bg_splash");
 		Transform bar = Part<Transform>(m, "bar_gui", root.transform, new Vector3(0, 230, 0));
 		GoldIndicator(Bar("bar_gold", bar, 60, false));
 		Get<GameObject>(m, "lockInfo").transform.localPosition = new Vector3(320, 300, 0);
@@ -124,7 +124,7 @@ public static partial class Scenes
 		// layer the pop-up raises.
 		GameObject perks = Prefab("prefabs/notify_upgradePerks");
 		Menu_UpgradePerks u = perks.AddComponent<Menu_UpgradePerks>();
-		Get<GameObject>(u, "bg").AddComponent<tk2dSprite>();
+		Sprites(u, "bg");
 		Transform menu = Get<GameObject>(u, "objMenu").transform;
 		GameObject buy = Button<button_scale>("btn_upgrade", menu, new Vector3(-100, -150, 0), "bag_upgradePerk");
 		Replace(u, "btn_upgrade", buy);

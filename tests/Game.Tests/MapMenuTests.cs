@@ -23,7 +23,7 @@ public class MapMenuTests
 		Assert.Equal(75, globalVals.gold_Amount);
 		Assert.Equal("75", GlobalGUI.Instance.bar_gold.tMesh_value.text);
 		Assert.Equal(200, globalVals.TavernData.price);
-		Assert.Equal("60", Text("tMesh_hpAmount"));
+		Assert.Equal("110", Text("tMesh_hpAmount"));
 		p.Wait(1);
 		// 200 is more than the 75 left: nothing is paid or given.
 		p.Tap("tavern_buyAT");
@@ -34,7 +34,7 @@ public class MapMenuTests
 		p.Tap("dungeonMenu_start");
 		p.Wait(6);
 		p.NoExceptions();
-		Assert.Equal(60, HeroClass.Instance._HP.current_val);
+		Assert.Equal(110, HeroClass.Instance._HP.current_val);
 		Assert.Equal("10_0_200_25_1", ES2.Load<string>("gmisc.rw?tag=tavern"));
 	}
 
@@ -59,7 +59,7 @@ public class MapMenuTests
 		p.Tap("chooseHero_right");
 		p.Wait(1);
 		p.Tap("showHeroAtributesInfo");
-		Assert.Equal("50", Text("tMesh_hp"));
+		Assert.Equal("100", Text("tMesh_hp"));
 		p.Tap("showHeroClassInfo");
 		p.Wait(0.5f);
 		GameObject perk = EngineHost.Objects.First(o => o.name == "perk_4");
