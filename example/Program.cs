@@ -31,7 +31,7 @@ EngineHost.Quit();
 
 static bool Num(string s, out float v) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
 
-// Each active object showing a text, each active button with its action id and screen point, and on the dungeon
+// Each active object showing a visible text, each active button with its action id and screen point, and on the dungeon
 // level each tile of the board.
 static void Show()
 {
@@ -40,10 +40,10 @@ static void Show()
 		string path = go.name;
 		for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
 		tk2dTextMesh text = go.GetComponent<tk2dTextMesh>();
-		if (text != null && text.text != "") Console.WriteLine("text   " + path + ": " + text.text);
+		if (text != null && text.text != "" && text.color.a > 0) Console.WriteLine("text   " + path + ": " + text.text.Replace("\n", " / "));
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
-			FieldInfo f = mb.GetType().GetField("ACTION_ID") ?? mb.GetType().GetField("ACTIONID", BindingFlags.Instance | BindingFlags.NonPublic);
+			FieldInfo f = mb.GetType().GetField("ACTION_ID");
 			if (f == null || (string)f.GetValue(mb) == "") continue;
 			string extra = mb is button_level b && b.dInfo != null ? " (dungeon " + b.id + ", " + b.dInfo.status + ")" : "";
 			Console.WriteLine("button " + path + ": " + f.GetValue(mb) + extra + " at " + At(go));

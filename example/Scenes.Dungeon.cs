@@ -84,6 +84,31 @@ public static partial class Scenes
 		Set(ig, "locTxt", Text(gates.transform, "locTxt", "words", "Dungeon"));
 	}
 
+	// The end of a run: its score and spoils, and the doors back to the map (a root, as they outlive the level).
+	static void GameOver()
+	{
+		GameObject cam = NewCamera();
+		cam.AddComponent<cameraScript>();
+		cam.AddComponent<tween>();
+		GameObject doors = new GameObject("bg_doors");
+		doors.AddComponent<Animation>();
+		GameObject screen = new GameObject("gameOver");
+		screen.SetActive(false);
+		menu_gameOver_infinite m = screen.AddComponent<menu_gameOver_infinite>();
+		Replace(m, "bg_doors", doors);
+		Sprites(m, "bg_splash");
+		Get<GameObject>(m, "obj_newRecord").AddComponent<tk2dTextMesh>();
+		Part<tk2dTextMesh>(m, "tMesh_score", screen.transform, new Vector3(320, 700, 0));
+		Part<tk2dTextMesh>(m, "tMesh_statisticValues", screen.transform, new Vector3(400, 500, 0));
+		Part<Transform>(m, "transformPerks", screen.transform, new Vector3(320, 400, 0));
+		Part<Transform>(m, "transformSpoils", screen.transform, new Vector3(320, 300, 0));
+		m.obj_notify.SetActive(false);
+		Button("btn_return", screen.transform, new Vector3(320, 120, 0), "gameOverInfinite_returnToMenu");
+		GameObject spoils = Child("spoils", screen.transform, new Vector3(320, 480, -20));
+		spoils.AddComponent<menu_spoils>();
+		screen.SetActive(true);
+	}
+
 	// What a run spawns that its code reads after instantiating it.
 	static void DungeonPrefabs()
 	{
@@ -148,6 +173,10 @@ public static partial class Scenes
 		Prefab("prefabs/hex_portal").AddComponent<hex_portal>();
 		Prefab("prefabs/prefab_traitInfo").AddComponent<TraitInfoClass>();
 		Prefab("prefabs/itemSpoil").AddComponent<LootSpoilScript>();
+		Tapped(Prefab("prefabs/itemSpoil"), "TakeItem");
+		GameObject icon = Pooled("icon_gameOverSprite", 0);
+		icon.AddComponent<tk2dSprite>();
+		Child("t", icon.transform, new Vector3(20, -20, -1)).AddComponent<tk2dTextMesh>().gameObject.SetActive(false);
 		Prefab("prefabs/resIndicator").AddComponent<resIndicator>();
 		Prefab("prefabs/hex_scroll").AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
 		Prefab("prefabs/hex_scroll").AddComponent<Scroll_spell>();
@@ -166,6 +195,9 @@ public static partial class Scenes
 		// The menus a run queues over the board, each closed by its own buttons or a tap.
 		foreach (string id in new[] { "menus/menu_reward", "menus/notify_notEnoughMana", "menus/notify_firstSpoil", "menus/notify_crystals" })
 			Notice(id);
+		// Closed, the resurrection menu ends the run (the event gameController listens to for it).
+		Set(Notice("menus/menu_ressurection"), "ACTIONID", "event_BadGameOverInfinite");
+		Dialog<Event_savedGame>("prefabs/event_savedGame", Vector3.zero, "EventSave_continueGame", "EventSave_newGame");
 		Menu_tavern tavern = Prefab("menus/menu_tavern").AddComponent<Menu_tavern>();
 		Backdrop(tavern, "obj_bg");
 		Transform tavernMenu = Get<GameObject>(tavern, "obj_menu").transform;

@@ -263,6 +263,7 @@ public class Chest : MonoBehaviour {
 	/// callback from INI.
 	/// </summary>
 	void BaseOpenAction(){
+		guiController.Instance.AddChestVal();
 		sprite_chest.SetSprite(openedSpriteID);
 		ps.Stop();
 		ps.enableEmission = false;

@@ -297,7 +297,8 @@ public class DungeonMenu : MonoBehaviour
             return;
         }else
         {
-            // The fee is taken only for a fresh run; an existing raw save means a resumed run.
+            // The fee is taken only for a fresh run; an existing raw save asks whether to resume it
+            // or start anew (Event_savedGame, which takes the fee for a new run).
             if (globalVals.dInfo.RawSave==null|| globalVals.dInfo.RawSave.Count == 0)
             {
                 // The broadcast is sent only when a listener exists.
@@ -305,7 +306,12 @@ public class DungeonMenu : MonoBehaviour
                 {
                     Messenger.Broadcast("ChangeMeatValue", -globalVals.dInfo.enterFee);
                 }
-            } 
+            }
+            else
+            {
+                Instantiate(Resources.Load("prefabs/event_savedGame"));
+                return;
+            }
             
         }
 

@@ -327,6 +327,11 @@ public class gameController : MonoBehaviour
 				{
 					return (int)_item["heroID"] <= maxHeroID;
 				});
+		// A resumed run is laid out for its saved level; PossibleLoadData restores the rest below.
+		if (globalVals.dInfo.RawSave != null && globalVals.dInfo.RawSave.Count != 0)
+			currentDungeonLevel = Convert.ToInt32 (globalVals.dInfo.RawSave ["currentLevel"]);
+		else if (globalVals.LEVELSAVED[globalVals.dInfo.id] != -1)
+			currentDungeonLevel = globalVals.LEVELSAVED[globalVals.dInfo.id];
 		// The floors are five by six cells; the cell index math in tap handling and stairs lookup
 		// depends on this width.
 		dGenerator = new dungeonGenerator (5, 6);
@@ -532,6 +537,8 @@ public class gameController : MonoBehaviour
 	{
 		Messenger.AddListener ("glossaryOpen", glossaryOpen);
 		Messenger.AddListener ("DizzleCamera", DizzleCamera);
+		// The resurrection menu closes with this event when the hero stays dead: the run ends.
+		Messenger.AddListener ("event_BadGameOverInfinite", _GameOver);
 		event_openBlock += checkAllBuffs;
 		preTurn_event += CountEnemyAttackRate;
 		event_openBlock += checkUndiscoveredBlocks;
@@ -542,6 +549,7 @@ public class gameController : MonoBehaviour
 		Messenger.RemoveListener ("glossaryOpen", glossaryOpen);
 		gameVals.Instance.levelPassed = currentDungeonLevel;
 		Messenger.RemoveListener ("DizzleCamera", DizzleCamera);
+		Messenger.RemoveListener ("event_BadGameOverInfinite", _GameOver);
 		Messenger.RemoveListener<int>("AddGameScore", AddGameScore);
 		event_openBlock -= checkAllBuffs;
 		// The turn events are reset to empty delegates instead of null, so invoking them never

@@ -700,6 +700,8 @@ public class gameState : MonoBehaviour
 		Instance.gameDoors.animation.Play("gameDoors_close");
 		soundManager.playSound(Resources.Load("sounds/Door_p1") as AudioClip, 0.5f, 1f, false);
 		yield return new WaitForSeconds(gameDoors.animation.clip.length + 0.1f);
+		// The run is over: the map that loads turns its music back on (MainMenuHandler).
+		Instance.gameStateType = GAMESTATE_ENUM.end;
 		AsyncOperation op = Application.LoadLevelAsync("game");
 		yield return op;
 		yield return new WaitForSeconds(0.5f);

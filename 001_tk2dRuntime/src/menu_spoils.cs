@@ -27,6 +27,7 @@ public class menu_spoils : MonoBehaviour
 	#region Interface
 	public void OnEnable()
 	{
+		StartCoroutine(ini());
 	}
 	
 	public void OnDisable()

@@ -57,8 +57,7 @@ sealed class Play
 	public GameObject Button(string actionID) =>
 		EngineHost.Objects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponents<MonoBehaviour>().Any(mb => ActionID(mb) == actionID));
 
-	static string ActionID(MonoBehaviour mb) =>
-		(mb.GetType().GetField("ACTION_ID") ?? mb.GetType().GetField("ACTIONID", BindingFlags.Instance | BindingFlags.NonPublic))?.GetValue(mb) as string;
+	static string ActionID(MonoBehaviour mb) => mb.GetType().GetField("ACTION_ID")?.GetValue(mb) as string;
 
 	/// <summary>A dungeon's button on the map.</summary>
 	public void TapDungeon(int id) => Tap(menu_globalMap.Instance.listButton_levels[id].gameObject);
@@ -83,7 +82,7 @@ sealed class Play
 
 	/// <summary>
 	/// Plays the shown level as a user reading `show` would: closes what a menu asks for, lifts a curse while the
-	/// mana allows, fights the monster in view, opens a chest, takes what an open tile holds, opens the next
+	/// mana allows, fights the monster in view, opens a chest, takes what an open tile holds (but a portal), opens the next
 	/// closed tile, and walks through the door once it is open (with clear, only after every tile is open).
 	/// Returns when the level number changes, the hero dies or nothing is left to do.
 	/// </summary>
@@ -99,7 +98,7 @@ sealed class Play
 			hex_curse curse = Alive<hex_curse>().FirstOrDefault(c => c.card != null && c.card.priceVal + gameVals.Instance.extraManaPrice <= gameVals.Instance.mana);
 			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null);
 			block monster = Tiles.FirstOrDefault(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() != null);
-			block item = Tiles.FirstOrDefault(b => b.opened && b.openAction != b.free && b.openAction != b.OpenLevelDoor && b.blockObject != null
+			block item = Tiles.FirstOrDefault(b => b.opened && b.openAction != b.free && b.openAction != b.OpenLevelDoor && b.openAction != b.openPortal && b.blockObject != null
 				&& b.blockObject.GetComponent<monsterPrefab>() == null && (!tried.ContainsKey(b) || tried[b] < 2));
 			block closed = Tiles.FirstOrDefault(b => !b.opened && !b.undiscovered && b.crossed == 0);
 			if (menuButton != null) Tap(menuButton);

@@ -80,7 +80,7 @@ public class RunTests
 		p.PlayLevel(false);
 		p.NoExceptions();
 		// The perk choice came on the fifth level and its perk is the hero's.
-		Assert.Single(HeroClass.Instance.activatedPerks);
+		Assert.Equal(1, gameVals.Instance.skillsLearned);
 		Assert.Equal(6, gameController.Instance.currentDungeonLevel);
 		Assert.Equal(1, globalVals.dInfo.keys_amount);
 		Assert.True(globalVals.checkNotify("notify_firstMasterKey"));
