@@ -6,13 +6,6 @@ using Xunit;
 [Collection("engine")]
 public class CombatTests
 {
-	// From a fresh save to dungeon 0's first level, as a user taps it.
-	static Play Dungeon(string save)
-	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
-		return p;
-	}
 
 	// Opens tiles until one shows a monster; its tile index.
 	static int RevealMonster(Play p)
@@ -34,7 +27,7 @@ public class CombatTests
 
 	static void Fight(string save)
 	{
-		Play p = Dungeon(save);
+		Play p = Play.FirstRun(save);
 		int tile = RevealMonster(p);
 		Assert.True(tile >= 0);
 		if (p.Button("notify_nextPage") != null) p.Tap("notify_nextPage");
@@ -62,7 +55,7 @@ public class CombatTests
 
 	static void Vitals(string save)
 	{
-		Dungeon(save);
+		Play.FirstRun(save);
 		HeroClass hero = HeroClass.Instance;
 		heroValues h = globalVals.heroData;
 		Assert.Equal(h.hp, hero._HP.current_val);
@@ -110,7 +103,7 @@ public class CombatTests
 
 	static void MonsterVitals(string save)
 	{
-		Play p = Dungeon(save);
+		Play p = Play.FirstRun(save);
 		MonsterClass m = p.Tiles[RevealMonster(p)].blockObject.GetComponent<monsterPrefab>().MonsterClass;
 		int hp = m._HP.current_val, kills = gameVals.Instance.monstersKilled;
 		m.UpdateSH(3 - m._SH.current_val);

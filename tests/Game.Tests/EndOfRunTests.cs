@@ -12,8 +12,7 @@ public class EndOfRunTests
 
 	static void Death(string save)
 	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
+		Play p = Play.FirstRun(save);
 		int overs = 0;
 		Messenger.AddListener("event_gameOver", () => overs++);
 		for (int l = 0; l < 30 && !HeroClass.Instance.isDead; l++)
@@ -54,8 +53,7 @@ public class EndOfRunTests
 
 	static void Resurrection(string save)
 	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
+		Play p = Play.FirstRun(save);
 		HeroClass hero = HeroClass.Instance;
 		hero.Misc_Status["resurrect"] = new Queue<bool>(new[] { true });
 		hero.ApplyDamage(999, true);
@@ -84,8 +82,7 @@ public class EndOfRunTests
 
 	static void PlayAndQuit(string save)
 	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
+		Play p = Play.FirstRun(save);
 		p.PlayLevel(false);
 		p.PlayLevel(false);
 		Assert.Equal(3, gameController.Instance.currentDungeonLevel);

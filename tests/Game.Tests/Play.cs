@@ -32,6 +32,14 @@ sealed class Play
 		return p;
 	}
 
+	/// <summary>From a fresh save: the first launch, then dungeon 0 entered and its first level laid out.</summary>
+	public static Play FirstRun(string save)
+	{
+		Play p = FirstLaunch(save);
+		p.EnterDungeon();
+		return p;
+	}
+
 	public void Wait(float seconds) => EngineHost.Run(seconds);
 
 	/// <summary>click X Y: press and release at a screen point, a frame each.</summary>

@@ -7,19 +7,13 @@ using Xunit;
 [Collection("engine")]
 public class RunTests
 {
-	static Play Dungeon(string save)
-	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
-		return p;
-	}
 
 	[Fact]
 	public void OpeningAHexRevealsItAndLightsItsNeighbours() => FreshGame.Run(GetType(), nameof(OpenHex));
 
 	static void OpenHex(string save)
 	{
-		Play p = Dungeon(save);
+		Play p = Play.FirstRun(save);
 		block b = p.Tiles.First(t => !t.opened && !t.undiscovered);
 		List<block> dark = p.Tiles.Where(t => t.undiscovered && System.Math.Abs(t.current_piece_xpos - b.current_piece_xpos) + System.Math.Abs(t.current_piece_ypos - b.current_piece_ypos) == 1).ToList();
 		int steps = gameVals.Instance.stepsMade;
@@ -36,7 +30,7 @@ public class RunTests
 
 	static void Clear(string save)
 	{
-		Play p = Dungeon(save);
+		Play p = Play.FirstRun(save);
 		int score = gameVals.Instance.GameScore;
 		p.PlayLevel(true);
 		p.NoExceptions();
@@ -53,7 +47,7 @@ public class RunTests
 
 	static void NextLevel(string save)
 	{
-		Play p = Dungeon(save);
+		Play p = Play.FirstRun(save);
 		p.PlayLevel(false);
 		p.NoExceptions();
 		Assert.Equal(2, gameController.Instance.currentDungeonLevel);
@@ -73,7 +67,7 @@ public class RunTests
 
 	static void Boss(string save)
 	{
-		Play p = Dungeon(save);
+		Play p = Play.FirstRun(save);
 		while (gameController.Instance.currentDungeonLevel < 5 && !HeroClass.Instance.isDead)
 			p.PlayLevel(false);
 		Assert.Single(p.Tiles, b => b.initAction == b.INIT_boss);
