@@ -5,11 +5,10 @@ using UnityEngine;
 // the dungeon menu, and the pop-ups they open.
 public static partial class Scenes
 {
-	// On the map: the screen switcher (hero choice), the hero button, the gold counter that takes the map
-	// menus' global_changeGold, and the handler that restarts the map when the level is loaded again.
+	// On the map: the screen switcher (hero choice), the hero button and the gold counter that takes the map
+	// menus' global_changeGold.
 	static void MapMenus(GlobalGUI gui)
 	{
-		new GameObject("mainMenuHandler").AddComponent<MainMenuHandler>();
 		new GameObject("menuState").AddComponent<menuState>();
 		Button("btn_hero", null, new Vector3(80, 60, 0), "mm_openHeroMenu");
 		GoldIndicator(gui.bar_gold);
