@@ -96,10 +96,15 @@ sealed class Play
 	/// </summary>
 	public void PlayLevel(bool clear = true, int maxTaps = 300)
 	{
-		int level = gameController.Instance.currentDungeonLevel;
+		int level = gameController.Instance.currentDungeonLevel, still = 0;
+		string last = null;
 		var tried = new System.Collections.Generic.Dictionary<block, int>();
-		for (int n = 0; n < maxTaps && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead; n++)
+		for (int n = 0; n < maxTaps && still < 30 && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead; n++)
 		{
+			// Thirty taps that change nothing end the play: what is left needs another choice.
+			string now = Tiles.Count(b => b.opened) + "/" + gameVals.Instance.monstersKilled + "/" + HeroClass.Instance._HP.current_val + "/" + globalVals.gold_Amount + "/" + gameVals.Instance.mana + "/" + EngineHost.Objects.Count();
+			still = now == last ? still + 1 : 0;
+			last = now;
 			GameObject menuButton = EngineHost.Objects.Where(o => o.activeInHierarchy && o.name != "btn_nextLevel"
 				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null))
 				.OrderBy(o => new[] { "close", "exit", "End", "next", "back" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
