@@ -130,6 +130,10 @@ public static partial class Scenes
 		GameObject exit = Button<button_scale>("btn_exit", menu, new Vector3(100, -150, 0), "bag_upgradeExit");
 		buy.GetComponent<button_scale>().button_layer = exit.GetComponent<button_scale>().button_layer = 1;
 
+		// The notices a cleared dungeon queues for the map (the hero it unlocks, the next dungeon); each closes itself.
+		Prefab("prefabs/notify_newHero").AddComponent<NewHeroNotificator>();
+		Prefab("prefabs/efx_towerLeib").AddComponent<globalMapNotifactorNew>();
+
 		// The tavern's first-visit notice: one page; its button closes it and sends the first-run gold.
 		GameObject note = Prefab("menus/notify_firstStartDungeon");
 		NotifyMessenger_handler n = note.AddComponent<NotifyMessenger_handler>();

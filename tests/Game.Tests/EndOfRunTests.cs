@@ -38,7 +38,7 @@ public class EndOfRunTests
 		p.Click(320, 40);
 		p.Wait(1);
 		p.Tap("gameOverInfinite_returnToMenu");
-		p.Wait(6);
+		p.Wait(10);
 		p.NoExceptions();
 		Assert.Equal(gold.ToString(), GlobalGUI.Instance.bar_gold.tMesh_value.text);
 		Assert.Equal(globalVals.heartContainer_amount.ToString(), GlobalGUI.Instance.bar_hearts.tMesh_value.text);

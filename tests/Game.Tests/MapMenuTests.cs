@@ -39,9 +39,63 @@ public class MapMenuTests
 	}
 
 	[Fact]
-	public void ALockedHeroCannotBeChosenAndTheChosenOneIsKept() => FreshGame.Run(GetType(), nameof(ChooseHero));
+	public void ClearingTheFirstDungeonUnlocksTheSecondHeroWhoIsChosenAndKept()
+	{
+		string save = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hero_" + System.Guid.NewGuid().ToString("N"));
+		try
+		{
+			FreshGame.Run(GetType(), nameof(ClearAndChoose), save);
+			FreshGame.Run(GetType(), nameof(ChosenHeroKept), save);
+		}
+		finally { System.IO.Directory.Delete(save, true); }
+	}
 
-	static void ChooseHero(string save)
+	// A run to the first boss's master key clears dungeon 0; back on the map the Thief is offered and chosen.
+	static void ClearAndChoose(string save)
+	{
+		Play p = Play.FirstRun(save);
+		for (int l = 0; l < 30 && !HeroClass.Instance.isDead; l++)
+			p.PlayLevel(false);
+		p.Tap("notify_nextPage");
+		p.Wait(4);
+		p.Click(320, 40);
+		p.Wait(1);
+		p.Tap("gameOverInfinite_returnToMenu");
+		p.Wait(10);
+		Assert.Equal(1, globalVals.dungeon_current);
+		p.Tap("mm_openHeroMenu");
+		p.Wait(1);
+		p.Tap("chooseHero_right");
+		p.Wait(1);
+		Assert.Equal("Thief", Text("leib_heroName"));
+		Assert.Null(EngineHost.Objects.FirstOrDefault(o => o.name == "tMesh_lockInfo" && o.activeInHierarchy));
+		p.Tap("ChooseHero");
+		p.Wait(3);
+		p.NoExceptions();
+		Assert.NotNull(p.Button("mm_openHeroMenu"));
+		Assert.Same(res.heroes[1], globalVals.heroData);
+		Assert.Equal(1, ES2.Load<int>("gmisc.rw?tag=hero"));
+	}
+
+	// The next launch shows the chosen hero, and its run is the Thief's.
+	static void ChosenHeroKept(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		p.Tap("mm_openHeroMenu");
+		p.Wait(1);
+		Assert.Equal("Thief", Text("leib_heroName"));
+		p.Tap("ChooseHero");
+		p.Wait(3);
+		p.EnterDungeon();
+		p.NoExceptions();
+		Assert.Equal(res.heroes[1].hp, HeroClass.Instance._HP.current_val);
+	}
+
+	[Fact]
+	public void ALockedHeroShowsWhyAndCannotBeChosen() => FreshGame.Run(GetType(), nameof(LockedHero));
+
+	static void LockedHero(string save)
 	{
 		Play p = Play.FirstLaunch(save);
 		p.Tap("mm_openHeroMenu");
@@ -55,7 +109,7 @@ public class MapMenuTests
 		p.Wait(1);
 		Assert.Null(p.Button("mm_openHeroMenu"));
 
-		// The panes show the browsed hero's perks and stats.
+		// The panes show the browsed hero's stats and perks.
 		p.Tap("chooseHero_right");
 		p.Wait(1);
 		p.Tap("showHeroAtributesInfo");
@@ -65,13 +119,7 @@ public class MapMenuTests
 		GameObject perk = EngineHost.Objects.First(o => o.name == "perk_4");
 		p.Click(perk.transform.position.x, perk.transform.position.y);
 		Assert.Equal("Durability +15", Menu_Skill.Instance.tMesh_description.text);
-
-		p.Tap("ChooseHero");
-		p.Wait(3);
 		p.NoExceptions();
-		Assert.NotNull(p.Button("mm_openHeroMenu"));
-		Assert.Same(res.heroes[0], globalVals.heroData);
-		Assert.Equal(0, ES2.Load<int>("gmisc.rw?tag=hero"));
 	}
 
 	[Fact]
