@@ -71,6 +71,7 @@ public static partial class Scenes
 			b.selfPosition = slot.transform.position;
 			inv.inventory_items.Add(b);
 		}
+		DungeonExtras(inv);
 		new GameObject("cardController").AddComponent<cardController>();
 		new GameObject("controller_inventory").AddComponent<controller_inventory>();
 		new GameObject("BadgeListener").AddComponent<BadgeListener>();
@@ -183,6 +184,7 @@ public static partial class Scenes
 
 		Prefab("prefabs/cursor_item").AddComponent<CursorItem>();
 		Dialog<Event_BuyGoldenMeat>("prefabs/event_lackOfMeat", new Vector3(320, 480, 0), "EventDialog_buyGoldenMeat", "EventDialog_exit");
+		DungeonExtraPrefabs();
 	}
 
 	// A pool's prefab (res.pools[id]) whose copies (with a time) go back to the pool after it, as their animation ends.

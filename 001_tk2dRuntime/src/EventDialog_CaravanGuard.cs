@@ -19,6 +19,8 @@ public class EventDialog_CaravanGuard : EventDialogHandler
 		// subscribing to anything.
 		if (gameController.Instance.currentDungeonLevel == gameController.Instance.dungeonStages || gameController.Instance.currentDungeonLevel == gameController.Instance.dungeonStages - 1)
 		{
+			// Awake raised the layer; a dialog that leaves at once lowers it again.
+			gameState.Instance.gameLayer--;
 			UnityEngine.Object.Destroy(base.gameObject);
 			return;
 		}

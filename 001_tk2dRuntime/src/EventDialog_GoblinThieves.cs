@@ -34,6 +34,8 @@ public class EventDialog_GoblinThieves : EventDialogHandler
 		// ChooseArtifact relies on this check, since it indexes a non-empty list.
 		if (!checkArtifact())
 		{
+			// Awake raised the layer; a dialog that leaves at once lowers it again.
+			gameState.Instance.gameLayer--;
 			UnityEngine.Object.Destroy(base.gameObject);
 			return;
 		}

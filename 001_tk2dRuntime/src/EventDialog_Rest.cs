@@ -113,10 +113,14 @@ public class EventDialog_Rest : EventDialogHandler
 	}
 
 	/// <summary>
-	/// Applies whichever reward was chosen once the dialog is destroyed.
+	/// Applies whichever reward was chosen once the dialog is destroyed; leaving without a choice
+	/// gives nothing.
 	/// </summary>
 	private void OnDestroy()
 	{
-		endAction();
+		if (endAction != null)
+		{
+			endAction();
+		}
 	}
 }

@@ -114,9 +114,11 @@ public class NotifyMessenger_handler : MonoBehaviour
 		pagesList[index].SetActiveRecursively(false);
 		index ++;
 		
-		// Past the last page the pop-up closes instead of showing another page.
+		// Past the last page the pop-up closes instead of showing another page. A closing pop-up
+		// takes no further page: the button of a pop-up stacked on it broadcasts the same message.
 		if (index > pageAmount - 1)
 		{
+			Messenger.RemoveListener("notify_nextPage", notify_nextPage);
 			StartCoroutine(coEnd());
 		}else{
 			tMesh_page.text = "- "+(index + 1)+" -";

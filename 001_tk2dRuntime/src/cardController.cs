@@ -43,6 +43,19 @@ public class cardController :MonoBehaviour {
 		}
 	}
 
+	// The hand is dealt as a run starts; a tap on a card of the hand takes it.
+	void OnEnable () {
+		Messenger.AddListener("event_GameStart", generateCards);
+	}
+
+	void OnDisable () {
+		Messenger.RemoveListener("event_GameStart", generateCards);
+	}
+
+	void Update () {
+		pressDeckCards();
+	}
+
     public void generateCards()
     {
         string oldString = string.Empty;

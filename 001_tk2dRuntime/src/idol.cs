@@ -68,13 +68,14 @@ public class idol : MonoBehaviour
 	{
 		switch (idolType)
 		{
+			// A monster whose tile opened on this tap is not awake yet (no vitals) and is left out.
 			case IDOLTYPE.shield:
 				foreach (monsterPrefab m in gameVals.Instance.mPrefabs[floor])
-					m.MonsterClass.UpdateSH(1);
+					if (m.MonsterClass._SH != null) m.MonsterClass.UpdateSH(1);
 				break;
 			case IDOLTYPE.heal:
 				foreach (monsterPrefab m in gameVals.Instance.mPrefabs[floor])
-					m.MonsterClass.UpdateHP(1);
+					if (m.MonsterClass._HP != null) m.MonsterClass.UpdateHP(1);
 				break;
 			case IDOLTYPE.attack:
 				HeroClass.Instance.ApplyDamage(1);

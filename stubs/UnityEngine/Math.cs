@@ -217,7 +217,10 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random(0);
+		static System.Random rng = new System.Random(0);
+		static int seedValue;
+		// Setting the seed restarts the sequence, as the engine's does.
+		public static int seed { get => seedValue; set { seedValue = value; rng = new System.Random(value); } }
 		public static float value => (float)rng.NextDouble();
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
