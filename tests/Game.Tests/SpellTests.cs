@@ -8,41 +8,6 @@ using Xunit;
 [Collection("engine")]
 public class SpellTests
 {
-	static Play Dungeon(string save)
-	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
-		return p;
-	}
-
-	// The tile of a monster in view, or -1.
-	internal static int Monster(Play p) => p.Tiles.FindIndex(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() != null);
-
-	internal static MonsterClass MonsterOn(Play p, int tile) => p.Tiles[tile].blockObject.GetComponent<monsterPrefab>().MonsterClass;
-
-	// Opens closed tiles, closing the notices that come, until done; it fights the monster in view when no closed tile
-	// is left, or first with fight.
-	internal static void Reveal(Play p, Func<bool> done, bool fight = false)
-	{
-		for (int n = 0; n < 100 && !done(); n++)
-		{
-			int closed = p.Tiles.FindIndex(b => !b.opened && !b.undiscovered && b.crossed == 0);
-			if (p.Button("notify_nextPage") != null) p.Tap("notify_nextPage");
-			else if (fight && Monster(p) >= 0) p.TapTile(Monster(p));
-			else if (closed >= 0) p.TapTile(closed);
-			else if (Monster(p) >= 0) p.TapTile(Monster(p));
-			p.Wait(1.5f);
-		}
-		Assert.True(done(), "not found on level " + gameController.Instance.currentDungeonLevel);
-	}
-
-	// A tap where the object lies on screen.
-	internal static void Tap(Play p, Component c)
-	{
-		Vector3 at = c.transform.position - Camera.main.transform.position;
-		p.Click(at.x, at.y);
-	}
-
 	static int Value(deck_cardInfo card, string effect) => Convert.ToInt32(card.Values[effect]);
 
 	static int Vitals(MonsterClass m) => m.isDead ? 0 : m._HP.current_val + m._SH.current_val;
@@ -52,18 +17,17 @@ public class SpellTests
 
 	static void Scroll(string save)
 	{
-		Play p = Dungeon(save);
+		Play p = Play.FirstRun(save);
 		// Scrolls lie on the levels after the first.
-		p.PlayLevel(false);
 		Scroll_spell scroll = null;
-		Reveal(p, () => (scroll = Scroll_spell.spells.FirstOrDefault()) != null && Monster(p) >= 0);
-		int tile = Monster(p);
-		MonsterClass m = MonsterOn(p, tile);
+		Board.PlayUntil(p, () => (scroll = Scroll_spell.spells.FirstOrDefault()) != null && Board.Monster(p) >= 0);
+		int tile = Board.Monster(p);
+		MonsterClass m = Board.MonsterOn(p, tile);
 		int mana = gameVals.Instance.mana, price = scroll.price, before = Vitals(m);
 		Assert.Equal("enemy", scroll.card.usedOn);
 
 		// The fire scroll waits for its target; the tap on the monster casts it there instead of fighting.
-		Tap(p, scroll);
+		Board.Tap(p, scroll);
 		p.Wait(0.5f);
 		Assert.True(SpellController.Instance.choosingTarget);
 		p.TapTile(tile);
@@ -81,13 +45,13 @@ public class SpellTests
 
 	static void Cards(string save)
 	{
-		Play p = Dungeon(save);
+		Play p = Play.FirstRun(save);
 		List<button_deckCard> hand = cardController.Instance.deck_cards;
 		Assert.Equal(5, hand.Count);
 		int mana = gameVals.Instance.mana;
 
 		// A card taken shows its menu over the board; exit puts it back.
-		Tap(p, hand[0]);
+		Board.Tap(p, hand[0]);
 		p.Wait(1);
 		Assert.Equal(1, gameState.Instance.gameLayer);
 		p.Tap("menu_cardDescription_exit");
@@ -97,7 +61,7 @@ public class SpellTests
 
 		// Folding costs 2 mana and deals a new card.
 		button_deckCard folded = hand[0];
-		Tap(p, folded);
+		Board.Tap(p, folded);
 		p.Wait(1);
 		p.Tap("menu_cardDescription_foldCard");
 		p.Wait(1);
@@ -107,14 +71,14 @@ public class SpellTests
 
 		// After a blow, the heal card pays its price and heals; the fire card burns the monster fought.
 		Vital hp = HeroClass.Instance._HP;
-		Reveal(p, () => hp.current_val < hp.maxVal && MonsterClass.Instance != null && !MonsterClass.Instance.isDead, true);
+		Board.PlayUntil(p, () => hp.current_val < hp.maxVal && MonsterClass.Instance != null && !MonsterClass.Instance.isDead, true);
 		MonsterClass m = MonsterClass.Instance;
 		foreach (string id in new[] { "card_heal", "card_fire" })
 		{
 			button_deckCard card = hand.First(c => c.card.id == id);
 			int before = id == "card_heal" ? hp.current_val : Vitals(m), paid = gameVals.Instance.mana - card.card.priceVal;
 			int value = Value(card.card, id == "card_heal" ? "heal" : "dmg");
-			Tap(p, card);
+			Board.Tap(p, card);
 			p.Wait(1);
 			p.Tap("menu_cardDescription_useCard");
 			p.Wait(2);

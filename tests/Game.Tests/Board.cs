@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Typed play on the dungeon level that the dungeon's tests share: taps on what lies on the board, opening tiles until
+// something shows.
+static class Board
+{
+	// The tile of a monster in view, or -1.
+	internal static int Monster(Play p) => p.Tiles.FindIndex(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() != null);
+
+	internal static MonsterClass MonsterOn(Play p, int tile) => p.Tiles[tile].blockObject.GetComponent<monsterPrefab>().MonsterClass;
+
+	// A tap where the object lies on screen.
+	internal static void Tap(Play p, Component c)
+	{
+		Vector3 at = c.transform.position - Camera.main.transform.position;
+		p.Click(at.x, at.y);
+	}
+
+	// Plays on until done: closes the menus that come (as Play.PlayLevel does), destroys the idols its mana pays for,
+	// takes what open tiles hold (scrolls aside), opens closed tiles (fighting the monster in view first with fight), fights what is left in view, goes through
+	// the open door, and else plays the level out as Play.PlayLevel does (the boss's chest).
+	internal static void PlayUntil(Play p, Func<bool> done, bool fight = false)
+	{
+		var tried = new Dictionary<block, int>();
+		int rest = 0, still = 0;
+		string last = "";
+		for (int n = 0; n < 1500 && !done() && !HeroClass.Instance.isDead && still < 30; n++)
+		{
+			string now = gameController.Instance.currentDungeonLevel + " " + p.Tiles.Count(b => b.opened) + " " + gameVals.Instance.mana + " " + HeroClass.Instance._HP.current_val + " " + gameState.Instance.gameLayer + " " + Alive<MonoBehaviour>().Count();
+			still = now == last ? still + 1 : 0;
+			last = now;
+			int closed = p.Tiles.FindIndex(b => !b.opened && !b.undiscovered && b.crossed == 0);
+			idol idol = gameVals.Instance.idols[0].FirstOrDefault(i => i.price <= gameVals.Instance.mana);
+			int item = p.Tiles.FindIndex(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() == null
+				&& b.blockObject.GetComponent<idol>() == null && !new Action[] { b.free, b.OpenLevelDoor, b.openScroll }.Contains(b.openAction)
+				&& (!tried.ContainsKey(b) || tried[b] < 2));
+			bool menu = EngineHost.Objects.Any(o => o.activeInHierarchy && o.name != "btn_nextLevel"
+				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null));
+			if (menu || gameState.Instance.gameLayer != 0) p.PlayLevel(false, 1);
+			else if (idol != null) p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject));
+			else if (item >= 0) { tried[p.Tiles[item]] = tried.TryGetValue(p.Tiles[item], out int t) ? t + 1 : 1; p.TapTile(item); }
+			else if (Monster(p) >= 0 && (fight || closed < 0)) p.TapTile(Monster(p));
+			else if (closed >= 0) p.TapTile(closed);
+			else if (gameController.Instance.hasMasterKey) p.TapTile(p.Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));
+			else if (rest++ < 10) p.PlayLevel(false);
+			p.Wait(1.5f);
+		}
+		Assert.True(done(), "not reached, level " + gameController.Instance.currentDungeonLevel + (HeroClass.Instance.isDead ? ", the hero died" : ""));
+	}
+
+	// Closes the notices on screen.
+	internal static void Settle(Play p)
+	{
+		for (int n = 0; n < 5 && p.Button("notify_nextPage") != null; n++)
+		{
+			p.Tap("notify_nextPage");
+			p.Wait(1.5f);
+		}
+	}
+
+	// Folds cards of the hand (2 mana each) while the mana is at least min.
+	internal static void Fold(Play p, int min)
+	{
+		while (gameVals.Instance.mana >= min && gameVals.Instance.mana >= 2)
+		{
+			Tap(p, cardController.Instance.deck_cards[0]);
+			p.Wait(1);
+			p.Tap("menu_cardDescription_foldCard");
+			p.Wait(1);
+		}
+	}
+
+	internal static IEnumerable<T> Alive<T>() where T : Component =>
+		EngineHost.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>());
+}

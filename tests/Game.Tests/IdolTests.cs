@@ -1,0 +1,98 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Curses that monsters throw and idols that goblin shamans raise, on the dungeon level reached by typed taps.
+[Collection("engine")]
+public class IdolTests
+{
+	static hex_curse Landed() => gameVals.Instance.curseCards.FirstOrDefault();
+
+	static bool Poisoned() => gameController.Instance.event_openBlock.GetInvocationList().Any(d => d.Method.Name == "hero_poison");
+
+	[Fact]
+	public void ACurseIsLiftedWithItsManaAndRefusedWithout() => FreshGame.Run(GetType(), nameof(Curse));
+
+	static void Curse(string save)
+	{
+		Play p = Play.FirstRun(save);
+		int price = res.deck_cardInfos["card_heroPoison"].priceVal;
+		bool lifted = false, refused = false;
+		// Spiders throw their poison curse on sight: one curse is lifted while the mana pays for it, one is tapped
+		// without the mana (folded away after the lift).
+		for (int n = 0; n < 10 && !(lifted && refused); n++)
+		{
+			if (lifted) Board.Fold(p, price);
+			Board.PlayUntil(p, () => Landed() != null && (lifted ? gameVals.Instance.mana < price : !refused || gameVals.Instance.mana >= price)
+				|| lifted && gameVals.Instance.mana >= price);
+			p.Wait(1.5f);
+			hex_curse curse = Landed();
+			if (curse == null) continue;
+			// The first curse of its kind was explained once; it poisons the hero as tiles open.
+			Assert.True(globalVals.notifyInfoCurse_bools[curse.card.id]);
+			Assert.True(Poisoned());
+			Board.Settle(p);
+			int mana = gameVals.Instance.mana;
+			string seen = "mana " + mana + " layer " + gameState.Instance.gameLayer + " price " + curse.GetComponentsInChildren<tk2dTextMesh>().Select(t => t.name + "=" + t.text).FirstOrDefault();
+			Board.Tap(p, curse);
+			p.Wait(1.5f);
+			if (mana >= price)
+			{
+				Assert.True(curse == null, seen);
+				Assert.Equal(mana - price, gameVals.Instance.mana);
+				Assert.False(Poisoned());
+				lifted = true;
+			}
+			else
+			{
+				Assert.True(curse != null);
+				Assert.Equal(mana, gameVals.Instance.mana);
+				Assert.True(Poisoned());
+				Assert.True(guiController.Instance.menuQueue.Contains("notify_notEnoughMana") || EngineHost.Objects.Any(o => o.name == "notify_notEnoughMana(Clone)"));
+				Board.Settle(p);
+				refused = true;
+			}
+		}
+		Assert.True(lifted && refused);
+		p.NoExceptions();
+	}
+
+	[Fact]
+	public void AnIdolActsOnEachOpenedTileUntilItsManaDestroysIt() => FreshGame.Run(GetType(), nameof(Idol));
+
+	static void Idol(string save)
+	{
+		Play p = Play.FirstRun(save);
+		// A goblin shaman raises an idol on an open tile as it shows.
+		idol idol = null;
+		Board.PlayUntil(p, () => (idol = gameVals.Instance.idols[0].FirstOrDefault()) != null && p.Tiles.Any(b => !b.opened && !b.undiscovered && b.crossed == 0));
+		Board.Settle(p);
+		int tile = p.Tiles.FindIndex(b => b.blockObject == idol.gameObject);
+		HeroClass hero = HeroClass.Instance;
+		int heroVitals = hero._HP.current_val + hero._SH.current_val;
+		MonsterClass[] monsters = gameVals.Instance.mPrefabs[0].Select(m => m.MonsterClass).ToArray();
+		int[] shields = monsters.Select(m => m._SH.current_val).ToArray();
+		p.TapTile(p.Tiles.FindIndex(b => !b.opened && !b.undiscovered && b.crossed == 0));
+		p.Wait(1.5f);
+		if (idol.idolType == idol.IDOLTYPE.attack) Assert.True(hero._HP.current_val + hero._SH.current_val < heroVitals);
+		if (idol.idolType == idol.IDOLTYPE.shield) Assert.All(monsters, m => Assert.True(m._SH.current_val > shields[System.Array.IndexOf(monsters, m)]));
+
+		// Without its price in mana, the idol's menu offers a bomb, which a hero without bombs cannot use.
+		int price = idol.price;
+		Board.Fold(p, price);
+		if (gameVals.Instance.mana < price)
+		{
+			p.TapTile(tile);
+			p.Wait(1.5f);
+			Assert.Equal(1, gameState.Instance.gameLayer);
+			p.Tap("menu_idolDescription_use");
+			p.Wait(1);
+			Assert.Contains(idol, gameVals.Instance.idols[0]);
+			p.Tap("menu_idolDescription_exit");
+			p.Wait(1.5f);
+			Assert.Equal(0, gameState.Instance.gameLayer);
+			Assert.Contains(idol, gameVals.Instance.idols[0]);
+		}
+		p.NoExceptions();
+	}
+}
