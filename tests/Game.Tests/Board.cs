@@ -21,7 +21,7 @@ static class Board
 	}
 
 	// Plays on until done: closes the menus that come (as Play.PlayLevel does), destroys the idols its mana pays for,
-	// takes what open tiles hold (scrolls aside), opens closed tiles (fighting the monster in view first with fight), fights what is left in view, goes through
+	// opens chests, takes what open tiles hold (scrolls aside), opens closed tiles (fighting the monster in view first with fight), fights what is left in view, goes through
 	// the open door, and else plays the level out as Play.PlayLevel does (the boss's chest).
 	internal static void PlayUntil(Play p, Func<bool> done, bool fight = false)
 	{
@@ -42,6 +42,7 @@ static class Board
 				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null));
 			if (menu || gameState.Instance.gameLayer != 0) p.PlayLevel(false, 1);
 			else if (idol != null) p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject));
+			else if (Alive<Chest>().Any(c => c.openEvent != null)) Tap(p, Alive<Chest>().First(c => c.openEvent != null));
 			else if (item >= 0) { tried[p.Tiles[item]] = tried.TryGetValue(p.Tiles[item], out int t) ? t + 1 : 1; p.TapTile(item); }
 			else if (Monster(p) >= 0 && (fight || closed < 0)) p.TapTile(Monster(p));
 			else if (closed >= 0) p.TapTile(closed);
