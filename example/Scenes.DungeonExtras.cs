@@ -25,7 +25,7 @@ public static partial class Scenes
 		Set(info, "button_use", Listener("btn_use", view.transform, new Vector3(-100, -180, -1), "inventory_itemUse"));
 		Listener("btn_close", view.transform, new Vector3(100, -180, -1), "inventory_close");
 		Replace(inv, "obj_inventory", view);
-		BoxCollider extra = Part<BoxCollider>(inv, "extraCollider", inv.transform, new Vector3(320, 480, 90));
+		BoxCollider extra = Part<BoxCollider>(inv, "extraCollider", inv.transform, new Vector3(320, 480, 110));
 		extra.size = new Vector3(1280, 1920, 1);
 		extra.enabled = false;
 	}

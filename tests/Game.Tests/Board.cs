@@ -21,20 +21,27 @@ static class Board
 	}
 
 	// Plays on until done: closes the menus that come (as Play.PlayLevel does), destroys the idols its mana pays for,
-	// opens chests, takes what open tiles hold (scrolls aside), opens closed tiles (fighting the monster in view first with fight), fights what is left in view, goes through
-	// the open door, and else plays the level out as Play.PlayLevel does (the boss's chest).
+	// opens chests, takes what open tiles hold (scrolls aside), opens closed tiles (fighting the monster in view first
+	// with fight), fights what is left in view, goes through the open door, and else plays the level out as
+	// Play.PlayLevel does (the boss's chest); after a death it starts a new run while a heart is left.
 	internal static void PlayUntil(Play p, Func<bool> done, bool fight = false)
 	{
-		var tried = new Dictionary<block, int>();
-		int rest = 0, still = 0;
+		var tried = new Dictionary<object, int>();
+		int rest = 0, still = 0, runs = 0;
 		string last = "";
-		for (int n = 0; n < 1500 && !done() && !HeroClass.Instance.isDead && still < 30; n++)
+		for (int n = 0; n < 1500 && !done() && still < 30; n++)
 		{
+			if (HeroClass.Instance.isDead)
+			{
+				if (runs++ == 8 || !Again(p)) break;
+				continue;
+			}
 			string now = gameController.Instance.currentDungeonLevel + " " + p.Tiles.Count(b => b.opened) + " " + gameVals.Instance.mana + " " + HeroClass.Instance._HP.current_val + " " + gameState.Instance.gameLayer + " " + Alive<MonoBehaviour>().Count();
 			still = now == last ? still + 1 : 0;
 			last = now;
 			int closed = p.Tiles.FindIndex(b => !b.opened && !b.undiscovered && b.crossed == 0);
 			idol idol = gameVals.Instance.idols[0].FirstOrDefault(i => i.price <= gameVals.Instance.mana);
+			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null && (!tried.ContainsKey(c) || tried[c] < 2));
 			int item = p.Tiles.FindIndex(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() == null
 				&& b.blockObject.GetComponent<idol>() == null && !new Action[] { b.free, b.OpenLevelDoor, b.openScroll }.Contains(b.openAction)
 				&& (!tried.ContainsKey(b) || tried[b] < 2));
@@ -42,7 +49,7 @@ static class Board
 				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null));
 			if (menu || gameState.Instance.gameLayer != 0) p.PlayLevel(false, 1);
 			else if (idol != null) p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject));
-			else if (Alive<Chest>().Any(c => c.openEvent != null)) Tap(p, Alive<Chest>().First(c => c.openEvent != null));
+			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; Tap(p, chest); }
 			else if (item >= 0) { tried[p.Tiles[item]] = tried.TryGetValue(p.Tiles[item], out int t) ? t + 1 : 1; p.TapTile(item); }
 			else if (Monster(p) >= 0 && (fight || closed < 0)) p.TapTile(Monster(p));
 			else if (closed >= 0) p.TapTile(closed);
@@ -50,7 +57,23 @@ static class Board
 			else if (rest++ < 10) p.PlayLevel(false);
 			p.Wait(1.5f);
 		}
-		Assert.True(done(), "not reached, level " + gameController.Instance.currentDungeonLevel + (HeroClass.Instance.isDead ? ", the hero died" : ""));
+		Assert.True(done(), "not reached, " + (runs > 0 ? runs + " runs lost" : "level " + gameController.Instance.currentDungeonLevel));
+	}
+
+	// After a death: the resurrection menu closed, the game-over screen left for the map, and dungeon 0 entered anew.
+	static bool Again(Play p)
+	{
+		for (int n = 0; n < 10 && p.Button("gameOverInfinite_returnToMenu") == null; n++)
+		{
+			if (p.Button("notify_nextPage") != null) p.Tap("notify_nextPage");
+			else p.Click(320, 40);
+			p.Wait(1.5f);
+		}
+		p.Tap("gameOverInfinite_returnToMenu");
+		p.Wait(6);
+		p.EnterDungeon();
+		// Without a heart left the map offers to buy one instead.
+		return p.Button("EventDialog_buyGoldenMeat") == null;
 	}
 
 	// Closes the notices on screen.
