@@ -48,6 +48,10 @@ static void Show()
 			string extra = mb is button_level b && b.dInfo != null ? " (dungeon " + b.id + ", " + b.dInfo.status + ")" : "";
 			Console.WriteLine("button " + path + ": " + f.GetValue(mb) + extra + " at " + At(go));
 		}
+		// A tk2d item whose tap the code takes itself: a shop card, a bag item (with its loot).
+		ItemLoot l = go.transform.parent?.GetComponent<Button_inventoryItem>()?.item;
+		if (go.GetComponent<tk2dUIItem>() is tk2dUIItem ui && (ui.SendMessageOnClickMethodName != "" || l != null))
+			Console.WriteLine("tap    " + path + (l != null ? ": " + l.lootName + " x" + l.amount + (l.isSelected ? " packed" : "") : "") + " at " + At(go));
 	}
 	gameController gc = gameController.instance;
 	if (gc == null || gc.dGenerator == null) return;

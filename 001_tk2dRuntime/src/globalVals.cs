@@ -117,9 +117,15 @@ public static class globalVals
 			status[d.id] = (int)d.status;
 		ES2.Save(status, SAVE + "dStatus");
 		Dictionary<string, int> loots = new Dictionary<string, int>();
+		// The loot packed in the bag (selected) goes with its stock into the next run.
+		Dictionary<string, bool> packed = new Dictionary<string, bool>();
 		foreach (ItemLoot l in playerLoots)
+		{
 			loots[l.lootID] = l.amount;
+			packed[l.lootID] = l.isSelected;
+		}
 		ES2.Save(loots, SAVE + "loots");
+		ES2.Save(packed, SAVE + "packed");
 		Dictionary<string, int> reagents = new Dictionary<string, int>();
 		foreach (KeyValuePair<string, Hashtable> r in res.craftLoot)
 			reagents[r.Key] = (int)r.Value["amount"];
@@ -178,9 +184,15 @@ public static class globalVals
 				d.status = (dungeon_infoClass.STATUS)status[d.id];
 		Dictionary<string, int> loots = new Dictionary<string, int>();
 		Merge(loots, SAVE + "loots");
+		Dictionary<string, bool> packed = new Dictionary<string, bool>();
+		Merge(packed, SAVE + "packed");
 		foreach (ItemLoot l in playerLoots)
+		{
 			if (loots.ContainsKey(l.lootID))
 				l.amount = loots[l.lootID];
+			if (packed.ContainsKey(l.lootID))
+				l.isSelected = packed[l.lootID];
+		}
 		Dictionary<int, string> artifacts = new Dictionary<int, string>();
 		Merge(artifacts, SAVE + "artifacts");
 		foreach (KeyValuePair<int, string> a in artifacts)

@@ -68,7 +68,7 @@ sealed class Play
 
 	public System.Collections.Generic.List<block> Tiles => gameController.Instance.dGenerator.dungeonBlocksDict[gameController.Instance.currentFLoor];
 
-	void Tap(GameObject go) => Click(At(go).x, At(go).y);
+	public void Tap(GameObject go) => Click(At(go).x, At(go).y);
 
 	static Vector3 At(GameObject go) => go.transform.position - Camera.main.transform.position;
 

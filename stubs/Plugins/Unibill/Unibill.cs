@@ -53,8 +53,12 @@ public static class Unibiller
 	public static PurchasableItem[] AllNonConsumablePurchasableItems =>
 		items.Values.Where(i => i.PurchaseType == PurchaseType.NonConsumable).ToArray();
 
-	// No purchase is ever recorded.
-	public static int GetPurchaseCount(string id) => 0;
+	// The store's record: empty, so every item is unpaid, unless a test's own call sets a count.
+	static readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+	public static int GetPurchaseCount(string id) => counts.TryGetValue(id, out int n) ? n : 0;
+
+	// For tests only: the store holds n purchases of the item, which joins the catalogue.
+	public static void SetPurchaseCount(string id, int n) { GetPurchasableItemById(id); counts[id] = n; }
 
 	// No store: a purchase never completes.
 	public static void initiatePurchase(string id) => onPurchaseFailed?.Invoke(GetPurchasableItemById(id));

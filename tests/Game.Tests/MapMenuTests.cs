@@ -1,0 +1,151 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class MapMenuTests
+{
+	[Fact]
+	public void TheShopAnswersUnpaidAndRestoresOnlyWhatTheStoreHolds() => FreshGame.Run(GetType(), nameof(Shop));
+
+	static void Shop(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		p.Tap("press_Shop");
+		p.Wait(1);
+		p.Tap("event_changeToGoldMenu");
+		p.Wait(1);
+		GameObject[] cards = EngineHost.Objects.Where(o => o.activeInHierarchy && o.GetComponent<ButtonShopCard>() != null).ToArray();
+		Assert.Equal(5, cards.Length);
+		Assert.Equal(Unibiller.GetPurchasableItemById("dungelot2_buyGold01").localizedTitle, Text(cards[0], "Tmesh_leib"));
+
+		// A card goes to the billing stand-in, which answers unpaid: nothing is granted, the shop says so.
+		p.Tap(cards[0]);
+		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Text(null, "tMesh_description"));
+		Assert.Equal(0, globalVals.gold_Amount);
+		p.Click(10, 10);
+		p.Wait(1);
+		p.Tap("event_exitIMenu_Shop");
+		p.Wait(1);
+
+		// Restore with no purchase in the store grants nothing; with the unlimited-energy item bought once it grants it.
+		p.Tap("GameShop_Restore");
+		Assert.Equal(res.localization["words"]["RetrieveTransactionSuccess"], Text(null, "tMesh_description"));
+		Assert.False(globalVals.HCE);
+		p.Click(10, 10);
+		p.Wait(1);
+		Unibiller.SetPurchaseCount("dungelot2_buyMeat03", 1);
+		p.Tap("GameShop_Restore");
+		Assert.True(globalVals.HCE);
+		p.Click(10, 10);
+		p.Wait(1);
+
+		// Exit from the main page: back to the map, which hides the hearts and saves the flag.
+		p.Tap("event_exitIMenu_Shop");
+		p.Wait(3);
+		Assert.NotNull(p.Button("press_Shop"));
+		Assert.False(GlobalGUI.Instance.bar_hearts.selfObject.activeSelf);
+		Assert.True(ES2.Load<bool>("gmisc.rw?tag=_diff"));
+		p.NoExceptions();
+	}
+
+	[Fact]
+	public void HeartsGoOnRunsTheUnpaidGoldenMeatGivesNoneAndTimeBringsThemBack()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "hearts_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			for (int i = 0; i < 5; i++)
+				FreshGame.Run(GetType(), nameof(EnterAndQuit), save);
+			FreshGame.Run(GetType(), nameof(BuyGoldenMeat), save);
+			FreshGame.Run(GetType(), nameof(Pause), save);
+			FreshGame.Run(GetType(), nameof(Restore), save);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	// A launch that enters dungeon 0 (a heart; the live timer counts down the next) and quits on its first level.
+	static void EnterAndQuit(string save)
+	{
+		Play p = Directory.Exists(save) ? new Play(save) : Play.FirstLaunch(save);
+		p.Wait(4);
+		int hearts = globalVals.heartContainer_amount;
+		p.TapDungeon(0);
+		p.Wait(1.5f);
+		p.Tap("dungeonMenu_start");
+		Assert.Equal(hearts - 1, globalVals.heartContainer_amount);
+		Assert.StartsWith("00:5", GlobalGUI.Instance.bar_hearts.tMesh_timer.text);
+		p.Wait(6);
+		p.Quit();
+	}
+
+	static void BuyGoldenMeat(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		p.EnterDungeon();
+		p.Tap("EventDialog_buyGoldenMeat");
+		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Text(null, "tMesh_description"));
+		p.Wait(2);
+		Assert.False(globalVals.HCE);
+		Assert.Equal(0, globalVals.heartContainer_amount);
+		Assert.Null(gameController.Instance);
+		p.NoExceptions();
+		p.Quit();
+	}
+
+	// Time away from the game: the saved refill time lies 55 s in the past, enough for two hearts at 30 s each.
+	static void Pause(string save)
+	{
+		Application.persistentDataPath = save;
+		ES2.Save(DateTime.Now.AddSeconds(-55).Ticks.ToString(), "gmisc.rw?tag=heartTimer");
+	}
+
+	// The next launch adds what the time away earned; the live timer then brings the next heart when its time runs out.
+	static void Restore(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		Assert.Equal(2, globalVals.heartContainer_amount);
+		Assert.Equal("2", GlobalGUI.Instance.bar_hearts.tMesh_value.text);
+		Assert.StartsWith("00:0", GlobalGUI.Instance.bar_hearts.tMesh_timer.text);
+		Thread.Sleep(gameState.Instance.targetTime - DateTime.Now + TimeSpan.FromSeconds(0.2));
+		p.Wait(0.5f);
+		Assert.Equal(3, globalVals.heartContainer_amount);
+		Assert.Equal("3", GlobalGUI.Instance.bar_hearts.tMesh_value.text);
+		p.NoExceptions();
+	}
+
+	[Fact]
+	public void TheBagSellsCopiesForGoldAndPacksThemForTheNextRun() => FreshGame.Run(GetType(), nameof(Bag));
+
+	static void Bag(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		p.Tap("prepMenu_Bag");
+		p.Wait(1);
+		// An item with no copies offers the buy button; without the gold for a copy, the buy does nothing.
+		ItemLoot steak = globalVals.playerLoots.Find(l => l.lootID == "steak");
+		p.Tap(Item(steak));
+		p.Wait(0.5f);
+		Assert.Equal("100", Text(null, "btn_buyItemPrice"));
+		p.Tap("buy_selected_item");
+		p.Wait(0.5f);
+		Assert.Equal(0, steak.amount);
+		Assert.Equal(0, globalVals.gold_Amount);
+		p.Tap("prepMenu_exit");
+		p.Wait(3);
+		Assert.NotNull(p.Button("prepMenu_Bag"));
+		p.NoExceptions();
+	}
+
+	static GameObject Item(ItemLoot loot) =>
+		EngineHost.Objects.Select(o => o.GetComponent<Button_inventoryItem>()).First(b => b != null && b.item == loot).uiItem.gameObject;
+
+	// The text of the active text mesh with that name (under owner, if given).
+	static string Text(GameObject owner, string name) =>
+		EngineHost.Objects.First(o => o.name == name && o.activeInHierarchy && (owner == null || o.transform.parent == owner.transform)).GetComponent<tk2dTextMesh>().text;
+}
