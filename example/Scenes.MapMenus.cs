@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The map's shop and bag buttons, the "shop" and "inventory" levels they open and the pop-ups those spawn.
+// The map's shop and bag buttons, the "shop" and "inventory" levels they open, the pop-ups those spawn and the stash.
 public static partial class Scenes
 {
 	// The map's side, made before gameState wakes: the menu state that opens the shop, the handler that restarts
@@ -97,6 +97,14 @@ public static partial class Scenes
 		Get<GameObject>(bag, "bg").AddComponent<tk2dSprite>();
 		Replace(bag, "btn_upgrade", PopupButton("btn_upgrade", bag.transform, new Vector3(-100, -150, 0), "bag_upgrade"));
 		PopupButton("btn_exit", bag.transform, new Vector3(100, -150, 0), "bag_upgradeExit");
+
+		// The stash found in a grave: its values, the tip that says what an upgraded stash would hold, its buttons.
+		Menu_stash stash = Prefab("menus/menu_stash").AddComponent<Menu_stash>();
+		Get<GameObject>(stash, "object_bg").AddComponent<tk2dSprite>();
+		Replace(stash, "tMesh_tip", Text(stash.transform, "tMesh_tip", "null", "").txt);
+		Button("btn_item", stash.transform, new Vector3(-100, 0, 0), "stash_descriptionItem");
+		Button("btn_rune", stash.transform, new Vector3(100, 0, 0), "stash_descriptionRune");
+		Button("btn_close", stash.transform, new Vector3(0, -250, 0), "close_stashMenu");
 	}
 
 	// A button of a pop-up that raises the game layer to 1.
