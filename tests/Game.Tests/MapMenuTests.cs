@@ -120,15 +120,27 @@ public class MapMenuTests
 	}
 
 	[Fact]
-	public void TheBagSellsCopiesForGoldAndPacksThemForTheNextRun() => FreshGame.Run(GetType(), nameof(Bag));
+	public void TheBagSellsCopiesForGoldAndPacksThemForTheNextRun()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "bag_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			FreshGame.Run(GetType(), nameof(NoGold), save);
+			for (int i = 0; i < 4; i++)
+				FreshGame.Run(GetType(), nameof(EarnGold), save);
+			FreshGame.Run(GetType(), nameof(BuyAndPack), save);
+			FreshGame.Run(GetType(), nameof(StillPacked), save);
+		}
+		finally { Directory.Delete(save, true); }
+	}
 
-	static void Bag(string save)
+	// A fresh save has no gold: the bag offers a copy and the bigger bag at their prices, and refuses both.
+	static void NoGold(string save)
 	{
 		Play p = Play.FirstLaunch(save);
 		p.Tap("prepMenu_Bag");
 		p.Wait(1);
-		// An item with no copies offers the buy button; without the gold for a copy, the buy does nothing.
-		ItemLoot steak = globalVals.playerLoots.Find(l => l.lootID == "steak");
+		ItemLoot steak = Steak();
 		p.Tap(Item(steak));
 		p.Wait(0.5f);
 		Assert.Equal("100", Text(null, "btn_buyItemPrice"));
@@ -136,11 +148,74 @@ public class MapMenuTests
 		p.Wait(0.5f);
 		Assert.Equal(0, steak.amount);
 		Assert.Equal(0, globalVals.gold_Amount);
+		p.Tap("inventory_upgradeBag");
+		p.Wait(1);
+		Assert.Equal("3000", Text(null, "tMesh_goldPrice"));
+		Assert.Equal("0/4", Text(null, "tMesh_skinPrice"));
+		Assert.Null(p.Button("bag_upgrade"));
+		p.Tap("bag_upgradeExit");
+		p.Wait(1);
+		Assert.Equal(0, gameState.Instance.gameLayer);
+		Assert.Equal(2, globalVals.spoils_MaxAmount);
 		p.Tap("prepMenu_exit");
 		p.Wait(3);
 		Assert.NotNull(p.Button("prepMenu_Bag"));
 		p.NoExceptions();
+		p.Quit();
 	}
+
+	// Runs of dungeon 0 (a saved one resumes) until the gold buys a copy.
+	static void EarnGold(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		if (globalVals.gold_Amount >= 100) return;
+		p.EnterDungeon();
+		while (globalVals.gold_Amount < 100 && !HeroClass.Instance.isDead)
+			p.PlayLevel();
+		p.Quit();
+	}
+
+	// A copy bought for 100 gold, then packed; back on the map the pack is saved.
+	static void BuyAndPack(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		int gold = globalVals.gold_Amount;
+		Assert.True(gold >= 100);
+		p.Tap("prepMenu_Bag");
+		p.Wait(1);
+		ItemLoot steak = Steak();
+		p.Tap(Item(steak));
+		p.Wait(0.5f);
+		p.Tap("buy_selected_item");
+		p.Wait(0.5f);
+		Assert.Equal(1, steak.amount);
+		Assert.Equal(gold - 100, globalVals.gold_Amount);
+		Assert.Equal((gold - 100).ToString(), Text(null, "TMesh_goldAmount"));
+		p.Tap(Item(steak));
+		p.Wait(0.5f);
+		Assert.True(steak.isSelected);
+		Assert.Equal("1/2", Text(null, "tMesh_amount"));
+		p.Tap("prepMenu_exit");
+		p.Wait(3);
+		p.NoExceptions();
+		p.Quit();
+	}
+
+	static void StillPacked(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		p.Tap("prepMenu_Bag");
+		p.Wait(1);
+		Assert.True(Steak().isSelected);
+		Assert.Equal(1, Steak().amount);
+		Assert.Equal("1/2", Text(null, "tMesh_amount"));
+		p.NoExceptions();
+	}
+
+	static ItemLoot Steak() => globalVals.playerLoots.Find(l => l.lootID == "steak");
 
 	static GameObject Item(ItemLoot loot) =>
 		EngineHost.Objects.Select(o => o.GetComponent<Button_inventoryItem>()).First(b => b != null && b.item == loot).uiItem.gameObject;
