@@ -4,12 +4,10 @@ using UnityEngine;
 // The map's shop and bag buttons, the "shop" and "inventory" levels they open, the pop-ups those spawn and the stash.
 public static partial class Scenes
 {
-	// The map's side, made before gameState wakes: the menu state that opens the shop, the handler that restarts
-	// the map on coming back from another level (it does nothing at boot, before gameState), the loader's backdrop.
+	// The map's side: the menu state that opens the shop, the loader's backdrop (its messages fade in over it).
 	static void MapMenus(LoaderScript loader)
 	{
 		new GameObject("menuState").AddComponent<menuState>();
-		new GameObject("mainMenuHandler").AddComponent<MainMenuHandler>();
 		Get<GameObject>(loader, "obj_bg").AddComponent<tk2dSprite>();
 	}
 
