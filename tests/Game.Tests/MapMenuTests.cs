@@ -126,15 +126,14 @@ public class MapMenuTests
 		try
 		{
 			FreshGame.Run(GetType(), nameof(NoGold), save);
-			for (int i = 0; i < 4; i++)
-				FreshGame.Run(GetType(), nameof(EarnGold), save);
 			FreshGame.Run(GetType(), nameof(BuyAndPack), save);
 			FreshGame.Run(GetType(), nameof(StillPacked), save);
 		}
 		finally { Directory.Delete(save, true); }
 	}
 
-	// A fresh save has no gold: the bag offers a copy and the bigger bag at their prices, and refuses both.
+	// A fresh save has no gold: the bag offers a copy and the bigger bag at their prices, and refuses both; then
+	// runs of dungeon 0 earn the gold for a copy.
 	static void NoGold(string save)
 	{
 		Play p = Play.FirstLaunch(save);
@@ -161,19 +160,26 @@ public class MapMenuTests
 		p.Wait(3);
 		Assert.NotNull(p.Button("prepMenu_Bag"));
 		p.NoExceptions();
+		for (int run = 0; run < 5 && globalVals.gold_Amount < 100; run++)
+		{
+			p.EnterDungeon();
+			for (int n = 0; n < 10 && globalVals.gold_Amount < 100 && !HeroClass.Instance.isDead; n++)
+				p.PlayLevel();
+			if (HeroClass.Instance.isDead)
+				BackFromDeath(p);
+		}
 		p.Quit();
 	}
 
-	// Runs of dungeon 0 (a saved one resumes) until the gold buys a copy.
-	static void EarnGold(string save)
+	// The resurrection menu closed, the game-over screen's way back to the map.
+	static void BackFromDeath(Play p)
 	{
-		Play p = new Play(save);
+		p.Tap("notify_nextPage");
 		p.Wait(4);
-		if (globalVals.gold_Amount >= 100) return;
-		p.EnterDungeon();
-		while (globalVals.gold_Amount < 100 && !HeroClass.Instance.isDead)
-			p.PlayLevel();
-		p.Quit();
+		p.Click(320, 40);
+		p.Wait(1);
+		p.Tap("gameOverInfinite_returnToMenu");
+		p.Wait(6);
 	}
 
 	// A copy bought for 100 gold, then packed; back on the map the pack is saved.
@@ -214,6 +220,47 @@ public class MapMenuTests
 		Assert.Equal("1/2", Text(null, "tMesh_amount"));
 		p.NoExceptions();
 	}
+
+	[Fact]
+	public void ADeathLeavesAStashThatTheGraveGivesBackInALaterRun() => FreshGame.Run(GetType(), nameof(Stash));
+
+	// Runs until one finds the grave on the level where the last one died (each death moves the stash there); the
+	// dungeon menu marks that level.
+	static void Stash(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		for (int run = 0; run < 5 && StashMenu() == null; run++)
+		{
+			p.TapDungeon(0);
+			p.Wait(1.5f);
+			heroStashVals stash = globalVals.heroStashVals;
+			if (run > 0)
+				Assert.Equal(stash.stashLevel.ToString(), EngineHost.Objects.Select(o => o.GetComponent<CursorItem>()).First(c => c != null).tMesh_level.text);
+			p.Tap("dungeonMenu_start");
+			p.Wait(6);
+			for (int n = 0; n < 30 && !HeroClass.Instance.isDead && StashMenu() == null; n++)
+			{
+				bool graveLevel = stash != null && gameController.Instance.currentDungeonLevel == stash.stashLevel;
+				p.PlayLevel(graveLevel, stop: () => StashMenu() != null);
+			}
+			if (HeroClass.Instance.isDead)
+				BackFromDeath(p);
+		}
+		// The stash shows what the death stored; closing it gives it to the hero and empties it.
+		heroStashVals vals = globalVals.heroStashVals;
+		Assert.Equal(vals.hpVal.ToString(), Text(null, "tMesh_hpVal"));
+		Assert.Equal(vals.shVal.ToString(), Text(null, "tMesh_shVal"));
+		Assert.Equal(res.localization["words"]["stash_tip"], Text(null, "tMesh_tip"));
+		int hp = HeroClass.Instance._HP.baseVal;
+		p.Tap("close_stashMenu");
+		p.Wait(1);
+		Assert.Null(StashMenu());
+		Assert.Equal(hp + vals.hpVal, HeroClass.Instance._HP.baseVal);
+		Assert.Equal(string.Empty, globalVals.STASHSAVED[0]);
+		p.NoExceptions();
+	}
+
+	static Menu_stash StashMenu() => EngineHost.Objects.Select(o => o.GetComponent<Menu_stash>()).FirstOrDefault(m => m != null);
 
 	static ItemLoot Steak() => globalVals.playerLoots.Find(l => l.lootID == "steak");
 

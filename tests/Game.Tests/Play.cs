@@ -92,14 +92,14 @@ sealed class Play
 	/// Plays the shown level as a user reading `show` would: closes what a menu asks for, lifts a curse while the
 	/// mana allows, fights the monster in view, opens a chest, takes what an open tile holds (but a portal), opens the next
 	/// closed tile, and walks through the door once it is open (with clear, only after every tile is open).
-	/// Returns when the level number changes, the hero dies or nothing is left to do.
+	/// Returns when the level number changes, the hero dies, stop() holds or nothing is left to do.
 	/// </summary>
-	public void PlayLevel(bool clear = true, int maxTaps = 300)
+	public void PlayLevel(bool clear = true, int maxTaps = 300, Func<bool> stop = null)
 	{
 		int level = gameController.Instance.currentDungeonLevel, still = 0;
 		string last = null;
-		var tried = new System.Collections.Generic.Dictionary<block, int>();
-		for (int n = 0; n < maxTaps && still < 30 && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead; n++)
+		var tried = new System.Collections.Generic.Dictionary<object, int>();
+		for (int n = 0; n < maxTaps && still < 30 && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead && stop?.Invoke() != true; n++)
 		{
 			// Thirty taps that change nothing end the play: what is left needs another choice.
 			string now = Tiles.Count(b => b.opened) + "/" + gameVals.Instance.monstersKilled + "/" + HeroClass.Instance._HP.current_val + "/" + globalVals.gold_Amount + "/" + gameVals.Instance.mana + "/" + EngineHost.Objects.Count();
@@ -109,7 +109,8 @@ sealed class Play
 				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null))
 				.OrderBy(o => new[] { "close", "exit", "End", "next", "back" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
 			hex_curse curse = Alive<hex_curse>().FirstOrDefault(c => c.card != null && c.card.priceVal + gameVals.Instance.extraManaPrice <= gameVals.Instance.mana);
-			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null);
+			// A chest whose item found no free slot swaps it on each tap: twice is enough.
+			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null && (!tried.ContainsKey(c) || tried[c] < 2));
 			block monster = Tiles.FirstOrDefault(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() != null);
 			block item = Tiles.FirstOrDefault(b => b.opened && b.openAction != b.free && b.openAction != b.OpenLevelDoor && b.openAction != b.openPortal && b.blockObject != null
 				&& b.blockObject.GetComponent<monsterPrefab>() == null && (!tried.ContainsKey(b) || tried[b] < 2));
@@ -118,7 +119,7 @@ sealed class Play
 			else if (Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse)) Click(320, 40);
 			else if (curse != null) Tap(curse.gameObject);
 			else if (monster != null) TapTile(Tiles.IndexOf(monster));
-			else if (chest != null) Tap(chest.gameObject);
+			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; Tap(chest.gameObject); }
 			else if (item != null) { tried[item] = tried.TryGetValue(item, out int t) ? t + 1 : 1; TapTile(Tiles.IndexOf(item)); }
 			else if (gameController.Instance.hasMasterKey && !clear) TapTile(Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));
 			else if (closed != null) TapTile(Tiles.IndexOf(closed));
