@@ -10,7 +10,7 @@ public static partial class Scenes
 	static void MapMenus(GlobalGUI gui)
 	{
 		new GameObject("menuState").AddComponent<menuState>();
-		Button("btn_hero", null, new Vector3(80, 60, 0), "mm_openHeroMenu");
+		Button("btn_hero", null, new Vector3(300, 60, 0), "mm_openHeroMenu");
 		GoldIndicator(gui.bar_gold);
 	}
 
@@ -102,19 +102,6 @@ public static partial class Scenes
 		Get<GameObject>(m, "atributesMenu").SetActive(false);
 		Get<GameObject>(m, "atributesMenu").AddComponent<Menu_Atributes>();
 		root.SetActive(true);
-	}
-
-	// A tk2d UI button (ButtonListener) broadcasting actionID when pressed.
-	static ButtonListener Listener(string name, Transform parent, Vector3 localPosition, string actionID)
-	{
-		GameObject go = Child(name, parent, localPosition);
-		go.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
-		go.AddComponent<tk2dUIItem>();
-		EngineHost.FillArtFields = false;
-		ButtonListener b = go.AddComponent<ButtonListener>();
-		EngineHost.FillArtFields = true;
-		b.ACTION_ID = actionID;
-		return b;
 	}
 
 	static void MapMenuPrefabs()

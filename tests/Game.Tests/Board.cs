@@ -63,14 +63,7 @@ static class Board
 	// After a death: the resurrection menu closed, the game-over screen left for the map, and dungeon 0 entered anew.
 	static bool Again(Play p)
 	{
-		for (int n = 0; n < 10 && p.Button("gameOverInfinite_returnToMenu") == null; n++)
-		{
-			if (p.Button("notify_nextPage") != null) p.Tap("notify_nextPage");
-			else p.Click(320, 40);
-			p.Wait(1.5f);
-		}
-		p.Tap("gameOverInfinite_returnToMenu");
-		p.Wait(6);
+		p.BackToMap();
 		p.EnterDungeon();
 		// Without a heart left the map offers to buy one instead.
 		return p.Button("EventDialog_buyGoldenMeat") == null;

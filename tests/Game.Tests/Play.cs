@@ -40,6 +40,24 @@ sealed class Play
 		return p;
 	}
 
+	/// <summary>After a death: the resurrection menu closed, the game-over screen left, the map's notices closed.</summary>
+	public void BackToMap()
+	{
+		for (int n = 0; n < 10 && Button("gameOverInfinite_returnToMenu") == null; n++)
+		{
+			if (Button("notify_nextPage") != null) Tap("notify_nextPage");
+			else Click(320, 40);
+			Wait(1.5f);
+		}
+		Tap("gameOverInfinite_returnToMenu");
+		Wait(10);
+		for (int n = 0; n < 5 && (Button("notify_nextPage") ?? Button("EventDialog_rateLater")) != null; n++)
+		{
+			Tap(Button("notify_nextPage") != null ? "notify_nextPage" : "EventDialog_rateLater");
+			Wait(3);
+		}
+	}
+
 	public void Wait(float seconds) => EngineHost.Run(seconds);
 
 	/// <summary>click X Y: press and release at a screen point, a frame each.</summary>
@@ -75,7 +93,7 @@ sealed class Play
 
 	public System.Collections.Generic.List<block> Tiles => gameController.Instance.dGenerator.dungeonBlocksDict[gameController.Instance.currentFLoor];
 
-	void Tap(GameObject go) => Click(At(go).x, At(go).y);
+	public void Tap(GameObject go) => Click(At(go).x, At(go).y);
 
 	static Vector3 At(GameObject go) => go.transform.position - Camera.main.transform.position;
 
@@ -92,14 +110,14 @@ sealed class Play
 	/// Plays the shown level as a user reading `show` would: closes what a menu asks for, lifts a curse while the
 	/// mana allows, fights the monster in view, opens a chest, takes what an open tile holds (but a portal), opens the next
 	/// closed tile, and walks through the door once it is open (with clear, only after every tile is open).
-	/// Returns when the level number changes, the hero dies or nothing is left to do.
+	/// Returns when the level number changes, the hero dies, stop() holds or nothing is left to do.
 	/// </summary>
-	public void PlayLevel(bool clear = true, int maxTaps = 300)
+	public void PlayLevel(bool clear = true, int maxTaps = 300, Func<bool> stop = null)
 	{
 		int level = gameController.Instance.currentDungeonLevel, still = 0;
 		string last = null;
 		var tried = new System.Collections.Generic.Dictionary<object, int>();
-		for (int n = 0; n < maxTaps && still < 30 && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead; n++)
+		for (int n = 0; n < maxTaps && still < 30 && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead && stop?.Invoke() != true; n++)
 		{
 			// Thirty taps that change nothing end the play: what is left needs another choice.
 			string now = Tiles.Count(b => b.opened) + "/" + gameVals.Instance.monstersKilled + "/" + HeroClass.Instance._HP.current_val + "/" + globalVals.gold_Amount + "/" + gameVals.Instance.mana + "/" + EngineHost.Objects.Count();
@@ -109,6 +127,7 @@ sealed class Play
 				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null))
 				.OrderBy(o => new[] { "close", "exit", "End", "next", "back" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
 			hex_curse curse = Alive<hex_curse>().FirstOrDefault(c => c.card != null && c.card.priceVal + gameVals.Instance.extraManaPrice <= gameVals.Instance.mana);
+			// A chest whose item found no free slot swaps it on each tap: twice is enough.
 			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null && (!tried.ContainsKey(c) || tried[c] < 2));
 			block monster = Tiles.FirstOrDefault(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() != null);
 			block item = Tiles.FirstOrDefault(b => b.opened && b.openAction != b.free && b.openAction != b.OpenLevelDoor && b.openAction != b.openPortal && b.blockObject != null

@@ -1,0 +1,262 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class ShopAndBagTests
+{
+	[Fact]
+	public void TheShopAnswersUnpaidAndRestoresOnlyWhatTheStoreHolds() => FreshGame.Run(GetType(), nameof(Shop));
+
+	static void Shop(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		p.Tap("press_Shop");
+		p.Wait(1);
+		p.Tap("event_changeToGoldMenu");
+		p.Wait(1);
+		GameObject[] cards = EngineHost.Objects.Where(o => o.activeInHierarchy && o.GetComponent<ButtonShopCard>() != null).ToArray();
+		Assert.Equal(5, cards.Length);
+		Assert.Equal(Unibiller.GetPurchasableItemById("dungelot2_buyGold01").localizedTitle, Text(cards[0], "Tmesh_leib"));
+
+		// A card goes to the billing stand-in, which answers unpaid: nothing is granted, the shop says so.
+		p.Tap(cards[0]);
+		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Text(null, "tMesh_description"));
+		Assert.Equal(0, globalVals.gold_Amount);
+		p.Click(10, 10);
+		p.Wait(1);
+		p.Tap("event_exitIMenu_Shop");
+		p.Wait(1);
+
+		// Restore with no purchase in the store grants nothing; with the unlimited-energy item bought once it grants it.
+		p.Tap("GameShop_Restore");
+		Assert.Equal(res.localization["words"]["RetrieveTransactionSuccess"], Text(null, "tMesh_description"));
+		Assert.False(globalVals.HCE);
+		p.Click(10, 10);
+		p.Wait(1);
+		Unibiller.SetPurchaseCount("dungelot2_buyMeat03", 1);
+		p.Tap("GameShop_Restore");
+		Assert.True(globalVals.HCE);
+		p.Click(10, 10);
+		p.Wait(1);
+
+		// Exit from the main page: back to the map, which hides the hearts and saves the flag.
+		p.Tap("event_exitIMenu_Shop");
+		p.Wait(3);
+		Assert.NotNull(p.Button("press_Shop"));
+		Assert.False(GlobalGUI.Instance.bar_hearts.selfObject.activeSelf);
+		Assert.True(ES2.Load<bool>("gmisc.rw?tag=_diff"));
+		p.NoExceptions();
+	}
+
+	[Fact]
+	public void HeartsGoOnRunsTheUnpaidGoldenMeatGivesNoneAndTimeBringsThemBack()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "hearts_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			for (int i = 0; i < 5; i++)
+				FreshGame.Run(GetType(), nameof(EnterAndQuit), save);
+			FreshGame.Run(GetType(), nameof(BuyGoldenMeat), save);
+			FreshGame.Run(GetType(), nameof(Pause), save);
+			FreshGame.Run(GetType(), nameof(Restore), save);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	// A launch that enters dungeon 0 (a heart; the live timer counts down the next) and quits on its first level.
+	static void EnterAndQuit(string save)
+	{
+		Play p = Directory.Exists(save) ? new Play(save) : Play.FirstLaunch(save);
+		p.Wait(4);
+		int hearts = globalVals.heartContainer_amount;
+		p.TapDungeon(0);
+		p.Wait(1.5f);
+		p.Tap("dungeonMenu_start");
+		Assert.Equal(hearts - 1, globalVals.heartContainer_amount);
+		Assert.StartsWith("00:5", GlobalGUI.Instance.bar_hearts.tMesh_timer.text);
+		p.Wait(6);
+		p.Quit();
+	}
+
+	static void BuyGoldenMeat(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		p.EnterDungeon();
+		p.Tap("EventDialog_buyGoldenMeat");
+		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Text(null, "tMesh_description"));
+		p.Wait(2);
+		Assert.False(globalVals.HCE);
+		Assert.Equal(0, globalVals.heartContainer_amount);
+		Assert.Null(gameController.Instance);
+		p.NoExceptions();
+		p.Quit();
+	}
+
+	// Time away from the game: the saved refill time lies 55 s in the past, enough for two hearts at 30 s each.
+	static void Pause(string save)
+	{
+		Application.persistentDataPath = save;
+		ES2.Save(DateTime.Now.AddSeconds(-55).Ticks.ToString(), "gmisc.rw?tag=heartTimer");
+	}
+
+	// The next launch adds what the time away earned; the live timer then brings the next heart when its time runs out.
+	static void Restore(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		Assert.Equal(2, globalVals.heartContainer_amount);
+		Assert.Equal("2", GlobalGUI.Instance.bar_hearts.tMesh_value.text);
+		Assert.StartsWith("00:0", GlobalGUI.Instance.bar_hearts.tMesh_timer.text);
+		Thread.Sleep(gameState.Instance.targetTime - DateTime.Now + TimeSpan.FromSeconds(0.2));
+		p.Wait(0.5f);
+		Assert.Equal(3, globalVals.heartContainer_amount);
+		Assert.Equal("3", GlobalGUI.Instance.bar_hearts.tMesh_value.text);
+		p.NoExceptions();
+	}
+
+	[Fact]
+	public void TheBagSellsCopiesForGoldAndPacksThemForTheNextRun()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "bag_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			FreshGame.Run(GetType(), nameof(NoGold), save);
+			FreshGame.Run(GetType(), nameof(BuyAndPack), save);
+			FreshGame.Run(GetType(), nameof(StillPacked), save);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	// A fresh save has no gold: the bag offers a copy and the bigger bag at their prices, and refuses both; then
+	// runs of dungeon 0 earn the gold for a copy.
+	static void NoGold(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		p.Tap("prepMenu_Bag");
+		p.Wait(1);
+		ItemLoot steak = Steak();
+		p.Tap(Item(steak));
+		p.Wait(0.5f);
+		Assert.Equal("100", Text(null, "btn_buyItemPrice"));
+		p.Tap("buy_selected_item");
+		p.Wait(0.5f);
+		Assert.Equal(0, steak.amount);
+		Assert.Equal(0, globalVals.gold_Amount);
+		p.Tap("inventory_upgradeBag");
+		p.Wait(1);
+		Assert.Equal("3000", Text(null, "tMesh_goldPrice"));
+		Assert.Equal("0/4", Text(null, "tMesh_skinPrice"));
+		Assert.Null(p.Button("bag_upgrade"));
+		p.Tap("bag_upgradeExit");
+		p.Wait(1);
+		Assert.Equal(0, gameState.Instance.gameLayer);
+		Assert.Equal(2, globalVals.spoils_MaxAmount);
+		p.Tap("prepMenu_exit");
+		p.Wait(3);
+		Assert.NotNull(p.Button("prepMenu_Bag"));
+		p.NoExceptions();
+		for (int run = 0; run < 5 && globalVals.gold_Amount < 100; run++)
+		{
+			p.EnterDungeon();
+			for (int n = 0; n < 10 && globalVals.gold_Amount < 100 && !HeroClass.Instance.isDead; n++)
+				p.PlayLevel();
+			if (HeroClass.Instance.isDead)
+				p.BackToMap();
+		}
+		p.Quit();
+	}
+
+	// A copy bought for 100 gold, then packed; back on the map the pack is saved.
+	static void BuyAndPack(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		int gold = globalVals.gold_Amount;
+		Assert.True(gold >= 100);
+		p.Tap("prepMenu_Bag");
+		p.Wait(1);
+		ItemLoot steak = Steak();
+		p.Tap(Item(steak));
+		p.Wait(0.5f);
+		p.Tap("buy_selected_item");
+		p.Wait(0.5f);
+		Assert.Equal(1, steak.amount);
+		Assert.Equal(gold - 100, globalVals.gold_Amount);
+		Assert.Equal((gold - 100).ToString(), Text(null, "TMesh_goldAmount"));
+		p.Tap(Item(steak));
+		p.Wait(0.5f);
+		Assert.True(steak.isSelected);
+		Assert.Equal("1/2", Text(null, "tMesh_amount"));
+		p.Tap("prepMenu_exit");
+		p.Wait(3);
+		p.NoExceptions();
+		p.Quit();
+	}
+
+	static void StillPacked(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		p.Tap("prepMenu_Bag");
+		p.Wait(1);
+		Assert.True(Steak().isSelected);
+		Assert.Equal(1, Steak().amount);
+		Assert.Equal("1/2", Text(null, "tMesh_amount"));
+		p.NoExceptions();
+	}
+
+	[Fact]
+	public void ADeathLeavesAStashThatTheGraveGivesBackInALaterRun() => FreshGame.Run(GetType(), nameof(Stash));
+
+	// Runs until one finds the grave on the level where the last one died (each death moves the stash there); the
+	// dungeon menu marks that level.
+	static void Stash(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		for (int run = 0; run < 5 && StashMenu() == null; run++)
+		{
+			p.TapDungeon(0);
+			p.Wait(1.5f);
+			heroStashVals stash = globalVals.heroStashVals;
+			if (run > 0)
+				Assert.Equal(stash.stashLevel.ToString(), EngineHost.Objects.Select(o => o.GetComponent<CursorItem>()).First(c => c != null).tMesh_level.text);
+			p.Tap("dungeonMenu_start");
+			p.Wait(6);
+			for (int n = 0; n < 30 && !HeroClass.Instance.isDead && StashMenu() == null; n++)
+			{
+				bool graveLevel = stash != null && gameController.Instance.currentDungeonLevel == stash.stashLevel;
+				p.PlayLevel(graveLevel, stop: () => StashMenu() != null);
+			}
+			if (HeroClass.Instance.isDead)
+				p.BackToMap();
+		}
+		// The stash shows what the death stored; closing it gives it to the hero and empties it.
+		heroStashVals vals = globalVals.heroStashVals;
+		Assert.Equal(vals.hpVal.ToString(), Text(null, "tMesh_hpVal"));
+		Assert.Equal(vals.shVal.ToString(), Text(null, "tMesh_shVal"));
+		Assert.Equal(res.localization["words"]["stash_tip"], Text(null, "tMesh_tip"));
+		int hp = HeroClass.Instance._HP.baseVal;
+		p.Tap("close_stashMenu");
+		p.Wait(1);
+		Assert.Null(StashMenu());
+		Assert.Equal(hp + vals.hpVal, HeroClass.Instance._HP.baseVal);
+		Assert.Equal(string.Empty, globalVals.STASHSAVED[0]);
+		p.NoExceptions();
+	}
+
+	static Menu_stash StashMenu() => EngineHost.Objects.Select(o => o.GetComponent<Menu_stash>()).FirstOrDefault(m => m != null);
+
+	static ItemLoot Steak() => globalVals.playerLoots.Find(l => l.lootID == "steak");
+
+	static GameObject Item(ItemLoot loot) =>
+		EngineHost.Objects.Select(o => o.GetComponent<Button_inventoryItem>()).First(b => b != null && b.item == loot).uiItem.gameObject;
+
+	// The text of the active text mesh with that name (under owner, if given).
+	static string Text(GameObject owner, string name) =>
+		EngineHost.Objects.First(o => o.name == name && o.activeInHierarchy && (owner == null || o.transform.parent == owner.transform)).GetComponent<tk2dTextMesh>().text;
+}
