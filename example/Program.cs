@@ -31,8 +31,8 @@ EngineHost.Quit();
 
 static bool Num(string s, out float v) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
 
-// Each active object showing a text, each active button with its action id and screen point, and on the dungeon
-// level each tile of the board.
+// Each active object showing a text or playing a sound, each active button with its action id and screen point, and
+// on the dungeon level each tile of the board.
 static void Show()
 {
 	foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy))
@@ -41,6 +41,8 @@ static void Show()
 		for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
 		tk2dTextMesh text = go.GetComponent<tk2dTextMesh>();
 		if (text != null && text.text != "") Console.WriteLine("text   " + path + ": " + text.text);
+		AudioSource audio = go.GetComponent<AudioSource>();
+		if (audio != null && audio.clip != null) Console.WriteLine("audio  " + path + ": " + audio.clip.name + (audio.mute ? " (muted)" : ""));
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
 			FieldInfo f = mb.GetType().GetField("ACTION_ID") ?? mb.GetType().GetField("ACTIONID", BindingFlags.Instance | BindingFlags.NonPublic);

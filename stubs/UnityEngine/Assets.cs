@@ -85,7 +85,8 @@ namespace UnityEngine
 			if (index < 0 || index >= EngineHost.Levels.Count) { Debug.LogError("Level couldn't be loaded because it has not been added to the build settings."); return; }
 			EngineState.pendingLevel = index; EngineState.pendingOp = op;
 		}
-		public static void OpenURL(string url) { }
+		// Nothing opens here: the address is logged and kept in EngineHost.OpenedURLs.
+		public static void OpenURL(string url) { EngineHost.OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
 	}
 
 

@@ -20,6 +20,8 @@ namespace UnityEngine
 		public static bool Quiet;
 		// Exceptions thrown by game code that the engine caught and logged (as the engine does), oldest first.
 		public static readonly List<Exception> Exceptions = new List<Exception>();
+		// The addresses Application.OpenURL was asked to open, oldest first.
+		public static readonly List<string> OpenedURLs = new List<string>();
 		public static IEnumerable<GameObject> Objects => EngineState.objects.Where(o => !o.destroyed).ToArray();
 
 		public static void Reset()
@@ -33,6 +35,7 @@ namespace UnityEngine
 			Resources.cache.Clear();
 			LevelLoading = null;
 			Exceptions.Clear();
+			OpenedURLs.Clear();
 		}
 
 		// A GameObject outside the scene (never updated or found), for building prefab hierarchies.

@@ -58,7 +58,45 @@ public class tk2dUIItem : MonoBehaviour
 	void OnDisable() { isDown = false; }
 }
 
+// Value runs from 0 (top) to 1 (end) and lifts contentContainer by that share of the content that does not fit the
+// visible length; the area's scrollbar sets it.
 public class tk2dUIScrollableArea : MonoBehaviour
 {
-	public float ContentLength;
+	public float ContentLength, VisibleAreaLength;
+	public GameObject contentContainer;
+	public tk2dUIScrollbar scrollBar;
+	float value;
+
+	public float Value
+	{
+		get { return value; }
+		set
+		{
+			this.value = Mathf.Clamp01(value);
+			Vector3 p = contentContainer.transform.localPosition;
+			contentContainer.transform.localPosition = new Vector3(p.x, this.value * Mathf.Max(0f, ContentLength - VisibleAreaLength), p.z);
+		}
+	}
+
+	void OnEnable() { if (scrollBar != null) scrollBar.OnScroll += Scrolled; }
+	void OnDisable() { if (scrollBar != null) scrollBar.OnScroll -= Scrolled; }
+	void Scrolled(tk2dUIScrollbar bar) { Value = bar.Value; }
+}
+
+// A vertical scrollbar whose top is at its own position: a press on its bar (barUIItem) sets Value to the pressed
+// point's share of scrollBarLength below the top.
+public class tk2dUIScrollbar : MonoBehaviour
+{
+	public tk2dUIItem barUIItem;
+	public float scrollBarLength;
+	public float Value;
+	public event Action<tk2dUIScrollbar> OnScroll;
+
+	void OnEnable() { barUIItem.OnDown += ScrollToPress; }
+	void OnDisable() { barUIItem.OnDown -= ScrollToPress; }
+	void ScrollToPress()
+	{
+		Value = Mathf.Clamp01((transform.position.y - Camera.main.ScreenToWorldPoint(Input.mousePosition).y) / scrollBarLength);
+		OnScroll?.Invoke(this);
+	}
 }
