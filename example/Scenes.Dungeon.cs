@@ -78,6 +78,7 @@ public static partial class Scenes
 		gates.AddComponent<Animation>();
 		inGameGates ig = gates.AddComponent<inGameGates>();
 		Set(ig, "locTxt", Text(gates.transform, "locTxt", "words", "Dungeon"));
+		OptionsAndGlossary(g);
 	}
 
 	// What a run spawns that its code reads after instantiating it.
