@@ -99,6 +99,12 @@ public static partial class Scenes
 		GameObject tower = Prefab("prefabs/efx_towerLeib");
 		Replace(tower.AddComponent<globalMapNotifactorNew>(), "leib_info", Caption(tower.transform, "leib_info", "towerTaken", Vector3.zero).txt);
 		PagedNotice("prefabs/notify_armor", "armor", "");
+
+		// The first fight's tip (a hint: its texts by "section_id", closed by a tap).
+		hint battle = Prefab("menus/notify_battle").AddComponent<hint>();
+		Set(battle, "leib_ID", "hints_battle");
+		Set(battle, "text_ID", "hints_battleText");
+		Set(battle, "exit_ID", "hints_exit");
 	}
 
 	// A paged notice (NotifyMessenger_handler, laid out in screen points): its backdrop, one page with a text and the
