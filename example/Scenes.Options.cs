@@ -55,8 +55,8 @@ public static partial class Scenes
 	static void OptionsAndGlossary(guiController gui)
 	{
 		gui.obj_pause = Options(gui.transform, true);
-		Button("btn_options", gui.transform, new Vector3(600, 40, 0), "press_optionsInGame");
-		Button("btn_glossary", gui.transform, new Vector3(60, 60, 0), "glossaryOpen");
+		HudButton("btn_options", gui.transform, new Vector3(600, 40, 0), "press_optionsInGame");
+		HudButton("btn_glossary", gui.transform, new Vector3(60, 60, 0), "glossaryOpen");
 
 		GameObject root = Child("glossary", gui.transform.parent, Vector3.zero);
 		root.SetActive(false);
@@ -85,11 +85,21 @@ public static partial class Scenes
 		Button<button_scale>("btn_close", book, new Vector3(320, 100, -50), "glossary_close");
 	}
 
-	// What these spawn: the run's resource counter, the rate dialog, and the map's notices by the ids the game queues.
+	// A HUD button of tk2d's UI (ButtonListener on its tk2dUIItem): it fires on the press, whatever the game layer.
+	static void HudButton(string name, Transform parent, Vector3 localPosition, string actionID)
+	{
+		GameObject go = Child(name, parent, localPosition);
+		go.SetActive(false);
+		go.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
+		ButtonListener b = go.AddComponent<ButtonListener>();
+		b.ACTION_ID = actionID;
+		Replace(b, "uiItem", go.AddComponent<tk2dUIItem>());
+		go.SetActive(true);
+	}
+
+	// What these spawn: the rate dialog, and the map's notices by the ids the game queues.
 	static void MenuPrefabs()
 	{
-		Pooled("resIndicator", 0).AddComponent<resIndicator>();
-
 		Event_RateUs rate = Dialog<Event_RateUs>("prefabs/event_rateUs", Vector3.zero, "EventDialog_rateNow", "EventDialog_rateLater", "EventDialog_rateNever");
 		Caption(Get<GameObject>(rate, "parent").transform.Find("part_0"), "text", "rateUs", new Vector3(320, 600, 0));
 
@@ -98,25 +108,7 @@ public static partial class Scenes
 		Caption(hero.transform, "text", "newHero", new Vector3(0, 250, 0));
 		GameObject tower = Prefab("prefabs/efx_towerLeib");
 		Replace(tower.AddComponent<globalMapNotifactorNew>(), "leib_info", Caption(tower.transform, "leib_info", "towerTaken", Vector3.zero).txt);
-		PagedNotice("prefabs/notify_armor", "armor", "");
-
-		// The first fight's tip (a hint: its texts by "section_id", closed by a tap).
-		hint battle = Prefab("menus/notify_battle").AddComponent<hint>();
-		Set(battle, "leib_ID", "hints_battle");
-		Set(battle, "text_ID", "hints_battleText");
-		Set(battle, "exit_ID", "hints_exit");
-	}
-
-	// A paged notice (NotifyMessenger_handler, laid out in screen points): its backdrop, one page with a text and the
-	// button that turns the page; past the last page it closes, sending actionID.
-	static void PagedNotice(string path, string textID, string actionID)
-	{
-		GameObject root = Prefab(path);
-		Set(root.AddComponent<NotifyMessenger_handler>(), "ACTIONID", actionID);
-		Child("bg_black", root.transform, Vector3.zero).AddComponent<tk2dSprite>();
-		GameObject bg = Child("bg", root.transform, Vector3.zero);
-		Button<button_scale>("btn_choose", bg.transform, new Vector3(320, 200, -1), "notify_nextPage");
-		Caption(Child("part_0", bg.transform, Vector3.zero).transform, "text", textID, new Vector3(320, 560, -1));
+		Caption(Notice("prefabs/notify_armor").transform.Find("bg/part_0"), "text", "armor", new Vector3(0, 100, 0));
 	}
 
 	// A text of the notices' localization section, filled as it shows.
