@@ -73,7 +73,6 @@ public static partial class Scenes
 		}
 		new GameObject("cardController").AddComponent<cardController>();
 		new GameObject("controller_inventory").AddComponent<controller_inventory>();
-		new GameObject("BadgeListener").AddComponent<BadgeListener>();
 		GameObject hero = new GameObject("hero");
 		hero.AddComponent<heroGUI>();
 		hero.AddComponent<HeroClass>();
@@ -105,6 +104,7 @@ public static partial class Scenes
 		Part<Transform>(m, "transformSpoils", screen.transform, new Vector3(320, 300, 0));
 		m.obj_notify.SetActive(false);
 		Button("btn_return", screen.transform, new Vector3(320, 120, 0), "gameOverInfinite_returnToMenu");
+		BadgeSlots(screen.transform);
 		GameObject spoils = Child("spoils", screen.transform, new Vector3(320, 480, -20));
 		spoils.AddComponent<menu_spoils>();
 		screen.SetActive(true);
@@ -155,7 +155,7 @@ public static partial class Scenes
 		mc.monsterPrefabParent = mp;
 		foreach (string id in new[] { "menus/notify_enemy", "menus/notify_battle" })
 			Notice(id);
-		foreach (string id in new[] { "menus/tutor_gameKey", "menus/tutor_idol", "menus/tutor_firstMonster" })
+		foreach (string id in new[] { "menus/tutor_gameKey", "menus/tutor_idol", "menus/tutor_firstMonster", "menus/tutor_firstAlly" })
 			Texts(Prefab(id).AddComponent<TutorHandler>(), "tMesh_text");
 
 		// What opened tiles hold. Things tapped through their tile carry no collider; a chest, a scroll and a

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The options menu with its credits (map and dungeon), the dungeon's glossary, and the notices, tips and dialogs that
-// the map and a run show once.
+// The options menu with its credits (map and dungeon), the dungeon's glossary, the game-over screen's badges, and the
+// notices and dialogs the map shows.
 public static partial class Scenes
 {
 	// The options pop-up (menu_options), hidden: a backdrop and a panel whose colliders carry the tag "btn_1", so a
@@ -95,6 +95,18 @@ public static partial class Scenes
 		b.ACTION_ID = actionID;
 		Replace(b, "uiItem", go.AddComponent<tk2dUIItem>());
 		go.SetActive(true);
+	}
+
+	// The game-over screen's badge slots (BadgeInfo): a row of five, the first showing the run's first gained badge.
+	static void BadgeSlots(Transform screen)
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			BadgeInfo b = Child("badge_" + i, screen, new Vector3(80 + 120 * i, 600, 0)).AddComponent<BadgeInfo>();
+			b.id = i;
+			Part<tk2dTextMesh>(b, "tMesh_name", b.transform, new Vector3(0, 30, 0));
+			Part<tk2dTextMesh>(b, "tMesh_goldPrice", b.transform, new Vector3(0, -30, 0));
+		}
 	}
 
 	// What these spawn: the rate dialog, and the map's notices by the ids the game queues.

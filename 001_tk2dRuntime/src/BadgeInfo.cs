@@ -13,6 +13,14 @@ public class BadgeInfo : MonoBehaviour {
 	[SerializeField] private tk2dBaseSprite icon;
 
 	/// <summary>
+	/// A slot of the game-over screen: the run's id-th gained badge, or the slot shown as not earned.
+	/// </summary>
+	void Start(){
+		if (id < BadgeListener.GainedBadges.Count) INI(BadgeListener.GainedBadges[id]);
+		else RenderOff();
+	}
+
+	/// <summary>
 	/// Shows the badge as earned: full-colour art, name, description, gold price, particles and a
 	/// bounce.
 	/// </summary>

@@ -30,6 +30,12 @@ public class BadgeListener : MonoBehaviour{
 		Messenger.AddListener("INIBADGES",INIBADGES);
 		Messenger.AddListener("CloseBADGES",CloseBadges);
 	}
+
+	// A second copy (a reloaded map's, which gameState destroys) stops listening.
+	void OnDestroy () {
+		Messenger.RemoveListener("INIBADGES",INIBADGES);
+		Messenger.RemoveListener("CloseBADGES",CloseBadges);
+	}
 	
 	void CloseBadges(){		
 		badge_nub_val=0;

@@ -218,8 +218,6 @@ public class dungeon_infoClass {
 						res.dungeonInfos[nextLVL].status = dungeon_infoClass.STATUS.next;
 					}
 				}
-				// A taken dungeon asks for a rating on the map, until the player rates or declines.
-				if (!globalVals.checkNotify("notify_rateUs")) globalVals.notifyObjs.Enqueue("event_rateUs");
 			}
 		}				
 	}

@@ -222,6 +222,8 @@ public class menu_gameOver_infinite : MonoBehaviour
 			// isEnding stops repeated return messages from clearing the game twice.
 			if(isEnding) return;
 			globalVals.dInfo.CheckIfDungeonCleared();
+			// Back on the map, a run's end asks for a rating (a map notice) until the player rates or declines.
+			if (!globalVals.checkNotify("notify_rateUs")) globalVals.notifyObjs.Enqueue("event_rateUs");
 			isEnding = true;
 			
 			ClearGame();

@@ -43,6 +43,8 @@ public class EndOfRunTests
 		Assert.Equal(gold.ToString(), GlobalGUI.Instance.bar_gold.tMesh_value.text);
 		Assert.Equal(globalVals.heartContainer_amount.ToString(), GlobalGUI.Instance.bar_hearts.tMesh_value.text);
 		Assert.True(gameState.Instance.mapMusic.activeSelf);
+		p.Tap("EventDialog_rateLater");
+		p.Wait(3);
 		p.TapDungeon(0);
 		p.Wait(1.5f);
 		Assert.Equal(Mathf.Min(level, globalVals.dInfo.dungeonFloors) + "/" + globalVals.dInfo.dungeonFloors, Text("TMesh_DungeonFloorAmount"));

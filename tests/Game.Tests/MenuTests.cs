@@ -80,8 +80,7 @@ public class MenuTests
 	// The first run's key tip; closing it shows the glossary tip; both are gone after a tap each.
 	static void FirstRunTips(string save)
 	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
+		Play p = Play.FirstRun(save);
 		Assert.Equal(new[] { "door_key" }, TutorHandler.alltutors.Keys);
 		p.Click(320, 80);
 		p.Wait(0.5f);
@@ -108,8 +107,7 @@ public class MenuTests
 
 	static void ReplayTutorial(string save)
 	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
+		Play p = Play.FirstRun(save);
 		CloseTips(p);
 		p.Tap("press_optionsInGame");
 		p.Wait(1);
@@ -130,8 +128,7 @@ public class MenuTests
 
 	static void ReadGlossary(string save)
 	{
-		Play p = Play.FirstLaunch(save);
-		p.EnterDungeon();
+		Play p = Play.FirstRun(save);
 		CloseTips(p);
 		for (int i = 0; i < 2; i++)
 		{
@@ -150,6 +147,90 @@ public class MenuTests
 		Assert.True(ES2.Load<bool>("gmisc.rw?tag=tutorReward"));
 		Assert.Equal(250, ES2.Load<int>("gmisc.rw?tag=_o"));
 		Assert.Equal(5, ES2.Load<int>("gmisc.rw?tag=_r"));
+	}
+
+	[Fact]
+	public void ARunsBadgesShowOnTheGameOverScreen() => FreshGame.Run(GetType(), nameof(Badges));
+
+	static void Badges(string save)
+	{
+		Play p = Play.FirstRun(save);
+		// The first floor's badge comes as the run starts, the end-of-run ones with the hero's death.
+		Assert.Contains(BadgeListener.GainedBadges, b => b.descriptionID == "badge_nub");
+		Die(p);
+		Assert.Contains(BadgeListener.GainedBadges, b => b.descriptionID == "badge_noItems");
+		// The game-over screen's slots show the gained badges in order, the slots left over none.
+		Badge[] gained = BadgeListener.GainedBadges.ToArray();
+		BadgeInfo[] slots = EngineHost.Objects.Select(o => o.GetComponent<BadgeInfo>()).Where(b => b != null && b.gameObject.activeInHierarchy).ToArray();
+		Assert.Equal(5, slots.Length);
+		foreach (BadgeInfo slot in slots)
+		{
+			tk2dTextMesh name = slot.transform.Find("tMesh_name").GetComponent<tk2dTextMesh>();
+			Assert.Equal(slot.id < gained.Length, name.gameObject.activeSelf);
+			if (slot.id < gained.Length) Assert.Equal(res.localization["badges"][gained[slot.id].descriptionID].Split('#')[0], name.text);
+		}
+		// Back to the map, the run's badges are dropped; a second run of the launch counts each of its badges once.
+		ToTheMap(p);
+		Assert.Empty(BadgeListener.GainedBadges);
+		p.Tap("EventDialog_rateLater");
+		p.Wait(3);
+		p.EnterDungeon();
+		Die(p);
+		Assert.Equal(BadgeListener.GainedBadges.Select(b => b.descriptionID).Distinct(), BadgeListener.GainedBadges.Select(b => b.descriptionID));
+		p.NoExceptions();
+	}
+
+	[Fact]
+	public void AfterARunTheMapAsksForARatingAndItPays() => FreshGame.Run(GetType(), nameof(Rate));
+
+	static void Rate(string save)
+	{
+		Play p = Play.FirstRun(save);
+		Die(p);
+		ToTheMap(p);
+		// The dialog is a notice of the map: the dungeons' buttons wait until it is closed.
+		Assert.False(menu_globalMap.Instance.listButton_levels[0].gameObject.activeSelf);
+		int gold = globalVals.gold_Amount, runes = globalVals.saveRunesAmount;
+		p.Tap("EventDialog_rateNow");
+		p.Wait(3);
+		Assert.Single(EngineHost.OpenedURLs);
+		Assert.Equal(gold + 500, globalVals.gold_Amount);
+		Assert.Equal(runes + 5, globalVals.saveRunesAmount);
+		Assert.Equal(globalVals.heartContainer_amountMax, globalVals.heartContainer_amount);
+		Assert.Null(p.Button("EventDialog_rateNow"));
+		Assert.True(menu_globalMap.Instance.listButton_levels[0].gameObject.activeSelf);
+		p.NoExceptions();
+		p.Quit();
+		Assert.True(ES2.LoadDictionary<string, bool>("gmisc.rw?tag=notify")["notify_rateUs"]);
+		Assert.Equal(gold + 500, ES2.Load<int>("gmisc.rw?tag=_o"));
+	}
+
+	// Levels played until the hero dies, then the resurrection menu closed: the game-over screen. A board that locks
+	// for good (a curse the mana cannot lift, with the key behind it) leaves the hero alive: a killing blow ends him.
+	static void Die(Play p)
+	{
+		int level = 0;
+		while (!HeroClass.Instance.isDead && gameController.Instance.currentDungeonLevel != level)
+		{
+			level = gameController.Instance.currentDungeonLevel;
+			p.PlayLevel(false, 200);
+		}
+		if (!HeroClass.Instance.isDead)
+		{
+			HeroClass.Instance.ApplyDamage(999, true);
+			p.Wait(3);
+		}
+		p.Tap("notify_nextPage");
+		p.Wait(4);
+	}
+
+	// From the game-over screen (its spoils notice closed by a tap) back to the map.
+	static void ToTheMap(Play p)
+	{
+		p.Click(320, 40);
+		p.Wait(1);
+		p.Tap("gameOverInfinite_returnToMenu");
+		p.Wait(6);
 	}
 
 	// The first run's two tips, each closed by a tap.
