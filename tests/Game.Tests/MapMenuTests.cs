@@ -56,12 +56,7 @@ public class MapMenuTests
 		Play p = Play.FirstRun(save);
 		for (int l = 0; l < 30 && !HeroClass.Instance.isDead; l++)
 			p.PlayLevel(false);
-		p.Tap("notify_nextPage");
-		p.Wait(4);
-		p.Click(320, 40);
-		p.Wait(1);
-		p.Tap("gameOverInfinite_returnToMenu");
-		p.Wait(10);
+		p.BackToMap();
 		Assert.Equal(1, globalVals.dungeon_current);
 		p.Tap("mm_openHeroMenu");
 		p.Wait(1);

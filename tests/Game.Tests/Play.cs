@@ -102,6 +102,12 @@ sealed class Play
 	{
 		TapDungeon(id);
 		Wait(1.5f);
+		// The first visit's tavern notice (its close pays the first-run gold).
+		if (Button("notify_nextPage") != null)
+		{
+			Tap("notify_nextPage");
+			Wait(1);
+		}
 		Tap("dungeonMenu_start");
 		Wait(6);
 	}

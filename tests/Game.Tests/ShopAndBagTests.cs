@@ -133,7 +133,7 @@ public class ShopAndBagTests
 	}
 
 	// A fresh save has no gold: the bag offers a copy and the bigger bag at their prices, and refuses both; then
-	// runs of dungeon 0 earn the gold for a copy.
+	// the first dungeon menu's tavern notice and runs of dungeon 0 earn the gold for a copy.
 	static void NoGold(string save)
 	{
 		Play p = Play.FirstLaunch(save);
