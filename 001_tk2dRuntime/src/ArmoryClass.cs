@@ -75,7 +75,12 @@ public class ArmoryClass : MonoBehaviour
     }
     void Awake()
     {
-     
+        Instance = this;
+        // The scene's slots show the artifacts in the order the data lists them.
+        for (int i = 0; i < invButtons.Count; i++)
+        {
+            invButtons[i].INI(Artifact.ArtifactsInStack[i]);
+        }
     }
     void Start()
     {

@@ -35,8 +35,12 @@ public class HeroClass : CreatureClass
 		activatedPerks.Clear();
 		Misc_Status.Clear();
 
-		_HP = new Vital(h.hp, h.hp, h.hp, 0, STAT_TYPE.health, this);
-		_AT = new Vital(h.at, h.at, 999, 1, STAT_TYPE.attack, this);
+		// The equipped armor adds its value to HP and the equipped weapon to attack, as the tavern
+		// shows them before the run.
+		int hp = h.hp + Equipped(ARTIFACT_TYPE.armor);
+		int at = h.at + Equipped(ARTIFACT_TYPE.weapon);
+		_HP = new Vital(hp, hp, hp, 0, STAT_TYPE.health, this);
+		_AT = new Vital(at, at, 999, 1, STAT_TYPE.attack, this);
 		_SH = new Vital(h.armor, h.armor, 999, 0, STAT_TYPE.armor, this);
 
 		AllRates.Clear();
@@ -57,6 +61,12 @@ public class HeroClass : CreatureClass
 		gameController.Instance.turn_event -= onTurn;
 		gameController.Instance.turn_event += onTurn;
 		UpdateAll_GUI();
+	}
+
+	static int Equipped(ARTIFACT_TYPE type)
+	{
+		Artifact a = Artifact.ArtifactsInStack.Find(item => item.artifact_type == type && item.isSelected);
+		return a == null ? 0 : (int)a.artifactValue.curVal;
 	}
 
 	/// <summary>

@@ -133,6 +133,7 @@ public class menu_globalMap : MonoBehaviour {
 	}
 	
 	void prepMenu_Armory () {
+		Application.LoadLevel("armory");
 	}
 	#endregion dungeonMenu
 	#endregion menuInit
