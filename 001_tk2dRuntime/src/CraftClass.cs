@@ -253,12 +253,17 @@ public class CraftClass : MonoBehaviour
                 TMesh_indicator_val.text = selected_btnArtifact.itemArtifact.artifactValue.curVal.ToString();
                 break;
 
+            case ARTIFACT_TYPE.shield:
+                sprite_indicator.SetSprite("iconGUI_shield");
+                equipDescript = SetDescrType(true);
+                TMesh_indicator_val.text = selected_btnArtifact.itemArtifact.artifactValue.curVal.ToString();
+                break;
+
             case ARTIFACT_TYPE.misc:
                 equipDescript = SetDescrType(false);
                 break;
         }
 
-        // An artifact type outside weapon, armor and misc would leave equipDescript null here.
         equipDescript.text = selected_btnArtifact.itemArtifact.GetArtifactInfo();
         equipDescript.maxChars = equipDescript.text.Length;
         equipDescript.Commit();

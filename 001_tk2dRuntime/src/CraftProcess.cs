@@ -49,7 +49,7 @@ public class CraftProcess : MonoBehaviour
 	IEnumerator coINI ()
 	{
 
-		// Raises gameLayer so buttons beneath stop reacting. It is never lowered here.
+		// Raises gameLayer so buttons beneath stop reacting until the overlay is destroyed.
 		gameState.Instance.gameLayer++;
 
 		bg.SetActiveRecursively (true);
@@ -156,6 +156,7 @@ public class CraftProcess : MonoBehaviour
 
 		yield return new WaitForSeconds (0.1f);
 
+		gameState.Instance.gameLayer--;
 		Destroy (gameObject);
 	}
 
