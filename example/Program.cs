@@ -31,8 +31,8 @@ EngineHost.Quit();
 
 static bool Num(string s, out float v) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
 
-// Each active object showing a text, each active button with its action id and screen point, and on the dungeon
-// level each tile of the board.
+// Each active object showing a text, each active button with its action id and screen point (tk2d items with the
+// method their click sends, armory slots with their artifact), and on the dungeon level each tile of the board.
 static void Show()
 {
 	foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy))
@@ -43,6 +43,8 @@ static void Show()
 		if (text != null && text.text != "") Console.WriteLine("text   " + path + ": " + text.text);
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
+			if (mb is tk2dUIItem item && go.GetComponent<ButtonListener>() == null) Console.WriteLine("item   " + path + ": " + (item.SendMessageOnClickMethodName != "" ? item.SendMessageOnClickMethodName : string.Join(", ", go.GetComponents<MonoBehaviour>().Where(b => b != item).Select(b => b.GetType().Name))) + " at " + At(go));
+			if (mb is Button_artifactItem slot) Console.WriteLine("slot   " + path + ": " + slot.item.lootName + (slot.item.isSelected ? " (equipped)" : "") + " at " + At(go));
 			FieldInfo f = mb.GetType().GetField("ACTION_ID") ?? mb.GetType().GetField("ACTIONID", BindingFlags.Instance | BindingFlags.NonPublic);
 			if (f == null) continue;
 			string extra = mb is button_level b && b.dInfo != null ? " (dungeon " + b.id + ", " + b.dInfo.status + ")" : "";
