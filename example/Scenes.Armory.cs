@@ -5,12 +5,14 @@ public static partial class Scenes
 {
 	static readonly ARTIFACT_TYPE[] artifactTypes = { ARTIFACT_TYPE.weapon, ARTIFACT_TYPE.armor, ARTIFACT_TYPE.shield, ARTIFACT_TYPE.misc };
 
-	// On the dungeon menu's panel: the blacksmith's button ("prepMenu_Armory", which CraftClass answers) and the
-	// armory's tk2d item, whose send-message calls the map's prepMenu_Armory. The blacksmith (CraftClass) stays
-	// on the map with its backdrop and panel hidden until it opens; its panel slides to y -20.
+	// On the dungeon menu's panel: the relic pieces found (progress page), the blacksmith's button ("prepMenu_Armory",
+	// which CraftClass answers) and the armory's tk2d item, whose send-message calls the map's prepMenu_Armory.
+	// The blacksmith (CraftClass) stays on the map with its backdrop and panel hidden until it opens; its panel
+	// slides to y -20.
 	static void Blacksmith(menu_preperation prep, GameObject map)
 	{
 		Transform menuPanel = prep.transform.Find("panel");
+		Part<tk2dTextMesh>(prep.GetComponent<DungeonMenu>(), "TMesh_RelicAmount", menuPanel.Find("progress"), new Vector3(320, 540, 0));
 		Button("btn_blacksmith", menuPanel, new Vector3(200, 230, 0), "prepMenu_Armory");
 		tk2dUIItem armory = UIItem("btn_armory", menuPanel, new Vector3(440, 230, 0));
 		armory.sendMessageTarget = map;

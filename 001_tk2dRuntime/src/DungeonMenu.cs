@@ -347,6 +347,7 @@ public class DungeonMenu : MonoBehaviour
         TMesh_ScoreAmount.text = globalVals.BestGameScore.ToString();
         TMesh_MonsterKilledAmount.text = dInfo.monstersKilled + "";
         TMesh_maxLevels.text = dInfo.bestDungeonRun.ToString();
+        TMesh_RelicAmount.text = dInfo.relicPiecesAmount + "/4";
 
 
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -31,6 +32,10 @@ public class EventDialog_RuneMaster : EventDialogHandler
 
 	private int inhibitorIndex;
 
+	private Artifact artifact;
+
+	private int artifactIndex;
+
 	private void OnEnable()
 	{
 		Instance = this;
@@ -50,6 +55,8 @@ public class EventDialog_RuneMaster : EventDialogHandler
 
 	private void eventMasterRune_nextArtifact()
 	{
+		artifactIndex++;
+		ChooseArtifact();
 	}
 
 	/// <summary>
@@ -62,12 +69,27 @@ public class EventDialog_RuneMaster : EventDialogHandler
 		splashSprite.AnimationCompleted -= splashCompleted;
 	}
 
+	/// <summary>
+	/// Offers the unlocked artifacts one at a time, in the order the data lists them, starting over
+	/// after the last.
+	/// </summary>
 	private void ChooseArtifact()
 	{
+		List<Artifact> artifacts = Artifact.ArtifactsInStack.FindAll((Artifact item) => !item.isBlocked);
+		artifact = artifacts[artifactIndex % artifacts.Count];
+		artifactSprite.SetSprite(artifact.artifactSpriteID);
+		name_text.text = artifact.lootName;
+		name_text.maxChars = name_text.text.Length;
+		name_text.Commit();
+		SetArtifactRarityPrice();
 	}
 
+	/// <summary>
+	/// Every artifact costs one inhibitor of the current type.
+	/// </summary>
 	private void SetArtifactRarityPrice()
 	{
+		SetInhibitorPrice(inhibitorIndex);
 	}
 
 	/// <summary>
