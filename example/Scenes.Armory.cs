@@ -95,8 +95,8 @@ public static partial class Scenes
 		root.SetActive(true);
 	}
 
-	// The upgrade's roll (CraftProcess, with its two components) and the rune payment pop-up, whose buttons
-	// answer on the map's layer.
+	// The upgrade's roll (CraftProcess, with its two components), the rune payment pop-up, whose buttons answer
+	// on the map's layer, and what the dungeon adds.
 	static void ArmoryPrefabs()
 	{
 		GameObject end = Prefab("prefabs/craftEnd");
@@ -108,6 +108,14 @@ public static partial class Scenes
 			p.spr_components[i] = Child("component_" + i, end.transform, Vector3.zero).AddComponent<tk2dSprite>();
 			p.t_components[i] = p.spr_components[i].transform;
 		}
+
+		// The dungeon events of the in-dungeon blacksmith and the rune master (the second button of each is the
+		// one they lock), the menu of a relic's fourth piece, and the spoils a boss scatters, taken with a tap.
+		Dialog<Event_BlackSmith>("menus/event_blackSmith", Vector3.zero, "EventDialog_BlackSmith_Exit", "EventDialog_BlackSmith_GetArmor");
+		EventDialog_RuneMaster master = Dialog<EventDialog_RuneMaster>("menus/event_runeMaster", Vector3.zero, "eventRuneMaster_goAway", "eventRuneMaster_upgrade", "eventMasterRune_nextArtifact");
+		Part<tk2dSprite>(master, "crystalSprite", Child("price", master.transform, new Vector3(320, 480, 0)).transform, Vector3.zero);
+		Prefab("menus/relic_found").AddComponent<RelicFound>();
+		Tapped(Prefab("prefabs/itemSpoil"), "TakeItem");
 
 		GameObject runes = Prefab("menus/notify_payRunes");
 		BlackSmithMenu_upgradeRunes pay = runes.AddComponent<BlackSmithMenu_upgradeRunes>();

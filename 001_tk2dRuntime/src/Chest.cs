@@ -94,6 +94,11 @@ public class Chest : MonoBehaviour {
 	
 	void OpenRedChest(){
 		StartCoroutine(coRedChest());
+		// Each red chest holds a piece of the dungeon's relic until its four pieces are found.
+		if(globalVals.dInfo.relicPiecesAmount < 4){
+			globalVals.dInfo.AddRelicPiece();
+			StartCoroutine(proceedRelic(Instantiate(res.gamePrefabs["icon_spoil"], transform.position, Quaternion.identity) as GameObject));
+		}
 		BaseOpenAction();
 		// Cleared after opening so further taps do nothing.
 		openEvent = null;

@@ -284,6 +284,8 @@ public class gameController : MonoBehaviour
 		DungeonEventIDs.Add("event_portal");
 		DungeonEventIDs.Add("event_caravanGuard");
 		DungeonEventIDs.Add("event_bard");
+		DungeonEventIDs.Add("event_blackSmith");
+		DungeonEventIDs.Add("event_runeMaster");
 	}
 	void AddGameScore(int toAdd)
 	{

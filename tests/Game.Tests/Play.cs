@@ -83,14 +83,16 @@ sealed class Play
 
 	/// <summary>
 	/// Plays the shown level as a user reading `show` would: closes what a menu asks for, lifts a curse while the
-	/// mana allows, fights the monster in view, opens a chest, takes what an open tile holds, opens the next
-	/// closed tile, and walks through the door once it is open (with clear, only after every tile is open).
+	/// mana allows, fights the monster in view, opens a chest, takes a spoil lying on the board and what an open
+	/// tile holds, opens the next closed tile, and walks through the door once it is open (with clear, only after
+	/// every tile is open).
 	/// Returns when the level number changes, the hero dies or nothing is left to do.
 	/// </summary>
 	public void PlayLevel(bool clear = true, int maxTaps = 300)
 	{
 		int level = gameController.Instance.currentDungeonLevel;
 		var tried = new System.Collections.Generic.Dictionary<block, int>();
+		var taken = new System.Collections.Generic.HashSet<LootSpoilScript>();
 		for (int n = 0; n < maxTaps && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead; n++)
 		{
 			GameObject menuButton = EngineHost.Objects.Where(o => o.activeInHierarchy && o.name != "btn_nextLevel"
@@ -98,6 +100,7 @@ sealed class Play
 				.OrderBy(o => new[] { "close", "exit", "End", "next", "back" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
 			hex_curse curse = Alive<hex_curse>().FirstOrDefault(c => c.card != null && c.card.priceVal + gameVals.Instance.extraManaPrice <= gameVals.Instance.mana);
 			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null);
+			LootSpoilScript spoil = Alive<LootSpoilScript>().FirstOrDefault(s => !taken.Contains(s));
 			block monster = Tiles.FirstOrDefault(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() != null);
 			block item = Tiles.FirstOrDefault(b => b.opened && b.openAction != b.free && b.openAction != b.OpenLevelDoor && b.blockObject != null
 				&& b.blockObject.GetComponent<monsterPrefab>() == null && (!tried.ContainsKey(b) || tried[b] < 2));
@@ -107,6 +110,7 @@ sealed class Play
 			else if (curse != null) Tap(curse.gameObject);
 			else if (monster != null) TapTile(Tiles.IndexOf(monster));
 			else if (chest != null) Tap(chest.gameObject);
+			else if (spoil != null) { taken.Add(spoil); Tap(spoil.gameObject); }
 			else if (item != null) { tried[item] = tried.TryGetValue(item, out int t) ? t + 1 : 1; TapTile(Tiles.IndexOf(item)); }
 			else if (gameController.Instance.hasMasterKey && !clear) TapTile(Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));
 			else if (closed != null) TapTile(Tiles.IndexOf(closed));
