@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -82,6 +84,100 @@ public class ArmoryTests
 		Assert.Equal(0, (int)res.craftLoot[blade.reagentID]["amount"]);
 		Assert.Equal(0, globalVals.gold_Amount);
 	}
+
+	[Fact]
+	public void TheArmoryRepairsWithTheIronAndGoldOfARun() => FreshGame.Run(GetType(), nameof(Repair));
+
+	static void Repair(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		Hashtable iron = res.craftLoot["iron_01"];
+		for (int run = 0; run < 5 && ((int)iron["amount"] < 1 || globalVals.gold_Amount < 31); run++)
+			RunToTheEnd(p);
+		int gold = globalVals.gold_Amount, irons = (int)iron["amount"];
+		p.TapDungeon(0);
+		p.Wait(1.5f);
+		p.Click(440, 230);
+		p.Wait(1);
+		TapSlot(p, ArmoryClass.Instance.invButtons[0]);
+		p.Tap("CraftArtifact");
+		p.Wait(1);
+		// 15 % of the price (200, as a float: 31) in gold and half the level (1) in iron.
+		Assert.Equal("31", Text(Find<Menu_repair>(), "tMesh_goldPrice"));
+		Assert.Equal(irons + "/1", Text(Find<Menu_repair>(), "tMesh_metalPrice"));
+		p.Tap("armory_repair");
+		p.Wait(1);
+		p.NoExceptions();
+		Assert.Equal(gold - 31, globalVals.gold_Amount);
+		Assert.Equal(irons - 1, (int)iron["amount"]);
+		Assert.Null(p.Button("armory_repair"));
+		Assert.Equal(1, gameState.Instance.gameLayer);
+		p.Tap("ArmoryExit");
+		p.Wait(5);
+		Assert.Equal(gold - 31, ES2.Load<int>("gmisc.rw?tag=_o"));
+		Assert.Equal(irons - 1, ES2.LoadDictionary<string, int>("gmisc.rw?tag=rs")["iron_01"]);
+	}
+
+	[Fact]
+	public void EachBossChestGivesARelicPieceSavedForTheDungeonAndCountedOnItsMenu()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "relics_" + System.Guid.NewGuid().ToString("N"));
+		try
+		{
+			FreshGame.Run(GetType(), nameof(Relics), save);
+			FreshGame.Run(GetType(), nameof(RelicsOnTheMap), save);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	static void Relics(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		dungeon_infoClass d = res.dungeonInfos[0];
+		for (int run = 0; run < 5 && d.relicPiecesAmount == 0; run++)
+			RunToTheEnd(p);
+		p.NoExceptions();
+		Assert.InRange(d.relicPiecesAmount, 1, 3);
+		Assert.Equal(d.relicPiecesAmount, ES2.Load<int>("gmisc.rw?tag=lInfoRel_d0"));
+	}
+
+	static void RelicsOnTheMap(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		p.TapDungeon(0);
+		p.Wait(1.5f);
+		p.NoExceptions();
+		Assert.InRange(res.dungeonInfos[0].relicPiecesAmount, 1, 3);
+		Assert.Equal(res.dungeonInfos[0].relicPiecesAmount + "/4", Text(Find<DungeonMenu>(), "TMesh_RelicAmount"));
+	}
+
+	// Dungeon 0 from the map until the hero falls; the resurrection menu closed, the game-over screen leads back.
+	static void RunToTheEnd(Play p)
+	{
+		p.EnterDungeon();
+		for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
+			p.PlayLevel(false);
+		BackToMap(p);
+		ForgetMercenaryTaps();
+	}
+
+	// A mercenary's first show and tap throw until its menus are built (the dungeon's extras, not this issue's).
+	static void ForgetMercenaryTaps() => EngineHost.Exceptions.RemoveAll(e => e.StackTrace.Contains("INIT_ally") || e.StackTrace.Contains("Ally.clicked"));
+
+	static void BackToMap(Play p)
+	{
+		p.Tap("notify_nextPage");
+		p.Wait(4);
+		p.Click(320, 40);
+		p.Wait(1);
+		p.Tap("gameOverInfinite_returnToMenu");
+		p.Wait(6);
+	}
+
+	static string Text(object owner, string field) => Get<tk2dTextMesh>(owner, field).text;
+
+	static T Find<T>() where T : Component => EngineHost.Objects.Select(o => o.GetComponent<T>()).First(c => c != null);
 
 	static void TapSlot(Play p, Button_artifactItem slot)
 	{

@@ -90,7 +90,7 @@ sealed class Play
 
 	/// <summary>
 	/// Plays the shown level as a user reading `show` would: closes what a menu asks for, lifts a curse while the
-	/// mana allows, fights the monster in view, opens a chest, takes a spoil lying on the board and what an open
+	/// mana allows, fights the monster in view, opens a chest (three taps at most), takes a spoil lying on the board and what an open
 	/// tile holds (but a portal), opens the next closed tile, and walks through the door once it is open (with
 	/// clear, only after every tile is open).
 	/// Returns when the level number changes, the hero dies or nothing is left to do.
@@ -99,7 +99,8 @@ sealed class Play
 	{
 		int level = gameController.Instance.currentDungeonLevel, still = 0;
 		string last = null;
-		var tried = new System.Collections.Generic.Dictionary<block, int>();
+		var tried = new System.Collections.Generic.Dictionary<object, int>();
+		int Tries(object o) => tried.TryGetValue(o, out int t) ? t : 0;
 		var taken = new System.Collections.Generic.HashSet<LootSpoilScript>();
 		for (int n = 0; n < maxTaps && still < 30 && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead; n++)
 		{
@@ -109,21 +110,21 @@ sealed class Play
 			last = now;
 			GameObject menuButton = EngineHost.Objects.Where(o => o.activeInHierarchy && o.name != "btn_nextLevel"
 				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null))
-				.OrderBy(o => new[] { "close", "exit", "End", "next", "back" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
+				.OrderBy(o => new[] { "close", "exit", "End", "next", "back", "goAway" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
 			hex_curse curse = Alive<hex_curse>().FirstOrDefault(c => c.card != null && c.card.priceVal + gameVals.Instance.extraManaPrice <= gameVals.Instance.mana);
-			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null);
+			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null && Tries(c) < 3);
 			LootSpoilScript spoil = Alive<LootSpoilScript>().FirstOrDefault(s => !taken.Contains(s));
 			block monster = Tiles.FirstOrDefault(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() != null);
 			block item = Tiles.FirstOrDefault(b => b.opened && b.openAction != b.free && b.openAction != b.OpenLevelDoor && b.openAction != b.openPortal && b.blockObject != null
-				&& b.blockObject.GetComponent<monsterPrefab>() == null && (!tried.ContainsKey(b) || tried[b] < 2));
+				&& b.blockObject.GetComponent<monsterPrefab>() == null && Tries(b) < 2);
 			block closed = Tiles.FirstOrDefault(b => !b.opened && !b.undiscovered && b.crossed == 0);
 			if (menuButton != null) Tap(menuButton);
 			else if (Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse)) Click(320, 40);
 			else if (curse != null) Tap(curse.gameObject);
 			else if (monster != null) TapTile(Tiles.IndexOf(monster));
-			else if (chest != null) Tap(chest.gameObject);
+			else if (chest != null) { tried[chest] = Tries(chest) + 1; Tap(chest.gameObject); }
 			else if (spoil != null) { taken.Add(spoil); Tap(spoil.gameObject); }
-			else if (item != null) { tried[item] = tried.TryGetValue(item, out int t) ? t + 1 : 1; TapTile(Tiles.IndexOf(item)); }
+			else if (item != null) { tried[item] = Tries(item) + 1; TapTile(Tiles.IndexOf(item)); }
 			else if (gameController.Instance.hasMasterKey && !clear) TapTile(Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));
 			else if (closed != null) TapTile(Tiles.IndexOf(closed));
 			else if (gameController.Instance.hasMasterKey) TapTile(Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));
