@@ -97,25 +97,31 @@ sealed class Play
 
 	static Vector3 At(GameObject go) => go.transform.position - Camera.main.transform.position;
 
-	/// <summary>From the map: dungeon id's menu, its start, the gates and the first level laid out.</summary>
-	public void EnterDungeon(int id = 0)
+	/// <summary>From the map: dungeon id's menu, the first visit's tavern notice closed (it pays the first-run gold).</summary>
+	public void OpenDungeonMenu(int id = 0)
 	{
 		TapDungeon(id);
 		Wait(1.5f);
-		// The first visit's tavern notice (its close pays the first-run gold).
 		if (Button("notify_nextPage") != null)
 		{
 			Tap("notify_nextPage");
 			Wait(1);
 		}
+	}
+
+	/// <summary>From the map: dungeon id's menu, its start, the gates and the first level laid out.</summary>
+	public void EnterDungeon(int id = 0)
+	{
+		OpenDungeonMenu(id);
 		Tap("dungeonMenu_start");
 		Wait(6);
 	}
 
 	/// <summary>
 	/// Plays the shown level as a user reading `show` would: closes what a menu asks for, lifts a curse while the
-	/// mana allows, fights the monster in view, opens a chest, takes what an open tile holds (but a portal), opens the next
-	/// closed tile, and walks through the door once it is open (with clear, only after every tile is open).
+	/// mana allows, fights the monster in view, opens a chest (three taps at most), takes a spoil lying on the board and what an open
+	/// tile holds (but a portal), opens the next closed tile, and walks through the door once it is open (with
+	/// clear, only after every tile is open).
 	/// Returns when the level number changes, the hero dies, stop() holds or nothing is left to do.
 	/// </summary>
 	public void PlayLevel(bool clear = true, int maxTaps = 300, Func<bool> stop = null)
@@ -123,6 +129,8 @@ sealed class Play
 		int level = gameController.Instance.currentDungeonLevel, still = 0;
 		string last = null;
 		var tried = new System.Collections.Generic.Dictionary<object, int>();
+		int Tries(object o) => tried.TryGetValue(o, out int t) ? t : 0;
+		var taken = new System.Collections.Generic.HashSet<LootSpoilScript>();
 		for (int n = 0; n < maxTaps && still < 30 && gameController.Instance != null && gameController.Instance.currentDungeonLevel == level && !HeroClass.Instance.isDead && stop?.Invoke() != true; n++)
 		{
 			// Thirty taps that change nothing end the play: what is left needs another choice.
@@ -131,20 +139,22 @@ sealed class Play
 			last = now;
 			GameObject menuButton = EngineHost.Objects.Where(o => o.activeInHierarchy && o.name != "btn_nextLevel"
 				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null))
-				.OrderBy(o => new[] { "close", "exit", "End", "next", "back" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
+				.OrderBy(o => new[] { "close", "exit", "End", "next", "back", "goAway" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
 			hex_curse curse = Alive<hex_curse>().FirstOrDefault(c => c.card != null && c.card.priceVal + gameVals.Instance.extraManaPrice <= gameVals.Instance.mana);
-			// A chest whose item found no free slot swaps it on each tap: twice is enough.
-			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null && (!tried.ContainsKey(c) || tried[c] < 2));
+			// A chest whose item found no free slot swaps it on each tap: three taps are enough.
+			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null && Tries(c) < 3);
+			LootSpoilScript spoil = Alive<LootSpoilScript>().FirstOrDefault(s => !taken.Contains(s));
 			block monster = Tiles.FirstOrDefault(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() != null);
 			block item = Tiles.FirstOrDefault(b => b.opened && b.openAction != b.free && b.openAction != b.OpenLevelDoor && b.openAction != b.openPortal && b.blockObject != null
-				&& b.blockObject.GetComponent<monsterPrefab>() == null && (!tried.ContainsKey(b) || tried[b] < 2));
+				&& b.blockObject.GetComponent<monsterPrefab>() == null && Tries(b) < 2);
 			block closed = Tiles.FirstOrDefault(b => !b.opened && !b.undiscovered && b.crossed == 0);
 			if (menuButton != null) Tap(menuButton);
 			else if (Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse)) Click(320, 40);
 			else if (curse != null) Tap(curse.gameObject);
 			else if (monster != null) TapTile(Tiles.IndexOf(monster));
-			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; Tap(chest.gameObject); }
-			else if (item != null) { tried[item] = tried.TryGetValue(item, out int t) ? t + 1 : 1; TapTile(Tiles.IndexOf(item)); }
+			else if (chest != null) { tried[chest] = Tries(chest) + 1; Tap(chest.gameObject); }
+			else if (spoil != null) { taken.Add(spoil); Tap(spoil.gameObject); }
+			else if (item != null) { tried[item] = Tries(item) + 1; TapTile(Tiles.IndexOf(item)); }
 			else if (gameController.Instance.hasMasterKey && !clear) TapTile(Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));
 			else if (closed != null) TapTile(Tiles.IndexOf(closed));
 			else if (gameController.Instance.hasMasterKey) TapTile(Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));

@@ -1,0 +1,175 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class ArmoryTests
+{
+	[Fact]
+	public void TheSecondTapOnASlotEquipsItOnePerTypeAndTheNextRunCountsIt()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "armory_" + System.Guid.NewGuid().ToString("N"));
+		try
+		{
+			FreshGame.Run(GetType(), nameof(Equip), save);
+			FreshGame.Run(GetType(), nameof(NextRun), save);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	static void Equip(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		p.OpenDungeonMenu();
+		p.Click(440, 340);
+		p.Wait(1);
+		List<Button_artifactItem> slots = ArmoryClass.Instance.invButtons;
+		Artifact blade = slots[0].item, dagger = slots[4].item;
+		Assert.Equal(blade.artifact_type, dagger.artifact_type);
+
+		// The first tap shows the slot's artifact, the second equips it; a second weapon takes its place.
+		TapSlot(p, slots[0]);
+		Assert.Equal(blade.lootName, Get<tk2dTextMesh>(ArmoryClass.Instance, "tMesh_ArtifactName").text);
+		Assert.False(blade.isSelected);
+		TapSlot(p, slots[0]);
+		Assert.True(blade.isSelected);
+		TapSlot(p, slots[4]);
+		TapSlot(p, slots[4]);
+		Assert.True(dagger.isSelected);
+		Assert.False(blade.isSelected);
+
+		p.Tap("ArmoryExit");
+		p.Wait(5);
+		p.NoExceptions();
+		Dictionary<int, string> saved = ES2.LoadDictionary<int, string>("gmisc.rw?tag=artifacts");
+		Assert.Equal("1_False_False", saved[0]);
+		Assert.Equal("1_True_False", saved[4]);
+	}
+
+	static void NextRun(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		p.EnterDungeon();
+		p.NoExceptions();
+		Artifact dagger = Artifact.ArtifactsInStack[4];
+		Assert.True(dagger.isSelected);
+		Assert.Equal(globalVals.heroData.at + (int)dagger.artifactValue.curVal, HeroClass.Instance._AT.current_val);
+		Assert.Equal(globalVals.heroData.hp, HeroClass.Instance._HP.current_val);
+	}
+
+	[Fact]
+	public void WithoutTheGoldAndReagentTheBlacksmithPaysAndRollsNothing() => FreshGame.Run(GetType(), nameof(RefusedUpgrade));
+
+	static void RefusedUpgrade(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		p.OpenDungeonMenu();
+		int gold = globalVals.gold_Amount;
+		p.Tap("prepMenu_Armory");
+		p.Wait(1);
+		Artifact blade = CraftClass.selected_btnArtifact.itemArtifact;
+		Assert.Equal("0/" + blade.price_reagent, Get<tk2dTextMesh>(CraftClass.Instance, "TMesh_reagentPrice").text);
+		Assert.True(p.Button("blackSmith_upgrade").GetComponent<ButtonListener>().inactive);
+
+		p.Tap("blackSmith_upgrade");
+		p.Wait(4);
+		p.NoExceptions();
+		Assert.DoesNotContain(EngineHost.Objects, o => o.GetComponent<CraftProcess>() != null);
+		Assert.Equal(1, blade.artifactProgressLevel);
+		Assert.Equal(0, (int)res.craftLoot[blade.reagentID]["amount"]);
+		Assert.Equal(gold, globalVals.gold_Amount);
+	}
+
+	[Fact]
+	public void TheArmoryRepairsWithTheIronAndGoldOfARun() => FreshGame.Run(GetType(), nameof(Repair));
+
+	static void Repair(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		Hashtable iron = res.craftLoot["iron_01"];
+		for (int run = 0; run < 5 && ((int)iron["amount"] < 1 || globalVals.gold_Amount < 31); run++)
+			RunToTheEnd(p);
+		int gold = globalVals.gold_Amount, irons = (int)iron["amount"];
+		p.OpenDungeonMenu();
+		p.Click(440, 340);
+		p.Wait(1);
+		TapSlot(p, ArmoryClass.Instance.invButtons[0]);
+		p.Tap("CraftArtifact");
+		p.Wait(1);
+		// 15 % of the price (200, as a float: 31) in gold and half the level (1) in iron.
+		Assert.Equal("31", Text(Find<Menu_repair>(), "tMesh_goldPrice"));
+		Assert.Equal(irons + "/1", Text(Find<Menu_repair>(), "tMesh_metalPrice"));
+		p.Tap("armory_repair");
+		p.Wait(1);
+		p.NoExceptions();
+		Assert.Equal(gold - 31, globalVals.gold_Amount);
+		Assert.Equal(irons - 1, (int)iron["amount"]);
+		Assert.Null(p.Button("armory_repair"));
+		Assert.Equal(1, gameState.Instance.gameLayer);
+		p.Tap("ArmoryExit");
+		p.Wait(5);
+		Assert.Equal(gold - 31, ES2.Load<int>("gmisc.rw?tag=_o"));
+		Assert.Equal(irons - 1, ES2.LoadDictionary<string, int>("gmisc.rw?tag=rs")["iron_01"]);
+	}
+
+	[Fact]
+	public void EachBossChestGivesARelicPieceSavedForTheDungeonAndCountedOnItsMenu()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "relics_" + System.Guid.NewGuid().ToString("N"));
+		try
+		{
+			FreshGame.Run(GetType(), nameof(Relics), save);
+			FreshGame.Run(GetType(), nameof(RelicsOnTheMap), save);
+		}
+		finally { Directory.Delete(save, true); }
+	}
+
+	static void Relics(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		dungeon_infoClass d = res.dungeonInfos[0];
+		for (int run = 0; run < 5 && d.relicPiecesAmount == 0; run++)
+			RunToTheEnd(p);
+		p.NoExceptions();
+		Assert.InRange(d.relicPiecesAmount, 1, 3);
+		Assert.Equal(d.relicPiecesAmount, ES2.Load<int>("gmisc.rw?tag=lInfoRel_d0"));
+	}
+
+	static void RelicsOnTheMap(string save)
+	{
+		Play p = new Play(save);
+		p.Wait(4);
+		p.TapDungeon(0);
+		p.Wait(1.5f);
+		p.NoExceptions();
+		Assert.InRange(res.dungeonInfos[0].relicPiecesAmount, 1, 3);
+		Assert.Equal(res.dungeonInfos[0].relicPiecesAmount + "/4", Text(Find<DungeonMenu>(), "TMesh_RelicAmount"));
+	}
+
+	// Dungeon 0 from the map until the hero falls; the resurrection menu closed, the game-over screen leads back.
+	static void RunToTheEnd(Play p)
+	{
+		p.EnterDungeon();
+		for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
+			p.PlayLevel(false);
+		p.BackToMap();
+	}
+
+
+	static string Text(object owner, string field) => Get<tk2dTextMesh>(owner, field).text;
+
+	static T Find<T>() where T : Component => EngineHost.Objects.Select(o => o.GetComponent<T>()).First(c => c != null);
+
+	static void TapSlot(Play p, Button_artifactItem slot)
+	{
+		Vector3 at = slot.transform.position - Camera.main.transform.position;
+		p.Click(at.x, at.y);
+		p.Wait(0.2f);
+	}
+
+	static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+}
