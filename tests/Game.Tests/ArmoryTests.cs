@@ -62,26 +62,60 @@ public class ArmoryTests
 	}
 
 	[Fact]
-	public void WithoutTheGoldAndReagentTheBlacksmithPaysAndRollsNothing() => FreshGame.Run(GetType(), nameof(RefusedUpgrade));
+	public void TheBlacksmithRefusesWhatTheRunsHaveNotPaidForThenUpgradesWithWhatTheyEarned() => FreshGame.Run(GetType(), nameof(Upgrade));
 
-	static void RefusedUpgrade(string save)
+	static void Upgrade(string save)
 	{
 		Play p = Play.FirstLaunch(save);
-		p.OpenDungeonMenu();
-		int gold = globalVals.gold_Amount;
-		p.Tap("prepMenu_Armory");
-		p.Wait(1);
+		OpenBlacksmith(p);
 		Artifact blade = CraftClass.selected_btnArtifact.itemArtifact;
-		Assert.Equal("0/" + blade.price_reagent, Get<tk2dTextMesh>(CraftClass.Instance, "TMesh_reagentPrice").text);
+		Hashtable crystal = res.craftLoot[blade.reagentID];
+		Assert.Equal("0/3", Text(CraftClass.Instance, "TMesh_reagentPrice"));
 		Assert.True(p.Button("blackSmith_upgrade").GetComponent<ButtonListener>().inactive);
-
+		int paid = 0;
+		Messenger.AddListener<int>("global_changeGold", g => paid -= g);
 		p.Tap("blackSmith_upgrade");
 		p.Wait(4);
-		p.NoExceptions();
+		Assert.Equal(0, paid);
 		Assert.DoesNotContain(EngineHost.Objects, o => o.GetComponent<CraftProcess>() != null);
 		Assert.Equal(1, blade.artifactProgressLevel);
-		Assert.Equal(0, (int)res.craftLoot[blade.reagentID]["amount"]);
-		Assert.Equal(gold, globalVals.gold_Amount);
+		Assert.Equal(0, (int)crystal["amount"]);
+		p.Tap("prepMenu_Armory_Back");
+		p.Wait(1);
+		p.Tap("dungeonMenu_back");
+		p.Wait(1);
+
+		// The runs go deeper with the weapon and armor equipped.
+		p.OpenDungeonMenu();
+		p.Click(440, 340);
+		p.Wait(1);
+		for (int i = 0; i < 4; i++)
+			TapSlot(p, ArmoryClass.Instance.invButtons[i / 2]);
+		p.Tap("ArmoryExit");
+		p.Wait(5);
+		// What the runs bring back (coins, a boss's spoils) is stored and shown on the blacksmith's prices.
+		for (int run = 0; run < 5 && (globalVals.gold_Amount < blade.price_gold || (int)crystal["amount"] < blade.price_reagent); run++)
+			RunToTheEnd(p);
+		int crystals = (int)crystal["amount"];
+		OpenBlacksmith(p);
+		Assert.Equal(crystals + "/3", Text(CraftClass.Instance, "TMesh_reagentPrice"));
+		Assert.False(p.Button("blackSmith_upgrade").GetComponent<ButtonListener>().inactive);
+
+		// Paid before the roll (the gold through the map's global_changeGold); the first level-up is sure
+		// (chance 100), the next costs double at 80.
+		paid = 0;
+		p.Tap("blackSmith_upgrade");
+		Assert.Equal(crystals - 3, (int)crystal["amount"]);
+		Assert.Equal(200, paid);
+		p.Wait(5);
+		p.NoExceptions();
+		Assert.Equal(2, blade.artifactProgressLevel);
+		Assert.Equal("Level 2", Text(CraftClass.Instance, "TMesh_level"));
+		Assert.Equal("400", Text(CraftClass.Instance, "TMesh_goldPrice"));
+		Assert.Equal("Chance 80%", Text(CraftClass.Instance, "TMesh_successRate"));
+		p.Quit();
+		Assert.StartsWith("2_", ES2.LoadDictionary<int, string>("gmisc.rw?tag=artifacts")[0]);
+		Assert.Equal(crystals - 3, ES2.LoadDictionary<string, int>("gmisc.rw?tag=rs")[blade.reagentID]);
 	}
 
 	[Fact]
@@ -159,6 +193,13 @@ public class ArmoryTests
 		p.BackToMap();
 	}
 
+
+	static void OpenBlacksmith(Play p)
+	{
+		p.OpenDungeonMenu();
+		p.Tap("prepMenu_Armory");
+		p.Wait(1);
+	}
 
 	static string Text(object owner, string field) => Get<tk2dTextMesh>(owner, field).text;
 
