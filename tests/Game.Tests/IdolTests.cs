@@ -95,4 +95,23 @@ public class IdolTests
 		}
 		p.NoExceptions();
 	}
+
+	[Fact]
+	public void ALevelsTraitIsShownAndItsBuffListens() => FreshGame.Run(GetType(), nameof(Trait));
+
+	// About one level in seven opens with the dungeon's trait: the trait drawn is the level's, and its buff answers the
+	// event its data names.
+	static void Trait(string save)
+	{
+		Play p = Play.FirstRun(save);
+		Board.PlayUntil(p, () => EngineHost.Objects.Any(o => o.activeInHierarchy && o.GetComponent<InfoDungeonTrait>() != null));
+		p.Wait(1);
+		System.Collections.Hashtable trait = gameController.Instance.DungeonTrait;
+		Assert.Contains(trait, res.dungeonTraits);
+		// Its buff waits for its event, or has already acted on the level's start (a mana trait adds a point per tile).
+		string[] action = ((string)trait["actionID"]).Split('#');
+		bool listens = Messenger.eventTable.ContainsKey(action[0]) && Messenger.eventTable[action[0]].GetInvocationList().Any(d => d.Method.Name == action[1]);
+		Assert.True(listens || action[1] == "dungeonTrait_mana" && BuffListener.EXTRA_MANAPOINTS > 0, action[1]);
+		p.NoExceptions();
+	}
 }
