@@ -71,7 +71,9 @@ public class RunTests
 		while (gameController.Instance.currentDungeonLevel < 5 && !HeroClass.Instance.isDead)
 			p.PlayLevel(false);
 		Assert.Single(p.Tiles, b => b.initAction == b.INIT_boss);
-		p.PlayLevel(false);
+		// A level play ends after thirty taps that change nothing (a boss's long fight can): the user plays on.
+		for (int i = 0; i < 3 && gameController.Instance.currentDungeonLevel == 5 && !HeroClass.Instance.isDead; i++)
+			p.PlayLevel(false);
 		p.NoExceptions();
 		// The perk choice came on the fifth level and its perk is the hero's.
 		Assert.Equal(1, gameVals.Instance.skillsLearned);
