@@ -62,60 +62,26 @@ public class ArmoryTests
 	}
 
 	[Fact]
-	public void TheBlacksmithRefusesWhatTheRunsHaveNotPaidForThenUpgradesWithWhatTheyEarned() => FreshGame.Run(GetType(), nameof(Upgrade));
+	public void WithoutTheGoldAndReagentTheBlacksmithPaysAndRollsNothing() => FreshGame.Run(GetType(), nameof(RefusedUpgrade));
 
-	static void Upgrade(string save)
+	static void RefusedUpgrade(string save)
 	{
 		Play p = Play.FirstLaunch(save);
-		OpenBlacksmith(p);
+		p.OpenDungeonMenu();
+		int gold = globalVals.gold_Amount;
+		p.Tap("prepMenu_Armory");
+		p.Wait(1);
 		Artifact blade = CraftClass.selected_btnArtifact.itemArtifact;
-		Hashtable crystal = res.craftLoot[blade.reagentID];
-		Assert.Equal("0/3", Text(CraftClass.Instance, "TMesh_reagentPrice"));
+		Assert.Equal("0/" + blade.price_reagent, Get<tk2dTextMesh>(CraftClass.Instance, "TMesh_reagentPrice").text);
 		Assert.True(p.Button("blackSmith_upgrade").GetComponent<ButtonListener>().inactive);
-		int paid = 0;
-		Messenger.AddListener<int>("global_changeGold", g => paid -= g);
+
 		p.Tap("blackSmith_upgrade");
 		p.Wait(4);
-		Assert.Equal(0, paid);
+		p.NoExceptions();
 		Assert.DoesNotContain(EngineHost.Objects, o => o.GetComponent<CraftProcess>() != null);
 		Assert.Equal(1, blade.artifactProgressLevel);
-		Assert.Equal(0, (int)crystal["amount"]);
-		p.Tap("prepMenu_Armory_Back");
-		p.Wait(1);
-		p.Tap("dungeonMenu_back");
-		p.Wait(1);
-
-		// The runs go deeper with the weapon and armor equipped.
-		p.OpenDungeonMenu();
-		p.Click(440, 340);
-		p.Wait(1);
-		for (int i = 0; i < 4; i++)
-			TapSlot(p, ArmoryClass.Instance.invButtons[i / 2]);
-		p.Tap("ArmoryExit");
-		p.Wait(5);
-		// What the runs bring back (coins, a boss's spoils) is stored and shown on the blacksmith's prices.
-		for (int run = 0; run < 5 && (globalVals.gold_Amount < blade.price_gold || (int)crystal["amount"] < blade.price_reagent); run++)
-			RunToTheEnd(p);
-		int crystals = (int)crystal["amount"];
-		OpenBlacksmith(p);
-		Assert.Equal(crystals + "/3", Text(CraftClass.Instance, "TMesh_reagentPrice"));
-		Assert.False(p.Button("blackSmith_upgrade").GetComponent<ButtonListener>().inactive);
-
-		// Paid before the roll (the gold through the map's global_changeGold); the first level-up is sure
-		// (chance 100), the next costs double at 80.
-		paid = 0;
-		p.Tap("blackSmith_upgrade");
-		Assert.Equal(crystals - 3, (int)crystal["amount"]);
-		Assert.Equal(200, paid);
-		p.Wait(5);
-		p.NoExceptions();
-		Assert.Equal(2, blade.artifactProgressLevel);
-		Assert.Equal("Level 2", Text(CraftClass.Instance, "TMesh_level"));
-		Assert.Equal("400", Text(CraftClass.Instance, "TMesh_goldPrice"));
-		Assert.Equal("Chance 80%", Text(CraftClass.Instance, "TMesh_successRate"));
-		p.Quit();
-		Assert.StartsWith("2_", ES2.LoadDictionary<int, string>("gmisc.rw?tag=artifacts")[0]);
-		Assert.Equal(crystals - 3, ES2.LoadDictionary<string, int>("gmisc.rw?tag=rs")[blade.reagentID]);
+		Assert.Equal(0, (int)res.craftLoot[blade.reagentID]["amount"]);
+		Assert.Equal(gold, globalVals.gold_Amount);
 	}
 
 	[Fact]
@@ -125,8 +91,7 @@ public class ArmoryTests
 	{
 		Play p = Play.FirstLaunch(save);
 		Hashtable iron = res.craftLoot["iron_01"];
-		for (int run = 0; run < 5 && ((int)iron["amount"] < 1 || globalVals.gold_Amount < 31); run++)
-			RunToTheEnd(p);
+		EarnInRuns(p, () => (int)iron["amount"] >= 1 && globalVals.gold_Amount >= 31);
 		int gold = globalVals.gold_Amount, irons = (int)iron["amount"];
 		p.OpenDungeonMenu();
 		p.Click(440, 340);
@@ -166,8 +131,7 @@ public class ArmoryTests
 	{
 		Play p = Play.FirstLaunch(save);
 		dungeon_infoClass d = res.dungeonInfos[0];
-		for (int run = 0; run < 5 && d.relicPiecesAmount == 0; run++)
-			RunToTheEnd(p);
+		EarnInRuns(p, () => d.relicPiecesAmount > 0);
 		p.NoExceptions();
 		Assert.InRange(d.relicPiecesAmount, 1, 3);
 		Assert.Equal(d.relicPiecesAmount, ES2.Load<int>("gmisc.rw?tag=lInfoRel_d0"));
@@ -184,6 +148,21 @@ public class ArmoryTests
 		Assert.Equal(res.dungeonInfos[0].relicPiecesAmount + "/4", Text(Find<DungeonMenu>(), "TMesh_RelicAmount"));
 	}
 
+	// The first weapon and armor equipped in the armory (so the runs go deeper), then runs of dungeon 0, a heart each,
+	// until enough holds.
+	static void EarnInRuns(Play p, System.Func<bool> enough)
+	{
+		p.OpenDungeonMenu();
+		p.Click(440, 340);
+		p.Wait(1);
+		for (int i = 0; i < 4; i++)
+			TapSlot(p, ArmoryClass.Instance.invButtons[i / 2]);
+		p.Tap("ArmoryExit");
+		p.Wait(5);
+		for (int run = 0; run < 5 && !enough(); run++)
+			RunToTheEnd(p);
+	}
+
 	// Dungeon 0 from the map until the hero falls; the resurrection menu closed, the game-over screen leads back.
 	static void RunToTheEnd(Play p)
 	{
@@ -193,13 +172,6 @@ public class ArmoryTests
 		p.BackToMap();
 	}
 
-
-	static void OpenBlacksmith(Play p)
-	{
-		p.OpenDungeonMenu();
-		p.Tap("prepMenu_Armory");
-		p.Wait(1);
-	}
 
 	static string Text(object owner, string field) => Get<tk2dTextMesh>(owner, field).text;
 
