@@ -54,9 +54,7 @@ public static partial class Scenes
 	// and the gold indicator that applies what the repair pays.
 	static void Armory()
 	{
-		GameObject cam = NewCamera();
-		cam.AddComponent<cameraScript>();
-		cam.AddComponent<tween>();
+		LevelCamera();
 		IndicatorGold gold = new GameObject("indicatorGold").AddComponent<IndicatorGold>();
 		Get<tk2dTextMesh>(gold, "TMesh_gold").transform.position = new Vector3(320, 920, 0);
 

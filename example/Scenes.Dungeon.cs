@@ -41,9 +41,7 @@ public static partial class Scenes
 	// reads them, the gates last, as they hide themselves on waking.
 	static void Dungeon()
 	{
-		GameObject cam = NewCamera();
-		cam.AddComponent<cameraScript>();
-		cam.AddComponent<tween>();
+		LevelCamera();
 
 		new GameObject("gameController") { tag = "gc" }.AddComponent<gameController>();
 		GameObject game = new GameObject("game");
@@ -89,9 +87,7 @@ public static partial class Scenes
 	// The end of a run: its score and spoils, and the doors back to the map (a root, as they outlive the level).
 	static void GameOver()
 	{
-		GameObject cam = NewCamera();
-		cam.AddComponent<cameraScript>();
-		cam.AddComponent<tween>();
+		LevelCamera();
 		GameObject doors = new GameObject("bg_doors");
 		doors.AddComponent<Animation>();
 		GameObject screen = new GameObject("gameOver");

@@ -118,9 +118,7 @@ public static partial class Scenes
 	// A button of a tk2d item broadcasting actionID (ButtonListener).
 	static ButtonListener Listener(string name, Transform parent, Vector3 localPosition, string actionID)
 	{
-		GameObject go = Child(name, parent, localPosition);
-		go.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
-		go.AddComponent<tk2dUIItem>();
+		GameObject go = UIItem(name, parent, localPosition).gameObject;
 		// Its tk2d item is the button's own (found on waking), not a placeholder.
 		EngineHost.FillArtFields = false;
 		ButtonListener b = go.AddComponent<ButtonListener>();

@@ -5,7 +5,7 @@ using UnityEngine;
 // the dungeon menu, and the pop-ups they open.
 public static partial class Scenes
 {
-	// On the map: the screen switcher (hero choice), the hero button and the gold counter that takes the map
+	// On the map: the screen switcher (hero choice and shop), the hero button and the gold counter that takes the map
 	// menus' global_changeGold.
 	static void MapMenus(GlobalGUI gui)
 	{

@@ -4,10 +4,10 @@ using UnityEngine;
 // The map's shop and bag buttons, the "shop" and "inventory" levels they open, the pop-ups those spawn and the stash.
 public static partial class Scenes
 {
-	// The map's side: the menu state that opens the shop, the loader's backdrop (its messages fade in over it).
+	// The map's side: the loader's backdrop (its messages fade in over it). The menu state that opens the shop is
+	// the hero choice's (MapMenus).
 	static void ShopAndBag(LoaderScript loader)
 	{
-		new GameObject("menuState").AddComponent<menuState>();
 		Get<GameObject>(loader, "obj_bg").AddComponent<tk2dSprite>();
 	}
 
@@ -17,17 +17,10 @@ public static partial class Scenes
 		Button("btn_bag", map.transform, new Vector3(180, 60, 0), "prepMenu_Bag");
 	}
 
-	static void MenuCamera()
-	{
-		GameObject cam = NewCamera();
-		cam.AddComponent<cameraScript>();
-		cam.AddComponent<tween>();
-	}
-
 	// The shop: its main page (page buttons, restore), a page of cards per kind of product, one exit for all.
 	static void Shop()
 	{
-		MenuCamera();
+		LevelCamera();
 		GameObject root = new GameObject("shop");
 		root.SetActive(false);
 		Menu_GameShop shop = root.AddComponent<Menu_GameShop>();
@@ -68,7 +61,7 @@ public static partial class Scenes
 	// The bag: the item buttons the menu makes in three columns from y 670, the buy button, exit and enlarge.
 	static void Inventory()
 	{
-		MenuCamera();
+		LevelCamera();
 		GameObject root = new GameObject("inventory");
 		root.SetActive(false);
 		InventoryClass inv = root.AddComponent<InventoryClass>();
