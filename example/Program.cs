@@ -32,7 +32,7 @@ EngineHost.Quit();
 static bool Num(string s, out float v) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
 
 // Each active object showing a visible text or playing a sound, each active button with its action id and screen
-// point (tk2d items with the method their click sends, armory slots with their artifact), and on the dungeon level
+// point (tk2d items with the method their click sends or a bag item's loot, armory slots with their artifact), and on the dungeon level
 // each tile of the board.
 static void Show()
 {
@@ -46,17 +46,21 @@ static void Show()
 		if (audio != null && audio.clip != null) Console.WriteLine("audio  " + path + ": " + audio.clip.name + (audio.mute ? " (muted)" : ""));
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
-			if (mb is tk2dUIItem item && go.GetComponent<ButtonListener>() == null) Console.WriteLine("item   " + path + ": " + (item.SendMessageOnClickMethodName != "" ? item.SendMessageOnClickMethodName : string.Join(", ", go.GetComponents<MonoBehaviour>().Where(b => b != item).Select(b => b.GetType().Name))) + " at " + At(go));
+			if (mb is tk2dUIItem item && go.GetComponent<ButtonListener>() == null)
+			{
+				// A bag item shows its loot.
+				ItemLoot l = go.transform.parent?.GetComponent<Button_inventoryItem>()?.item;
+				string what = l != null ? l.lootName + " x" + l.amount + (l.isSelected ? " packed" : "")
+					: item.SendMessageOnClickMethodName != "" ? item.SendMessageOnClickMethodName
+					: string.Join(", ", go.GetComponents<MonoBehaviour>().Where(b => b != item).Select(b => b.GetType().Name));
+				Console.WriteLine("item   " + path + ": " + what + " at " + At(go));
+			}
 			if (mb is Button_artifactItem slot) Console.WriteLine("slot   " + path + ": " + slot.item.lootName + (slot.item.isSelected ? " (equipped)" : "") + " at " + At(go));
 			FieldInfo f = mb.GetType().GetField("ACTION_ID");
 			if (f == null || (string)f.GetValue(mb) == "") continue;
 			string extra = mb is button_level b && b.dInfo != null ? " (dungeon " + b.id + ", " + b.dInfo.status + ")" : "";
 			Console.WriteLine("button " + path + ": " + f.GetValue(mb) + extra + " at " + At(go));
 		}
-		// A tk2d item whose tap the code takes itself: a shop card, a bag item (with its loot).
-		ItemLoot l = go.transform.parent?.GetComponent<Button_inventoryItem>()?.item;
-		if (go.GetComponent<tk2dUIItem>() is tk2dUIItem ui && (ui.SendMessageOnClickMethodName != "" || l != null))
-			Console.WriteLine("tap    " + path + (l != null ? ": " + l.lootName + " x" + l.amount + (l.isSelected ? " packed" : "") : "") + " at " + At(go));
 	}
 	gameController gc = gameController.instance;
 	if (gc == null || gc.dGenerator == null) return;
