@@ -11,13 +11,7 @@ public class ArmoryTests
 	[Fact]
 	public void TheSecondTapOnASlotEquipsItOnePerTypeAndTheNextRunCountsIt()
 	{
-		string save = Path.Combine(Path.GetTempPath(), "armory_" + System.Guid.NewGuid().ToString("N"));
-		try
-		{
-			FreshGame.Run(GetType(), nameof(Equip), save);
-			FreshGame.Run(GetType(), nameof(NextRun), save);
-		}
-		finally { Directory.Delete(save, true); }
+		FreshGame.Launches(GetType(), nameof(Equip), nameof(NextRun));
 	}
 
 	static void Equip(string save)
@@ -118,13 +112,7 @@ public class ArmoryTests
 	[Fact]
 	public void EachBossChestGivesARelicPieceSavedForTheDungeonAndCountedOnItsMenu()
 	{
-		string save = Path.Combine(Path.GetTempPath(), "relics_" + System.Guid.NewGuid().ToString("N"));
-		try
-		{
-			FreshGame.Run(GetType(), nameof(Relics), save);
-			FreshGame.Run(GetType(), nameof(RelicsOnTheMap), save);
-		}
-		finally { Directory.Delete(save, true); }
+		FreshGame.Launches(GetType(), nameof(Relics), nameof(RelicsOnTheMap));
 	}
 
 	static void Relics(string save)
@@ -179,8 +167,7 @@ public class ArmoryTests
 
 	static void TapSlot(Play p, Button_artifactItem slot)
 	{
-		Vector3 at = slot.transform.position - Camera.main.transform.position;
-		p.Click(at.x, at.y);
+		p.Tap(slot.gameObject);
 		p.Wait(0.2f);
 	}
 

@@ -13,13 +13,6 @@ static class Board
 
 	internal static MonsterClass MonsterOn(Play p, int tile) => p.Tiles[tile].blockObject.GetComponent<monsterPrefab>().MonsterClass;
 
-	// A tap where the object lies on screen.
-	internal static void Tap(Play p, Component c)
-	{
-		Vector3 at = c.transform.position - Camera.main.transform.position;
-		p.Click(at.x, at.y);
-	}
-
 	// Plays on until done: closes the menus that come (as Play.PlayLevel does), destroys the idols its mana pays for,
 	// opens chests, takes what open tiles hold (scrolls aside), opens closed tiles (fighting the monster in view first
 	// with fight), fights what is left in view, goes through the open door, and else plays the level out as
@@ -36,20 +29,18 @@ static class Board
 				if (runs++ == 8 || !Again(p)) break;
 				continue;
 			}
-			string now = gameController.Instance.currentDungeonLevel + " " + p.Tiles.Count(b => b.opened) + " " + gameVals.Instance.mana + " " + HeroClass.Instance._HP.current_val + " " + gameState.Instance.gameLayer + " " + Alive<MonoBehaviour>().Count();
+			string now = gameController.Instance.currentDungeonLevel + " " + p.Tiles.Count(b => b.opened) + " " + gameVals.Instance.mana + " " + HeroClass.Instance._HP.current_val + " " + gameState.Instance.gameLayer + " " + Play.Alive<MonoBehaviour>().Count();
 			still = now == last ? still + 1 : 0;
 			last = now;
 			int closed = p.Tiles.FindIndex(b => !b.opened && !b.undiscovered && b.crossed == 0);
 			idol idol = gameVals.Instance.idols[0].FirstOrDefault(i => i.price <= gameVals.Instance.mana);
-			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null && (!tried.ContainsKey(c) || tried[c] < 2));
+			Chest chest = Play.Alive<Chest>().FirstOrDefault(c => c.openEvent != null && (!tried.ContainsKey(c) || tried[c] < 2));
 			int item = p.Tiles.FindIndex(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() == null
 				&& b.blockObject.GetComponent<idol>() == null && !new Action[] { b.free, b.OpenLevelDoor, b.openScroll }.Contains(b.openAction)
 				&& (!tried.ContainsKey(b) || tried[b] < 2));
-			bool menu = EngineHost.Objects.Any(o => o.activeInHierarchy && o.name != "btn_nextLevel"
-				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null));
-			if (menu || gameState.Instance.gameLayer != 0) p.PlayLevel(false, 1);
+			if (Play.MenuButton() != null || gameState.Instance.gameLayer != 0) p.PlayLevel(false, 1);
 			else if (idol != null) p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject));
-			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; Tap(p, chest); }
+			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; p.Tap(chest.gameObject); }
 			else if (item >= 0) { tried[p.Tiles[item]] = tried.TryGetValue(p.Tiles[item], out int t) ? t + 1 : 1; p.TapTile(item); }
 			else if (Monster(p) >= 0 && (fight || closed < 0)) p.TapTile(Monster(p));
 			else if (closed >= 0) p.TapTile(closed);
@@ -84,13 +75,10 @@ static class Board
 	{
 		while (gameVals.Instance.mana >= min && gameVals.Instance.mana >= 2)
 		{
-			Tap(p, cardController.Instance.deck_cards[0]);
+			p.Tap(cardController.Instance.deck_cards[0].gameObject);
 			p.Wait(1);
 			p.Tap("menu_cardDescription_foldCard");
 			p.Wait(1);
 		}
 	}
-
-	internal static IEnumerable<T> Alive<T>() where T : Component =>
-		EngineHost.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>());
 }

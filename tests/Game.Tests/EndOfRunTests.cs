@@ -26,7 +26,7 @@ public class EndOfRunTests
 		p.Wait(4);
 		p.NoExceptions();
 		Assert.NotNull(p.Button("gameOverInfinite_returnToMenu"));
-		Assert.Equal(globalVals.BestGameScore.ToString(), Text("tMesh_score"));
+		Assert.Equal(globalVals.BestGameScore.ToString(), Play.Text("tMesh_score"));
 		Assert.True(globalVals.BestGameScore >= kills * 100 + level * 1000);
 		Dictionary<string, int> info = ES2.LoadDictionary<string, int>("gmisc.rw?tag=lInfo_d0");
 		Assert.Equal(level, info["levelReached"]);
@@ -47,7 +47,7 @@ public class EndOfRunTests
 		p.Wait(3);
 		p.TapDungeon(0);
 		p.Wait(1.5f);
-		Assert.Equal(Mathf.Min(level, globalVals.dInfo.dungeonFloors) + "/" + globalVals.dInfo.dungeonFloors, Text("TMesh_DungeonFloorAmount"));
+		Assert.Equal(Mathf.Min(level, globalVals.dInfo.dungeonFloors) + "/" + globalVals.dInfo.dungeonFloors, Play.Text("TMesh_DungeonFloorAmount"));
 	}
 
 	[Fact]
@@ -72,14 +72,7 @@ public class EndOfRunTests
 	[Fact]
 	public void AQuitRunResumesOnItsLevelOrStartsAnewForTheFee()
 	{
-		string save = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "resume_" + System.Guid.NewGuid().ToString("N"));
-		try
-		{
-			FreshGame.Run(GetType(), nameof(PlayAndQuit), save);
-			FreshGame.Run(GetType(), nameof(StartAnew), save);
-			FreshGame.Run(GetType(), nameof(Continue), save);
-		}
-		finally { System.IO.Directory.Delete(save, true); }
+		FreshGame.Launches(GetType(), nameof(PlayAndQuit), nameof(StartAnew), nameof(Continue));
 	}
 
 	static void PlayAndQuit(string save)
@@ -132,6 +125,4 @@ public class EndOfRunTests
 		Assert.Null(gameController.Instance);
 		return p;
 	}
-
-	static string Text(string name) => EngineHost.Objects.First(o => o.name == name && o.activeInHierarchy).GetComponent<tk2dTextMesh>().text;
 }

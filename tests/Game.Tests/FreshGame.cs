@@ -37,4 +37,15 @@ class FreshGame : AssemblyLoadContext
 			if (save == null && Directory.Exists(dir)) Directory.Delete(dir, true);
 		}
 	}
+
+	/// <summary>Several launches of the program, each a FreshGame, on one new save folder, removed after.</summary>
+	public static void Launches(Type test, params string[] methods)
+	{
+		string save = Path.Combine(Path.GetTempPath(), "game_" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			foreach (string method in methods) Run(test, method, save);
+		}
+		finally { if (Directory.Exists(save)) Directory.Delete(save, true); }
+	}
 }

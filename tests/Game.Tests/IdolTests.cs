@@ -34,7 +34,7 @@ public class IdolTests
 			Board.Settle(p);
 			int mana = gameVals.Instance.mana;
 			string seen = "mana " + mana + " layer " + gameState.Instance.gameLayer + " price " + curse.GetComponentsInChildren<tk2dTextMesh>().Select(t => t.name + "=" + t.text).FirstOrDefault();
-			Board.Tap(p, curse);
+			p.Tap(curse.gameObject);
 			p.Wait(1.5f);
 			if (mana >= price)
 			{

@@ -28,12 +28,12 @@ public class InventoryTests
 		int before = hp.current_val, tile = Board.Monster(p);
 
 		// The slot shows the item; close leaves it, use acts and empties the slot.
-		Board.Tap(p, slot);
+		p.Tap(slot.gameObject);
 		p.Wait(1);
 		p.Tap("inventory_close");
 		p.Wait(1);
 		Assert.False(slot.isEmpty);
-		Board.Tap(p, slot);
+		p.Tap(slot.gameObject);
 		p.Wait(1);
 		p.Tap("inventory_itemUse");
 		p.Wait(1);

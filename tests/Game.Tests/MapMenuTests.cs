@@ -13,7 +13,7 @@ public class MapMenuTests
 		Play p = Play.FirstLaunch(save);
 		p.TapDungeon(0);
 		p.Wait(1.5f);
-		Assert.Equal("100", Text("tMesh_priceAmount"));
+		Assert.Equal("100", Play.Text("tMesh_priceAmount"));
 		// The first visit's notice hands the first-run gold on closing.
 		p.Tap("notify_nextPage");
 		p.Wait(1);
@@ -23,7 +23,7 @@ public class MapMenuTests
 		Assert.Equal(75, globalVals.gold_Amount);
 		Assert.Equal("75", GlobalGUI.Instance.bar_gold.tMesh_value.text);
 		Assert.Equal(200, globalVals.TavernData.price);
-		Assert.Equal("110", Text("tMesh_hpAmount"));
+		Assert.Equal("110", Play.Text("tMesh_hpAmount"));
 		p.Wait(1);
 		// 200 is more than the 75 left: nothing is paid or given.
 		p.Tap("tavern_buyAT");
@@ -41,13 +41,7 @@ public class MapMenuTests
 	[Fact]
 	public void ClearingTheFirstDungeonUnlocksTheSecondHeroWhoIsChosenAndKept()
 	{
-		string save = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hero_" + System.Guid.NewGuid().ToString("N"));
-		try
-		{
-			FreshGame.Run(GetType(), nameof(ClearAndChoose), save);
-			FreshGame.Run(GetType(), nameof(ChosenHeroKept), save);
-		}
-		finally { System.IO.Directory.Delete(save, true); }
+		FreshGame.Launches(GetType(), nameof(ClearAndChoose), nameof(ChosenHeroKept));
 	}
 
 	// A run to the first boss's master key clears dungeon 0; back on the map the Thief is offered and chosen.
@@ -62,7 +56,7 @@ public class MapMenuTests
 		p.Wait(1);
 		p.Tap("chooseHero_right");
 		p.Wait(1);
-		Assert.Equal("Thief", Text("leib_heroName"));
+		Assert.Equal("Thief", Play.Text("leib_heroName"));
 		Assert.Null(EngineHost.Objects.FirstOrDefault(o => o.name == "tMesh_lockInfo" && o.activeInHierarchy));
 		p.Tap("ChooseHero");
 		p.Wait(3);
@@ -79,7 +73,7 @@ public class MapMenuTests
 		p.Wait(4);
 		p.Tap("mm_openHeroMenu");
 		p.Wait(1);
-		Assert.Equal("Thief", Text("leib_heroName"));
+		Assert.Equal("Thief", Play.Text("leib_heroName"));
 		p.Tap("ChooseHero");
 		p.Wait(3);
 		p.EnterDungeon();
@@ -95,11 +89,11 @@ public class MapMenuTests
 		Play p = Play.FirstLaunch(save);
 		p.Tap("mm_openHeroMenu");
 		p.Wait(1);
-		Assert.Equal("Knight", Text("leib_heroName"));
+		Assert.Equal("Knight", Play.Text("leib_heroName"));
 		p.Tap("chooseHero_left");
 		p.Wait(1);
-		Assert.Equal("Thief", Text("leib_heroName"));
-		Assert.Contains(res.dungeonInfos[1].name, Text("tMesh_lockInfo"));
+		Assert.Equal("Thief", Play.Text("leib_heroName"));
+		Assert.Contains(res.dungeonInfos[1].name, Play.Text("tMesh_lockInfo"));
 		p.Tap("ChooseHero");
 		p.Wait(1);
 		Assert.Null(p.Button("mm_openHeroMenu"));
@@ -108,7 +102,7 @@ public class MapMenuTests
 		p.Tap("chooseHero_right");
 		p.Wait(1);
 		p.Tap("showHeroAtributesInfo");
-		Assert.Equal("100", Text("tMesh_hp"));
+		Assert.Equal("100", Play.Text("tMesh_hp"));
 		p.Tap("showHeroClassInfo");
 		p.Wait(0.5f);
 		GameObject perk = EngineHost.Objects.First(o => o.name == "perk_4");
@@ -127,8 +121,8 @@ public class MapMenuTests
 		p.Wait(1);
 		p.Tap("upgrageHero_perks");
 		p.Wait(1);
-		Assert.Equal("1500", Text("tMesh_goldPrice"));
-		Assert.Equal("0/4", Text("tMesh_skinPrice"));
+		Assert.Equal("1500", Play.Text("tMesh_goldPrice"));
+		Assert.Equal("0/4", Play.Text("tMesh_skinPrice"));
 		Assert.Null(p.Button("bag_upgradePerk"));
 		// The pop-up shields the screen below it, and its exit gives the screen back.
 		p.Tap("chooseHero_left");
@@ -153,6 +147,4 @@ public class MapMenuTests
 		Assert.Null(p.Button("prepMenu_pet"));
 		p.NoExceptions();
 	}
-
-	static string Text(string name) => EngineHost.Objects.First(o => o.name == name && o.activeInHierarchy).GetComponent<tk2dTextMesh>().text;
 }

@@ -9,7 +9,7 @@ using Xunit;
 public class MenuTests
 {
 	[Fact]
-	public void OptionsMuteMusicAndSoundsAndTheSaveKeepsThemOff() => Launches(nameof(FirstLaunchAndQuit), nameof(MuteAndQuit), nameof(StillMuted));
+	public void OptionsMuteMusicAndSoundsAndTheSaveKeepsThemOff() => FreshGame.Launches(GetType(), nameof(FirstLaunchAndQuit), nameof(MuteAndQuit), nameof(StillMuted));
 
 	// The first launch plays the ship intro, not the map's music.
 	static void FirstLaunchAndQuit(string save) => Play.FirstLaunch(save).Quit();
@@ -75,7 +75,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void FirstRunTipsShowOnceAndATapClosesThem() => Launches(nameof(FirstRunTips), nameof(NoTipsAgain));
+	public void FirstRunTipsShowOnceAndATapClosesThem() => FreshGame.Launches(GetType(), nameof(FirstRunTips), nameof(NoTipsAgain));
 
 	// The first run's key tip; closing it shows the glossary tip; both are gone after a tap each.
 	static void FirstRunTips(string save)
@@ -242,16 +242,5 @@ public class MenuTests
 			p.Click(320, 940);
 			p.Wait(0.5f);
 		}
-	}
-
-	// Several launches of the start on one save, each a new process.
-	void Launches(params string[] methods)
-	{
-		string save = Path.Combine(Path.GetTempPath(), "menus_" + Guid.NewGuid().ToString("N"));
-		try
-		{
-			foreach (string m in methods) FreshGame.Run(GetType(), m, save);
-		}
-		finally { if (Directory.Exists(save)) Directory.Delete(save, true); }
 	}
 }

@@ -137,9 +137,7 @@ sealed class Play
 			string now = Tiles.Count(b => b.opened) + "/" + gameVals.Instance.monstersKilled + "/" + HeroClass.Instance._HP.current_val + "/" + globalVals.gold_Amount + "/" + gameVals.Instance.mana + "/" + EngineHost.Objects.Count();
 			still = now == last ? still + 1 : 0;
 			last = now;
-			GameObject menuButton = EngineHost.Objects.Where(o => o.activeInHierarchy && o.name != "btn_nextLevel"
-				&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null))
-				.OrderBy(o => new[] { "close", "exit", "End", "next", "back", "goAway" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
+			GameObject menuButton = MenuButton();
 			hex_curse curse = Alive<hex_curse>().FirstOrDefault(c => c.card != null && c.card.priceVal + gameVals.Instance.extraManaPrice <= gameVals.Instance.mana);
 			// A chest whose item found no free slot swaps it on each tap: three taps are enough.
 			Chest chest = Alive<Chest>().FirstOrDefault(c => c.openEvent != null && Tries(c) < 3);
@@ -163,8 +161,17 @@ sealed class Play
 		Wait(3);
 	}
 
-	static System.Collections.Generic.IEnumerable<T> Alive<T>() where T : Component =>
+	/// <summary>A button of the menu on top (its layer answers taps), a closing one first; null with no menu up.</summary>
+	public static GameObject MenuButton() => EngineHost.Objects.Where(o => o.activeInHierarchy && o.name != "btn_nextLevel"
+		&& o.GetComponents<base_button>().Any(b => b.button_layer == gameState.Instance.gameLayer && b.collider != null))
+		.OrderBy(o => new[] { "close", "exit", "End", "next", "back", "goAway" }.Any(w => o.GetComponent<base_button>().ACTION_ID.Contains(w)) ? 0 : 1).FirstOrDefault();
+
+	/// <summary>The active components of a kind.</summary>
+	public static System.Collections.Generic.IEnumerable<T> Alive<T>() where T : Component =>
 		EngineHost.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>());
+
+	/// <summary>The text of the active object of that name, as `show` prints it.</summary>
+	public static string Text(string name) => EngineHost.Objects.First(o => o.name == name && o.activeInHierarchy).GetComponent<tk2dTextMesh>().text;
 
 	public void NoExceptions() => Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
 }

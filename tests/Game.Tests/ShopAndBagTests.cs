@@ -55,16 +55,7 @@ public class ShopAndBagTests
 	[Fact]
 	public void HeartsGoOnRunsTheUnpaidGoldenMeatGivesNoneAndTimeBringsThemBack()
 	{
-		string save = Path.Combine(Path.GetTempPath(), "hearts_" + Guid.NewGuid().ToString("N"));
-		try
-		{
-			for (int i = 0; i < 5; i++)
-				FreshGame.Run(GetType(), nameof(EnterAndQuit), save);
-			FreshGame.Run(GetType(), nameof(BuyGoldenMeat), save);
-			FreshGame.Run(GetType(), nameof(Pause), save);
-			FreshGame.Run(GetType(), nameof(Restore), save);
-		}
-		finally { Directory.Delete(save, true); }
+		FreshGame.Launches(GetType(), Enumerable.Repeat(nameof(EnterAndQuit), 5).Concat(new[] { nameof(BuyGoldenMeat), nameof(Pause), nameof(Restore) }).ToArray());
 	}
 
 	// A launch that enters dungeon 0 (a heart; the live timer counts down the next) and quits on its first level.
@@ -93,6 +84,13 @@ public class ShopAndBagTests
 		Assert.False(globalVals.HCE);
 		Assert.Equal(0, globalVals.heartContainer_amount);
 		Assert.Null(gameController.Instance);
+		// Asked again, the dialog's exit closes it and leaves the map as it was.
+		p.EnterDungeon();
+		Assert.Contains(EngineHost.Objects, o => o.GetComponent<Event_BuyGoldenMeat>() != null);
+		p.Tap("EventDialog_exit");
+		p.Wait(2);
+		Assert.Null(p.Button("EventDialog_exit"));
+		Assert.Equal(0, gameState.Instance.gameLayer);
 		p.NoExceptions();
 		p.Quit();
 	}
@@ -122,14 +120,7 @@ public class ShopAndBagTests
 	[Fact]
 	public void TheBagSellsCopiesForGoldAndPacksThemForTheNextRun()
 	{
-		string save = Path.Combine(Path.GetTempPath(), "bag_" + Guid.NewGuid().ToString("N"));
-		try
-		{
-			FreshGame.Run(GetType(), nameof(NoGold), save);
-			FreshGame.Run(GetType(), nameof(BuyAndPack), save);
-			FreshGame.Run(GetType(), nameof(StillPacked), save);
-		}
-		finally { Directory.Delete(save, true); }
+		FreshGame.Launches(GetType(), nameof(NoGold), nameof(BuyAndPack), nameof(StillPacked));
 	}
 
 	// A fresh save has no gold: the bag offers a copy and the bigger bag at their prices, and refuses both; then

@@ -27,7 +27,7 @@ public class SpellTests
 		Assert.Equal("enemy", scroll.card.usedOn);
 
 		// The fire scroll waits for its target; the tap on the monster casts it there instead of fighting.
-		Board.Tap(p, scroll);
+		p.Tap(scroll.gameObject);
 		p.Wait(0.5f);
 		Assert.True(SpellController.Instance.choosingTarget);
 		p.TapTile(tile);
@@ -51,7 +51,7 @@ public class SpellTests
 		int mana = gameVals.Instance.mana;
 
 		// A card taken shows its menu over the board; exit puts it back.
-		Board.Tap(p, hand[0]);
+		p.Tap(hand[0].gameObject);
 		p.Wait(1);
 		Assert.Equal(1, gameState.Instance.gameLayer);
 		p.Tap("menu_cardDescription_exit");
@@ -61,7 +61,7 @@ public class SpellTests
 
 		// Folding costs 2 mana and deals a new card.
 		button_deckCard folded = hand[0];
-		Board.Tap(p, folded);
+		p.Tap(folded.gameObject);
 		p.Wait(1);
 		p.Tap("menu_cardDescription_foldCard");
 		p.Wait(1);
@@ -78,7 +78,7 @@ public class SpellTests
 			button_deckCard card = hand.First(c => c.card.id == id);
 			int before = id == "card_heal" ? hp.current_val : Vitals(m), paid = gameVals.Instance.mana - card.card.priceVal;
 			int value = Value(card.card, id == "card_heal" ? "heal" : "dmg");
-			Board.Tap(p, card);
+			p.Tap(card.gameObject);
 			p.Wait(1);
 			p.Tap("menu_cardDescription_useCard");
 			p.Wait(2);
