@@ -6,7 +6,6 @@ using Xunit;
 [Collection("engine")]
 public class CombatTests
 {
-
 	// Opens tiles until one shows a monster; its tile index.
 	static int RevealMonster(Play p)
 	{

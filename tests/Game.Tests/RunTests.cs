@@ -7,7 +7,6 @@ using Xunit;
 [Collection("engine")]
 public class RunTests
 {
-
 	[Fact]
 	public void OpeningAHexRevealsItAndLightsItsNeighbours() => FreshGame.Run(GetType(), nameof(OpenHex));
 
