@@ -120,7 +120,7 @@ public static partial class Scenes
 		// Pools whose copies the code draws or writes on; what flies or fades goes back to its pool by itself.
 		foreach (string id in new[] { "sprite", "cross", "coin", "sword", "hex_heart", "hex_mana", "hex_carrot" })
 			Pooled(id, 0).AddComponent<tk2dSprite>();
-		foreach (string id in new[] { "weapon", "damageFlow", "DamageFlowEnemy", "box_death", "tileDieMetallPool", "trapDamage", "kniveThroughing" })
+		foreach (string id in new[] { "weapon", "damageFlow", "DamageFlowEnemy", "box_death", "tileDieMetallPool", "trapDamage", "kniveThroughing", "dragon_egg" })
 			Pooled(id, 1).AddComponent<tk2dSprite>();
 		Pooled("textObject", 2).AddComponent<tk2dTextMesh>();
 		GameObject bubble = Pooled("bubbleSpeech", 2);

@@ -118,6 +118,8 @@ public class monsterPrefab : MonoBehaviour
 		
 		if(spawnEgg && !HeroClass.Instance.isDead){
 			res.pools["dragon_egg"].Spawn(transform.position - new Vector3(0, 0, 10), Quaternion.identity);
+			// The egg hatches the pet (AddDragon had no caller).
+			gameController.Instance.AddDragon();
 		}
 		
 		// Normal monsters are removed at once and leave ash; elite and boss deaths run the longer

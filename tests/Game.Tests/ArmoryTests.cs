@@ -147,19 +147,8 @@ public class ArmoryTests
 			TapSlot(p, ArmoryClass.Instance.invButtons[i / 2]);
 		p.Tap("ArmoryExit");
 		p.Wait(5);
-		for (int run = 0; run < 5 && !enough(); run++)
-			RunToTheEnd(p);
+		p.Runs(enough);
 	}
-
-	// Dungeon 0 from the map until the hero falls; the resurrection menu closed, the game-over screen leads back.
-	static void RunToTheEnd(Play p)
-	{
-		p.EnterDungeon();
-		for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
-			p.PlayLevel(false);
-		p.BackToMap();
-	}
-
 
 	static string Text(object owner, string field) => Get<tk2dTextMesh>(owner, field).text;
 

@@ -47,10 +47,8 @@ public class MapMenuTests
 	// A run to the first boss's master key clears dungeon 0; back on the map the Thief is offered and chosen.
 	static void ClearAndChoose(string save)
 	{
-		Play p = Play.FirstRun(save);
-		for (int l = 0; l < 30 && !HeroClass.Instance.isDead; l++)
-			p.PlayLevel(false);
-		p.BackToMap();
+		Play p = Play.FirstLaunch(save);
+		p.RunToTheEnd();
 		Assert.Equal(1, globalVals.dungeon_current);
 		p.Tap("mm_openHeroMenu");
 		p.Wait(1);
@@ -132,6 +130,83 @@ public class MapMenuTests
 		Assert.Null(p.Button("bag_upgradeExit"));
 		Assert.Equal(0, gameState.Instance.gameLayer);
 		Assert.Equal(1, globalVals.perks_MaxAmount);
+		p.NoExceptions();
+	}
+
+	[Fact]
+	public void RunsEarnThePerkSlotWhichTakesGoldAndRunesAndIsKept()
+	{
+		FreshGame.Launches(GetType(), Enumerable.Repeat(nameof(EarnPerkSlot), 8).Append(nameof(BuyPerkSlot)).ToArray());
+	}
+
+	// Runs of dungeon 0 while the hearts last, then a pause away from the game brings them back.
+	static void EarnPerkSlot(string save)
+	{
+		Play p = Play.Launch(save);
+		p.Runs(() => globalVals.gold_Amount >= 1500 && globalVals.saveRunesAmount >= 4);
+		p.QuitAndPause();
+	}
+
+	static void BuyPerkSlot(string save)
+	{
+		Play p = Play.Launch(save);
+		int gold = globalVals.gold_Amount, runes = globalVals.saveRunesAmount;
+		p.Tap("mm_openHeroMenu");
+		p.Wait(1);
+		p.Tap("upgrageHero_perks");
+		p.Wait(1);
+		Assert.Equal(runes + "/4", Play.Text("tMesh_skinPrice"));
+		p.Tap("bag_upgradePerk");
+		p.Wait(1);
+		Assert.Equal(gold - 1500, globalVals.gold_Amount);
+		Assert.Equal(runes - 4, globalVals.saveRunesAmount);
+		Assert.Equal(2, globalVals.perks_MaxAmount);
+		p.Tap("ChooseHero");
+		p.Wait(3);
+		p.NoExceptions();
+		Assert.Equal(2, ES2.Load<int>("gmisc.rw?tag=perksMax"));
+		Assert.Equal(gold - 1500, ES2.Load<int>("gmisc.rw?tag=_o"));
+	}
+
+	[Fact]
+	public void ADragonsEggHatchesThePetWhichEatsTheCarrotsOfLaterRuns()
+	{
+		FreshGame.Launches(GetType(), Enumerable.Repeat(nameof(EarnPet), 25).Append(nameof(FeedPet)).ToArray());
+	}
+
+	// Dungeon 0 cleared, then runs of dungeon 1 (whose dragons lay the egg) until the pet comes, then runs of
+	// dungeon 0 until a carrot tile is found.
+	static void EarnPet(string save)
+	{
+		Play p = Play.Launch(save);
+		if (globalVals.dungeon_current == 0)
+			p.RunToTheEnd();
+		p.Runs(() => Pet.Instance.isPetAvailable, 1);
+		p.Runs(() => globalVals.carrot_amount > 0);
+		p.NoExceptions();
+		p.QuitAndPause();
+	}
+
+	static void FeedPet(string save)
+	{
+		Play p = Play.Launch(save);
+		int carrots = globalVals.carrot_amount;
+		Assert.True(carrots > 0);
+		p.TapDungeon(0);
+		p.Wait(1.5f);
+		p.Tap("prepMenu_pet");
+		p.Wait(1);
+		Assert.Equal(carrots.ToString(), Play.Text("tMesh_carrotVal"));
+		p.Tap("pet_upgrade");
+		p.Wait(1);
+		Assert.Equal(0, globalVals.carrot_amount);
+		Assert.Equal(1, Pet.Instance.level);
+		Assert.Equal("1#" + carrots + "#True", ES2.Load<string>("ginfo.rw?tag=Pet"));
+		p.Tap("pet_attackInfo");
+		Assert.Equal(res.localization["words"]["pet_attackInfo"], Play.Text("tMesh_description"));
+		p.Tap("pet_back");
+		p.Wait(1);
+		Assert.Null(p.Button("pet_back"));
 		p.NoExceptions();
 	}
 

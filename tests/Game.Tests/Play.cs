@@ -40,6 +40,38 @@ sealed class Play
 		return p;
 	}
 
+	/// <summary>A launch on the save folder: the first one plays the intro, a later one waits for the map.</summary>
+	public static Play Launch(string save)
+	{
+		if (!System.IO.Directory.Exists(save)) return FirstLaunch(save);
+		Play p = new Play(save);
+		p.Wait(4);
+		return p;
+	}
+
+	/// <summary>Runs of the dungeon from the map, each played until the hero falls, while the hearts pay and until enough holds.</summary>
+	public void Runs(Func<bool> enough, int dungeon = 0)
+	{
+		while (!enough() && globalVals.heartContainer_amount >= res.dungeonInfos[dungeon].enterFee)
+			RunToTheEnd(dungeon);
+	}
+
+	/// <summary>The dungeon from the map until the hero falls; the resurrection menu closed, the game-over screen leads back.</summary>
+	public void RunToTheEnd(int dungeon = 0)
+	{
+		EnterDungeon(dungeon);
+		for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
+			PlayLevel(false);
+		BackToMap();
+	}
+
+	/// <summary>Quits, then time passes away from the game: the saved refill time lies back far enough for every heart.</summary>
+	public void QuitAndPause(int seconds = 300)
+	{
+		Quit();
+		ES2.Save(DateTime.Now.AddSeconds(-seconds).Ticks.ToString(), "gmisc.rw?tag=heartTimer");
+	}
+
 	/// <summary>After a death: the resurrection menu closed, the game-over screen left, the map's notices closed.</summary>
 	public void BackToMap()
 	{

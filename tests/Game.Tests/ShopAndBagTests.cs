@@ -61,8 +61,7 @@ public class ShopAndBagTests
 	// A launch that enters dungeon 0 (a heart; the live timer counts down the next) and quits on its first level.
 	static void EnterAndQuit(string save)
 	{
-		Play p = Directory.Exists(save) ? new Play(save) : Play.FirstLaunch(save);
-		p.Wait(4);
+		Play p = Play.Launch(save);
 		int hearts = globalVals.heartContainer_amount;
 		p.TapDungeon(0);
 		p.Wait(1.5f);
@@ -160,6 +159,42 @@ public class ShopAndBagTests
 				p.BackToMap();
 		}
 		p.Quit();
+	}
+
+	[Fact]
+	public void RunsEarnTheBiggerBagWhichTakesGoldAndLeatherAndIsKept()
+	{
+		FreshGame.Launches(GetType(), Enumerable.Repeat(nameof(EarnBag), 14).Append(nameof(BuyBag)).ToArray());
+	}
+
+	// Runs of dungeon 0 while the hearts last, then a pause away from the game brings them back.
+	static void EarnBag(string save)
+	{
+		Play p = Play.Launch(save);
+		p.Runs(() => globalVals.gold_Amount >= 3000 && (int)res.craftLoot["leather_01"]["amount"] >= 4);
+		p.QuitAndPause();
+	}
+
+	static void BuyBag(string save)
+	{
+		Play p = Play.Launch(save);
+		int gold = globalVals.gold_Amount, leather = (int)res.craftLoot["leather_01"]["amount"];
+		p.Tap("prepMenu_Bag");
+		p.Wait(1);
+		p.Tap("inventory_upgradeBag");
+		p.Wait(1);
+		Assert.Equal(leather + "/4", Text(null, "tMesh_skinPrice"));
+		p.Tap("bag_upgrade");
+		p.Wait(1);
+		Assert.Equal(gold - 3000, globalVals.gold_Amount);
+		Assert.Equal(leather - 4, (int)res.craftLoot["leather_01"]["amount"]);
+		Assert.Equal(3, globalVals.spoils_MaxAmount);
+		Assert.Equal("0/3", Text(null, "tMesh_amount"));
+		p.Tap("prepMenu_exit");
+		p.Wait(3);
+		p.NoExceptions();
+		Assert.Equal(3, ES2.Load<int>("gmisc.rw?tag=spoilsMax"));
+		Assert.Equal(leather - 4, ES2.LoadDictionary<string, int>("gmisc.rw?tag=rs")["leather_01"]);
 	}
 
 	// A copy bought for 100 gold, then packed; back on the map the pack is saved.
