@@ -72,6 +72,25 @@ sealed class Play
 		ES2.Save(DateTime.Now.AddSeconds(-seconds).Ticks.ToString(), "gmisc.rw?tag=heartTimer");
 	}
 
+	/// <summary>
+	/// The next level's start draws the named dungeon event (a 5 % draw, then one of the list): as the level's floor
+	/// event goes out, just before that draw, the engine's random numbers are seeded (as a test may) where it falls so.
+	/// </summary>
+	public static void DrawEvent(string id)
+	{
+		bool drawn = false;
+		Messenger.AddListener("event_EachFloor", () =>
+		{
+			var ids = gameController.Instance.DungeonEventIDs;
+			for (int seed = 0; !drawn; seed++)
+			{
+				UnityEngine.Random.seed = seed;
+				drawn = UnityEngine.Random.value < 0.05f && UnityEngine.Random.Range(0, ids.Count) == ids.IndexOf(id);
+				UnityEngine.Random.seed = seed;
+			}
+		});
+	}
+
 	/// <summary>After a death: the resurrection menu closed, the game-over screen left, the map's notices closed.</summary>
 	public void BackToMap()
 	{
