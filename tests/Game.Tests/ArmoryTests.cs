@@ -136,6 +136,81 @@ public class ArmoryTests
 		Assert.Equal(res.dungeonInfos[0].relicPiecesAmount + "/4", Text(Find<DungeonMenu>(), "TMesh_RelicAmount"));
 	}
 
+	[Fact]
+	public void ThreeRunesMakeTheBlacksmithsRollSure() => FreshGame.Run(GetType(), nameof(RunesForTheRate));
+
+	// Runes earned in a run; the pop-up asks for three, and its yes takes them and shows a sure roll.
+	static void RunesForTheRate(string save)
+	{
+		Play p = Play.FirstLaunch(save);
+		p.Runs(() => globalVals.saveRunesAmount >= 3);
+		int runes = globalVals.saveRunesAmount;
+		p.OpenDungeonMenu();
+		p.Tap("prepMenu_Armory");
+		p.Wait(1);
+		p.Tap("PayRunes_ForRate");
+		p.Wait(1);
+		Assert.Equal(runes + "/3", Text(Play.Alive<BlackSmithMenu_upgradeRunes>().Single(), "tMesh_number"));
+		p.Tap("agreeRuneBuy_blacksmith");
+		p.Wait(1);
+		p.NoExceptions();
+		Assert.Equal(runes - 3, globalVals.saveRunesAmount);
+		Assert.True(CraftClass.isRuneAdded);
+		Assert.EndsWith(" 100%", Get<tk2dTextMesh>(CraftClass.Instance, "TMesh_successRate").text);
+		Assert.Null(p.Button("PayRunes_ForRate"));
+		Assert.Empty(Play.Alive<BlackSmithMenu_upgradeRunes>());
+	}
+
+	[Fact]
+	public void TheDungeonsBlacksmithSellsShieldsOnlyForGoldAndArmorScrap() => FreshGame.Run(GetType(), nameof(DungeonSmith));
+
+	// A fresh run has the gold (the first-run 175) but no armor scrap: the offer is locked, and leaving grants nothing.
+	static void DungeonSmith(string save)
+	{
+		Play p = Play.FirstRun(save);
+		Play.DrawEvent("event_blackSmith");
+		p.PlayLevel(false, stop: () => false);
+		Event_BlackSmith smith = Play.Alive<Event_BlackSmith>().Single();
+		Assert.Equal(Mathf.CeilToInt(HeroClass.Instance._HP.baseVal * 0.06f).ToString(), Text(smith, "textValue_armor"));
+		Assert.Equal("0/1", Text(smith, "textValue_metalPrice"));
+		int gold = globalVals.gold_Amount, shield = HeroClass.Instance._SH.current_val;
+		Assert.True(gold >= 50);
+		p.Tap("EventDialog_BlackSmith_GetArmor");
+		p.Wait(1);
+		Assert.Contains(smith, Play.Alive<Event_BlackSmith>());
+		p.Tap("EventDialog_BlackSmith_Exit");
+		p.Wait(2);
+		p.NoExceptions();
+		Assert.Empty(Play.Alive<Event_BlackSmith>());
+		Assert.Equal(gold, globalVals.gold_Amount);
+		Assert.Equal(shield, HeroClass.Instance._SH.current_val);
+		Assert.Equal(0, gameState.Instance.gameLayer);
+	}
+
+	[Fact]
+	public void TheRuneMasterOffersEachArtifactInTurnButWantsAnInhibitor() => FreshGame.Run(GetType(), nameof(RuneMaster));
+
+	static void RuneMaster(string save)
+	{
+		Play p = Play.FirstRun(save);
+		Play.DrawEvent("event_runeMaster");
+		p.PlayLevel(false, stop: () => false);
+		EventDialog_RuneMaster master = EventDialog_RuneMaster.Instance;
+		var open = Artifact.ArtifactsInStack.FindAll(a => !a.isBlocked);
+		Assert.Equal(open[0].lootName, Text(master, "name_text"));
+		Assert.Equal("0/1", Text(master, "priceVal_text"));
+		p.Tap("eventMasterRune_nextArtifact");
+		Assert.Equal(open[1 % open.Count].lootName, Text(master, "name_text"));
+		p.Tap("eventRuneMaster_upgrade");
+		p.Wait(1);
+		Assert.Equal(0, globalVals.inhibitors_amount[0]);
+		p.Tap("eventRuneMaster_goAway");
+		p.Wait(2);
+		p.NoExceptions();
+		Assert.Empty(Play.Alive<EventDialog_RuneMaster>());
+		Assert.Equal(0, gameState.Instance.gameLayer);
+	}
+
 	// The first weapon and armor equipped in the armory (so the runs go deeper), then runs of dungeon 0, a heart each,
 	// until enough holds.
 	static void EarnInRuns(Play p, System.Func<bool> enough)
