@@ -169,7 +169,7 @@ public class MapMenuTests
 	}
 
 	[Fact]
-	public void ADragonsEggHatchesThePetWhichEatsTheCarrotsOfLaterRuns()
+	public void ADragonsEggHatchesThePetWhichEatsTheCarrotsOfLaterRunsAndFlies()
 	{
 		FreshGame.Launches(GetType(), Enumerable.Repeat(nameof(EarnPet), 25).Append(nameof(FeedPet)).ToArray());
 	}
@@ -207,6 +207,13 @@ public class MapMenuTests
 		p.Tap("pet_back");
 		p.Wait(1);
 		Assert.Null(p.Button("pet_back"));
+
+		// In the run the pet flies at the monsters as they wake (one in ten) and goes back to its pool.
+		p.Tap("dungeonMenu_start");
+		p.Wait(6);
+		Board.PlayUntil(p, () => EngineHost.Objects.Any(o => o.name == "dragon_fly"));
+		p.Wait(1.5f);
+		Assert.False(EngineHost.Objects.First(o => o.name == "dragon_fly").activeSelf);
 		p.NoExceptions();
 	}
 
