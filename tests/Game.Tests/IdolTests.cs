@@ -114,4 +114,21 @@ public class IdolTests
 		Assert.True(listens || action[1] == "dungeonTrait_mana" && BuffListener.EXTRA_MANAPOINTS > 0, action[1]);
 		p.NoExceptions();
 	}
+
+	[Fact]
+	public void AGoblinThiefTakesGoldAsItWakesAndGivesItBackAsItDies() => FreshGame.Run(GetType(), nameof(Thief));
+
+	static void Thief(string save)
+	{
+		Play p = Play.FirstRun(save);
+		monsterPrefab thief = null;
+		Board.PlayUntil(p, () => (thief = Play.Alive<monsterPrefab>().FirstOrDefault(m => m.goldAmountHold > 0)) != null);
+		// 5 % of the run's gold, rounded up, held between 1 and 10.
+		Assert.InRange(thief.goldAmountHold, 1, 10);
+		int held = thief.goldAmountHold, gold = globalVals.gold_Amount;
+		Board.PlayUntil(p, () => thief.MonsterClass.isDead, true);
+		p.Wait(1);
+		Assert.True(globalVals.gold_Amount >= gold + held, globalVals.gold_Amount + " after, " + gold + " before, " + held + " held");
+		p.NoExceptions();
+	}
 }
