@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+// Greedy doors and portals on the dungeon level, met by playing on across runs and launches from a fresh save.
+// A launch that has seen its job done leaves the rest of the launches idle (a note in the test process).
+[Collection("engine")]
+public class DoorTests
+{
+	static bool Done(string job) => AppDomain.CurrentDomain.GetData("DoorTests." + job) != null;
+
+	static void Mark(string job, object value = null) => AppDomain.CurrentDomain.SetData("DoorTests." + job, value ?? true);
+
+	// Runs of dungeon 0 while the hearts last (the run going on first, with inRun), each level played as Play.PlayLevel
+	// does (out to its last tile where clear holds), until found holds with the run going on.
+	static bool PlayOn(Play p, Func<bool> found, Func<bool> clear, bool inRun = false)
+	{
+		for (; inRun || globalVals.heartContainer_amount >= res.dungeonInfos[0].enterFee; inRun = false)
+		{
+			if (!inRun) p.EnterDungeon();
+			for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
+			{
+				p.PlayLevel(clear(), stop: found);
+				if (found()) return true;
+			}
+			p.BackToMap();
+		}
+		return false;
+	}
+
+	static void Launches(string job, int n, string last) =>
+		FreshGame.Launches(typeof(DoorTests), Enumerable.Repeat(job, n).Append(last).ToArray());
+
+	[Fact]
+	public void AGreedyDoorOpensForTwoRunesAndDropsThreeSpoils()
+	{
+		AppDomain.CurrentDomain.SetData("DoorTests.door", null);
+		Launches(nameof(Door), 4, nameof(DoorOpened));
+	}
+
+	// From level 2 a level may hold a greedy door (15 %); its tap offers it for two runes. Too few (only before the
+	// glossary's five runes of the first run) leave it shut; with enough, OK pays them and three spoils drop around it.
+	static void Door(string save)
+	{
+		if (Done("door")) return;
+		Play p = Play.Launch(save);
+		var refused = new HashSet<GreedyDoorHandler>();
+		while (PlayOn(p, () => Play.Alive<GreedyDoorHandler>().Any(d => !refused.Contains(d)), () => false, refused.Count > 0))
+		{
+			Board.Settle(p);
+			GreedyDoorHandler door = Play.Alive<GreedyDoorHandler>().First(d => !refused.Contains(d));
+			int runes = globalVals.saveRunesAmount, spoils = Play.Alive<LootSpoilScript>().Count();
+			p.Tap(door.gameObject);
+			p.Wait(1);
+			Assert.Single(Play.Alive<BuyGreedyDoors>());
+			if (runes < door.price)
+			{
+				Assert.Null(p.Button("notify_buyDoors"));
+				Board.Settle(p);
+				Assert.Equal(0, GreedyDoorHandler.amountOpened);
+				Assert.Equal(runes, globalVals.saveRunesAmount);
+				refused.Add(door);
+			}
+			else
+			{
+				p.Tap("notify_buyDoors");
+				p.Wait(5);
+				Assert.Equal(1, GreedyDoorHandler.amountOpened);
+				Assert.Equal(runes - door.price, globalVals.saveRunesAmount);
+				Assert.Equal(spoils + 3, Play.Alive<LootSpoilScript>().Count());
+				Mark("door");
+			}
+			Assert.Empty(Play.Alive<BuyGreedyDoors>());
+			p.NoExceptions();
+			if (Done("door")) return;
+		}
+		p.QuitAndPause();
+	}
+
+	static void DoorOpened(string save) => Assert.True(Done("door"), "no greedy door met with its runes");
+
+	[Fact]
+	public void APortalKeepsTheRunsLevelForARuneAndTheNextRunStartsThere()
+	{
+		AppDomain.CurrentDomain.SetData("DoorTests.portal", null);
+		Launches(nameof(Portal), 4, nameof(Resume));
+	}
+
+	static int Level => gameController.Instance.currentDungeonLevel;
+
+	// Every tenth level holds a portal (played out to its last tile to find it; a wired one opens once its monsters
+	// are dead); its offer takes one rune and keeps the level for dungeon 0. The run goes on until the hero falls.
+	static void Portal(string save)
+	{
+		if (Done("portal")) return;
+		Play p = Play.Launch(save);
+		if (PlayOn(p, () => p.Tiles.Any(b => b.opened && b.openAction == b.openPortal), () => Level % 10 == 0))
+		{
+			Board.Settle(p);
+			int runes = globalVals.saveRunesAmount, level = Level;
+			p.TapTile(p.Tiles.FindIndex(b => b.openAction == b.openPortal));
+			p.Wait(1);
+			p.Tap("notify_buyDoors");
+			p.Wait(1.5f);
+			Assert.Equal(runes - 1, globalVals.saveRunesAmount);
+			Assert.Equal(level, globalVals.LEVELSAVED[0]);
+			Assert.Empty(Play.Alive<BuyPortal>());
+			Mark("portal", level);
+			while (!HeroClass.Instance.isDead) p.PlayLevel(false);
+			p.BackToMap();
+			p.NoExceptions();
+		}
+		p.QuitAndPause();
+	}
+
+	// The next launch has the level saved, and dungeon 0 starts there once.
+	static void Resume(string save)
+	{
+		Assert.True(Done("portal"), "no portal met");
+		int level = (int)AppDomain.CurrentDomain.GetData("DoorTests.portal");
+		Play p = Play.Launch(save);
+		Assert.Equal(level, ES2.Load<Dictionary<int, int>>("gmisc.rw?tag=levelSaved")[0]);
+		p.EnterDungeon();
+		Assert.Equal(level, Level);
+		Assert.Equal(-1, globalVals.LEVELSAVED[0]);
+		p.NoExceptions();
+	}
+}
