@@ -17,7 +17,11 @@ static class Board
 	// opens chests, takes what open tiles hold (scrolls aside), opens closed tiles (fighting the monster in view first
 	// with fight), fights what is left in view, goes through the open door, and else plays the level out as
 	// Play.PlayLevel does (the boss's chest); after a death it starts a new run while a heart is left.
-	internal static void PlayUntil(Play p, Func<bool> done, bool fight = false)
+	internal static void PlayUntil(Play p, Func<bool> done, bool fight = false) =>
+		Assert.True(Reached(p, done, fight), "not reached, level " + gameController.Instance?.currentDungeonLevel);
+
+	// As PlayUntil, telling whether done was reached.
+	internal static bool Reached(Play p, Func<bool> done, bool fight = false)
 	{
 		var tried = new Dictionary<object, int>();
 		int rest = 0, still = 0, runs = 0;
@@ -48,7 +52,7 @@ static class Board
 			else if (rest++ < 10) p.PlayLevel(false);
 			p.Wait(1.5f);
 		}
-		Assert.True(done(), "not reached, " + (runs > 0 ? runs + " runs lost" : "level " + gameController.Instance.currentDungeonLevel));
+		return done();
 	}
 
 	// After a death: the resurrection menu closed, the game-over screen left for the map, and dungeon 0 entered anew.

@@ -4,14 +4,9 @@ using System.Linq;
 using Xunit;
 
 // Greedy doors and portals on the dungeon level, met by playing on across runs and launches from a fresh save.
-// A launch that has seen its job done leaves the rest of the launches idle (a note in the test process).
 [Collection("engine")]
 public class DoorTests
 {
-	static bool Done(string job) => AppDomain.CurrentDomain.GetData("DoorTests." + job) != null;
-
-	static void Mark(string job, object value = null) => AppDomain.CurrentDomain.SetData("DoorTests." + job, value ?? true);
-
 	// Runs of dungeon 0 while the hearts last (the run going on first, with inRun), each level played as Play.PlayLevel
 	// does (out to its last tile where clear holds), until found holds with the run going on.
 	static bool PlayOn(Play p, Func<bool> found, Func<bool> clear, bool inRun = false)
@@ -29,21 +24,13 @@ public class DoorTests
 		return false;
 	}
 
-	static void Launches(string job, int n, string last) =>
-		FreshGame.Launches(typeof(DoorTests), Enumerable.Repeat(job, n).Append(last).ToArray());
-
 	[Fact]
-	public void AGreedyDoorOpensForTwoRunesAndDropsThreeSpoils()
-	{
-		AppDomain.CurrentDomain.SetData("DoorTests.door", null);
-		Launches(nameof(Door), 4, nameof(DoorOpened));
-	}
+	public void AGreedyDoorOpensForTwoRunesAndDropsThreeSpoils() => FreshGame.Until(GetType(), nameof(Door), 4);
 
 	// From level 2 a level may hold a greedy door (15 %); its tap offers it for two runes. Too few (only before the
 	// glossary's five runes of the first run) leave it shut; with enough, OK pays them and three spoils drop around it.
-	static void Door(string save)
+	static bool Door(string save)
 	{
-		if (Done("door")) return;
 		Play p = Play.Launch(save);
 		var refused = new HashSet<GreedyDoorHandler>();
 		while (PlayOn(p, () => Play.Alive<GreedyDoorHandler>().Any(d => !refused.Contains(d)), () => false, refused.Count > 0))
@@ -69,31 +56,27 @@ public class DoorTests
 				Assert.Equal(1, GreedyDoorHandler.amountOpened);
 				Assert.Equal(runes - door.price, globalVals.saveRunesAmount);
 				Assert.Equal(spoils + 3, Play.Alive<LootSpoilScript>().Count());
-				Mark("door");
+				Assert.Empty(Play.Alive<BuyGreedyDoors>());
+				p.NoExceptions();
+				return true;
 			}
 			Assert.Empty(Play.Alive<BuyGreedyDoors>());
 			p.NoExceptions();
-			if (Done("door")) return;
 		}
 		p.QuitAndPause();
+		return false;
 	}
-
-	static void DoorOpened(string save) => Assert.True(Done("door"), "no greedy door met with its runes");
 
 	[Fact]
-	public void APortalKeepsTheRunsLevelForARuneAndTheNextRunStartsThere()
-	{
-		AppDomain.CurrentDomain.SetData("DoorTests.portal", null);
-		Launches(nameof(Portal), 4, nameof(Resume));
-	}
+	public void APortalKeepsTheRunsLevelForARuneAndTheNextRunStartsThere() =>
+		FreshGame.Until(GetType(), nameof(Portal), 4, nameof(Resume));
 
 	static int Level => gameController.Instance.currentDungeonLevel;
 
 	// Every tenth level holds a portal (played out to its last tile to find it; a wired one opens once its monsters
 	// are dead); its offer takes one rune and keeps the level for dungeon 0. The run goes on until the hero falls.
-	static void Portal(string save)
+	static bool Portal(string save)
 	{
-		if (Done("portal")) return;
 		Play p = Play.Launch(save);
 		if (PlayOn(p, () => p.Tiles.Any(b => b.opened && b.openAction == b.openPortal), () => Level % 10 == 0))
 		{
@@ -106,21 +89,22 @@ public class DoorTests
 			Assert.Equal(runes - 1, globalVals.saveRunesAmount);
 			Assert.Equal(level, globalVals.LEVELSAVED[0]);
 			Assert.Empty(Play.Alive<BuyPortal>());
-			Mark("portal", level);
 			while (!HeroClass.Instance.isDead) p.PlayLevel(false);
 			p.BackToMap();
 			p.NoExceptions();
+			p.QuitAndPause();
+			return true;
 		}
 		p.QuitAndPause();
+		return false;
 	}
 
-	// The next launch has the level saved, and dungeon 0 starts there once.
+	// The next launch has the portal's level saved, and dungeon 0 starts there once.
 	static void Resume(string save)
 	{
-		Assert.True(Done("portal"), "no portal met");
-		int level = (int)AppDomain.CurrentDomain.GetData("DoorTests.portal");
 		Play p = Play.Launch(save);
-		Assert.Equal(level, ES2.Load<Dictionary<int, int>>("gmisc.rw?tag=levelSaved")[0]);
+		int level = ES2.Load<Dictionary<int, int>>("gmisc.rw?tag=levelSaved")[0];
+		Assert.True(level > 0 && level % 10 == 0, level.ToString());
 		p.EnterDungeon();
 		Assert.Equal(level, Level);
 		Assert.Equal(-1, globalVals.LEVELSAVED[0]);

@@ -108,14 +108,11 @@ public class EventTests
 	}
 
 	[Fact]
-	public void TheGoblinThievesTakeAnItemOrHealth() =>
-		FreshGame.Launches(GetType(), nameof(Goblins), nameof(Goblins), nameof(Goblins), nameof(GoblinsMet));
+	public void TheGoblinThievesTakeAnItemOrHealth() => FreshGame.Until(GetType(), nameof(Goblins), 3);
 
 	// Items come from chests: runs go on until one is in the bag, each launch after a pause that brings the hearts back.
-	static void Goblins(string save)
+	static bool Goblins(string save)
 	{
-		string met = Path.Combine(save, "goblins met");
-		if (File.Exists(met)) return;
 		bool first = !Directory.Exists(save);
 		Play p = Play.Launch(save);
 		p.EnterDungeon();
@@ -131,11 +128,10 @@ public class EventTests
 			Assert.Empty(Play.Alive<EventDialog_GoblinThieves>());
 			Assert.Equal(0, gameState.Instance.gameLayer);
 		}
-		try { Board.PlayUntil(p, () => bag.Any(b => !b.isEmpty)); }
-		catch (Xunit.Sdk.XunitException)
+		if (!Board.Reached(p, () => bag.Any(b => !b.isEmpty)))
 		{
 			p.QuitAndPause();
-			return;
+			return false;
 		}
 
 		// With items, fighting costs a tenth of the base health and keeps them (giving up is refused after).
@@ -160,10 +156,8 @@ public class EventTests
 		Assert.Equal(life, hp.current_val);
 		p.Tap("EventDialog_GoblinThieves_exit");
 		Closed(p, thieves);
-		File.WriteAllText(met, "");
+		return true;
 	}
-
-	static void GoblinsMet(string save) => Assert.True(File.Exists(Path.Combine(save, "goblins met")), "no item in the bag in three launches");
 
 	[Fact]
 	public void ThePortalGivesNothingOrATreasure() => FreshGame.Run(GetType(), nameof(Portal));

@@ -97,22 +97,29 @@ public class IdolTests
 	}
 
 	[Fact]
-	public void ALevelsTraitIsShownAndItsBuffListens() => FreshGame.Run(GetType(), nameof(Trait));
+	public void ALevelsTraitIsShownAndItsBuffListens() => FreshGame.Until(GetType(), nameof(Trait), 3);
 
-	// About one level in seven opens with the dungeon's trait: the trait drawn is the level's, and its buff answers the
-	// event its data names.
-	static void Trait(string save)
+	// About one level in seven opens with the dungeon's trait (played on across launches, a pause bringing the hearts
+	// back): the trait drawn is the level's, and its buff answers the event its data names.
+	static bool Trait(string save)
 	{
-		Play p = Play.FirstRun(save);
-		Board.PlayUntil(p, () => EngineHost.Objects.Any(o => o.activeInHierarchy && o.GetComponent<InfoDungeonTrait>() != null));
+		Play p = Play.Launch(save);
+		p.EnterDungeon();
+		if (!Board.Reached(p, () => gameController.Instance.DungeonTrait != null, true))
+		{
+			p.QuitAndPause();
+			return false;
+		}
 		p.Wait(1);
 		System.Collections.Hashtable trait = gameController.Instance.DungeonTrait;
 		Assert.Contains(trait, res.dungeonTraits);
+		Assert.True(guiController.Instance.dungeonTraitPic.gameObject.activeSelf);
 		// Its buff waits for its event, or has already acted on the level's start (a mana trait adds a point per tile).
 		string[] action = ((string)trait["actionID"]).Split('#');
 		bool listens = Messenger.eventTable.ContainsKey(action[0]) && Messenger.eventTable[action[0]].GetInvocationList().Any(d => d.Method.Name == action[1]);
 		Assert.True(listens || action[1] == "dungeonTrait_mana" && BuffListener.EXTRA_MANAPOINTS > 0, action[1]);
 		p.NoExceptions();
+		return true;
 	}
 
 	[Fact]

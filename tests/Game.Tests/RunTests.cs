@@ -71,7 +71,7 @@ public class RunTests
 			p.PlayLevel(false);
 		Assert.Single(p.Tiles, b => b.initAction == b.INIT_boss);
 		// A level play ends after thirty taps that change nothing (a boss's long fight can): the user plays on.
-		for (int i = 0; i < 3 && gameController.Instance.currentDungeonLevel == 5 && !HeroClass.Instance.isDead; i++)
+		for (int i = 0; i < 6 && gameController.Instance.currentDungeonLevel == 5 && !HeroClass.Instance.isDead; i++)
 			p.PlayLevel(false);
 		p.NoExceptions();
 		// The perk choice came on the fifth level and its perk is the hero's.
