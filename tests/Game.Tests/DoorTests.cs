@@ -110,4 +110,61 @@ public class DoorTests
 		Assert.Equal(-1, globalVals.LEVELSAVED[0]);
 		p.NoExceptions();
 	}
+
+	[Fact]
+	public void AnAllyIsHiredForGoldAndStrikesOnTheThirdOpenedTile() => FreshGame.Until(GetType(), nameof(Ally), 4);
+
+	// Dungeon 1 (open once dungeon 0 is cleared) offers an ally from level 3 on a coin flip. Hired, its next tap picks
+	// its target (a monster in view, else an open tile for none), and each tile opened while a monster is on the board
+	// runs its clock down: the third throws its axe for its attack.
+	static bool Ally(string save)
+	{
+		Play p = Play.Launch(save);
+		if (globalVals.dungeon_current == 0)
+			p.RunToTheEnd();
+		Func<bool> met = () => gameController.Instance != null && p.Tiles.Any(b => b.opened && b.blockType == block.BLOCKTYPE.ally) && Board.Monster(p) >= 0;
+		while (globalVals.heartContainer_amount >= res.dungeonInfos[1].enterFee)
+		{
+			p.EnterDungeon(1);
+			for (int level = 0; level < 30 && !HeroClass.Instance.isDead && !met(); level++)
+				p.PlayLevel(false, stop: met);
+			if (met() && Hire(p))
+				return true;
+			// The run is played out, so that no saved run waits at the next start.
+			for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
+				p.PlayLevel(false);
+			p.BackToMap();
+		}
+		p.QuitAndPause();
+		return false;
+	}
+
+	static bool Hire(Play p)
+	{
+		Board.Settle(p);
+		global::Ally ally = Play.Alive<global::Ally>().First();
+		int gold = globalVals.gold_Amount, monster = Board.Monster(p);
+		p.TapTile(p.Tiles.FindIndex(b => b.blockObject == ally.gameObject));
+		p.Wait(1);
+		p.Tap("notify_buyMerc");
+		p.Wait(2);
+		Assert.Equal(gold - ally.price, globalVals.gold_Amount);
+		Assert.Equal(global::Ally.ALLYSTATUS.active, ally.allyStatus);
+		MonsterClass target = Board.MonsterOn(p, monster);
+		p.TapTile(monster);
+		p.Wait(1);
+		int vitals = target._HP.current_val + target._SH.current_val;
+		int power = int.Parse(ally.GetComponentsInChildren<tk2dTextMesh>(true).First(t => t.name == "TMesh_Attack").text);
+		for (int n = 0; n < 3; n++)
+		{
+			int closed = p.Tiles.FindIndex(b => !b.opened && !b.undiscovered && b.crossed == 0);
+			if (closed < 0 || HeroClass.Instance.isDead || target.isDead)
+				return false;
+			p.TapTile(closed);
+			p.Wait(1.5f);
+		}
+		Assert.Equal(Math.Max(0, vitals - power), target.isDead ? 0 : target._HP.current_val + target._SH.current_val);
+		p.NoExceptions();
+		return true;
+	}
 }
