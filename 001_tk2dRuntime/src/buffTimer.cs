@@ -40,8 +40,10 @@ public class buffTimer
         {
             EndEffect();
             
-            // Unhooks from the open-block event so an ended buff stops ticking.
+            // Unhooks from the open-block and pre-turn events so an ended buff stops ticking (a
+            // monster's poison ticks on both; left on the pre-turn one it went on for ever).
             gameController.Instance.event_openBlock -= checkTime;
+            gameController.Instance.preTurn_event -= checkTime;
         }
 
         if (deck_card != null)
