@@ -168,9 +168,7 @@ public class ArmoryTests
 	static void DungeonSmith(string save)
 	{
 		Play p = Play.FirstRun(save);
-		Play.DrawEvent("event_blackSmith");
-		p.PlayLevel(false, stop: () => false);
-		Event_BlackSmith smith = Play.Alive<Event_BlackSmith>().Single();
+		Event_BlackSmith smith = p.Drawn<Event_BlackSmith>("event_blackSmith");
 		Assert.Equal(Mathf.CeilToInt(HeroClass.Instance._HP.baseVal * 0.06f).ToString(), Text(smith, "textValue_armor"));
 		Assert.Equal("0/1", Text(smith, "textValue_metalPrice"));
 		int gold = globalVals.gold_Amount, shield = HeroClass.Instance._SH.current_val;
@@ -193,9 +191,7 @@ public class ArmoryTests
 	static void RuneMaster(string save)
 	{
 		Play p = Play.FirstRun(save);
-		Play.DrawEvent("event_runeMaster");
-		p.PlayLevel(false, stop: () => false);
-		EventDialog_RuneMaster master = EventDialog_RuneMaster.Instance;
+		EventDialog_RuneMaster master = p.Drawn<EventDialog_RuneMaster>("event_runeMaster");
 		var open = Artifact.ArtifactsInStack.FindAll(a => !a.isBlocked);
 		Assert.Equal(open[0].lootName, Text(master, "name_text"));
 		Assert.Equal("0/1", Text(master, "priceVal_text"));

@@ -7,18 +7,6 @@ using Xunit;
 [Collection("engine")]
 public class EventTests
 {
-	// The level played until the next one starts with the event's dialog up, its buttons slid in.
-	static T Drawn<T>(Play p, string id) where T : EventDialogHandler
-	{
-		Play.DrawEvent(id);
-		p.PlayLevel(false, stop: () => false);
-		p.Wait(2);
-		T dialog = Play.Alive<T>().FirstOrDefault();
-		Assert.True(dialog != null, id + " not up on level " + gameController.Instance.currentDungeonLevel);
-		Assert.Equal(1, gameState.Instance.gameLayer);
-		return dialog;
-	}
-
 	// The dialog closed: gone, no longer listening to its buttons, the board answering taps again.
 	static void Closed(Play p, EventDialogHandler dialog)
 	{
@@ -35,7 +23,7 @@ public class EventTests
 	static void Bard(string save)
 	{
 		Play p = Play.FirstRun(save);
-		EventDialog_bard bard = Drawn<EventDialog_bard>(p, "event_bard");
+		EventDialog_bard bard = p.Drawn<EventDialog_bard>("event_bard");
 		int gold = globalVals.gold_Amount;
 		BaseRate durability = HeroClass.Instance.AllRates["Durability"], resist = HeroClass.Instance.AllRates["HeroMagicResist"];
 		float d = durability._buffVal, r = resist._buffVal;
@@ -65,7 +53,7 @@ public class EventTests
 	static void Bets(string save)
 	{
 		Play p = Play.FirstRun(save);
-		EventDialog_bets bets = Drawn<EventDialog_bets>(p, "event_bets");
+		EventDialog_bets bets = p.Drawn<EventDialog_bets>("event_bets");
 		int gold = globalVals.gold_Amount;
 		// Each won bet takes one of the opponent's five stakes, each lost one gives him one.
 		for (int n = 0; n < 3; n++)
@@ -89,7 +77,7 @@ public class EventTests
 		Vital hp = HeroClass.Instance._HP, sh = HeroClass.Instance._SH;
 		foreach (string choice in new[] { "sleep", "meditation", "repair" })
 		{
-			EventDialog_Rest rest = Drawn<EventDialog_Rest>(p, "event_rest");
+			EventDialog_Rest rest = p.Drawn<EventDialog_Rest>("event_rest");
 			int level = gameController.Instance.currentDungeonLevel, mana = gameVals.Instance.mana, baseHP = hp.baseVal, life = hp.current_val, shield = sh.current_val;
 			p.Tap("EventDialog_Rest_" + choice);
 			p.Wait(1);
@@ -122,8 +110,7 @@ public class EventTests
 		{
 			// With an empty bag there is nothing to steal: the dialog leaves at once.
 			Assert.All(bag, b => Assert.True(b.isEmpty));
-			Play.DrawEvent("event_goblinThiefs");
-			p.PlayLevel(false, stop: () => false);
+			p.DrawEvent("event_goblinThiefs");
 			p.Wait(2);
 			Assert.Empty(Play.Alive<EventDialog_GoblinThieves>());
 			Assert.Equal(0, gameState.Instance.gameLayer);
@@ -135,7 +122,7 @@ public class EventTests
 		}
 
 		// With items, fighting costs a tenth of the base health and keeps them (giving up is refused after).
-		EventDialog_GoblinThieves thieves = Drawn<EventDialog_GoblinThieves>(p, "event_goblinThiefs");
+		EventDialog_GoblinThieves thieves = p.Drawn<EventDialog_GoblinThieves>("event_goblinThiefs");
 		int items = bag.Count(b => !b.isEmpty), life = hp.current_val;
 		p.Tap("EventDialog_GoblinThieves_attack");
 		p.Wait(1);
@@ -147,7 +134,7 @@ public class EventTests
 		Closed(p, thieves);
 
 		// Giving up loses one of them.
-		thieves = Drawn<EventDialog_GoblinThieves>(p, "event_goblinThiefs");
+		thieves = p.Drawn<EventDialog_GoblinThieves>("event_goblinThiefs");
 		items = bag.Count(b => !b.isEmpty);
 		life = hp.current_val;
 		p.Tap("EventDialog_GoblinThieves_giveup");
@@ -165,7 +152,7 @@ public class EventTests
 	static void Portal(string save)
 	{
 		Play p = Play.FirstRun(save);
-		EventDialog_Portal portal = Drawn<EventDialog_Portal>(p, "event_portal");
+		EventDialog_Portal portal = p.Drawn<EventDialog_Portal>("event_portal");
 		int gold = globalVals.gold_Amount, level = gameController.Instance.currentDungeonLevel;
 		int spoils = globalVals.spoilsList.Sum(s => (int)s["amount"]);
 		p.Tap("EventDialog_Portal_stepIn");
@@ -187,7 +174,7 @@ public class EventTests
 	static void Caravan(string save)
 	{
 		Play p = Play.FirstRun(save);
-		EventDialog_CaravanGuard caravan = Drawn<EventDialog_CaravanGuard>(p, "event_caravanGuard");
+		EventDialog_CaravanGuard caravan = p.Drawn<EventDialog_CaravanGuard>("event_caravanGuard");
 		int gold = globalVals.gold_Amount, level = gameController.Instance.currentDungeonLevel;
 		p.Tap("eventCaravanGuard_accept");
 		p.Wait(3);

@@ -134,18 +134,12 @@ public class MapMenuTests
 	}
 
 	[Fact]
-	public void RunsEarnThePerkSlotWhichTakesGoldAndRunesAndIsKept()
-	{
-		FreshGame.Launches(GetType(), Enumerable.Repeat(nameof(EarnPerkSlot), 8).Append(nameof(BuyPerkSlot)).ToArray());
-	}
+	public void RunsEarnThePerkSlotWhichTakesGoldAndRunesAndIsKept() =>
+		FreshGame.Until(GetType(), nameof(EarnPerkSlot), 8, nameof(BuyPerkSlot));
 
 	// Runs of dungeon 0 while the hearts last, then a pause away from the game brings them back.
-	static void EarnPerkSlot(string save)
-	{
-		Play p = Play.Launch(save);
-		p.Runs(() => globalVals.gold_Amount >= 1500 && globalVals.saveRunesAmount >= 4);
-		p.QuitAndPause();
-	}
+	static bool EarnPerkSlot(string save) =>
+		Play.Launch(save).Earned(() => globalVals.gold_Amount >= 1500 && globalVals.saveRunesAmount >= 4);
 
 	static void BuyPerkSlot(string save)
 	{
@@ -169,22 +163,19 @@ public class MapMenuTests
 	}
 
 	[Fact]
-	public void ADragonsEggHatchesThePetWhichEatsTheCarrotsOfLaterRunsAndFlies()
-	{
-		FreshGame.Launches(GetType(), Enumerable.Repeat(nameof(EarnPet), 25).Append(nameof(FeedPet)).ToArray());
-	}
+	public void ADragonsEggHatchesThePetWhichEatsTheCarrotsOfLaterRunsAndFlies() =>
+		FreshGame.Until(GetType(), nameof(EarnPet), 25, nameof(FeedPet));
 
 	// Dungeon 0 cleared, then runs of dungeon 1 (whose dragons lay the egg) until the pet comes, then runs of
 	// dungeon 0 until a carrot tile is found.
-	static void EarnPet(string save)
+	static bool EarnPet(string save)
 	{
 		Play p = Play.Launch(save);
 		if (globalVals.dungeon_current == 0)
 			p.RunToTheEnd();
 		p.Runs(() => Pet.Instance.isPetAvailable, 1);
-		p.Runs(() => globalVals.carrot_amount > 0);
 		p.NoExceptions();
-		p.QuitAndPause();
+		return p.Earned(() => globalVals.carrot_amount > 0);
 	}
 
 	static void FeedPet(string save)

@@ -65,6 +65,14 @@ sealed class Play
 		BackToMap();
 	}
 
+	/// <summary>Runs (as Runs) until enough holds, then quits with a pause (as QuitAndPause); tells whether enough holds.</summary>
+	public bool Earned(Func<bool> enough, int dungeon = 0)
+	{
+		Runs(enough, dungeon);
+		QuitAndPause();
+		return enough();
+	}
+
 	/// <summary>Quits, then time passes away from the game: the saved refill time lies back far enough for every heart.</summary>
 	public void QuitAndPause(int seconds = 300)
 	{
@@ -73,10 +81,11 @@ sealed class Play
 	}
 
 	/// <summary>
-	/// The next level's start draws the named dungeon event (a 5 % draw, then one of the list): as the level's floor
-	/// event goes out, just before that draw, the engine's random numbers are seeded (as a test may) where it falls so.
+	/// Plays the shown level until the next one starts, and that start draws the named dungeon event (a 5 % draw, then
+	/// one of the list): as the level's floor event goes out, just before that draw, the engine's random numbers are
+	/// seeded (as a test may) where it falls so.
 	/// </summary>
-	public static void DrawEvent(string id)
+	public void DrawEvent(string id)
 	{
 		bool drawn = false;
 		Messenger.AddListener("event_EachFloor", () =>
@@ -89,6 +98,18 @@ sealed class Play
 				UnityEngine.Random.seed = seed;
 			}
 		});
+		PlayLevel(false);
+	}
+
+	/// <summary>As DrawEvent, with the event's dialog then up over the board, its buttons slid in.</summary>
+	public T Drawn<T>(string id) where T : EventDialogHandler
+	{
+		DrawEvent(id);
+		Wait(2);
+		T dialog = Alive<T>().FirstOrDefault();
+		Assert.True(dialog != null, id + " not up on level " + gameController.Instance.currentDungeonLevel);
+		Assert.Equal(1, gameState.Instance.gameLayer);
+		return dialog;
 	}
 
 	/// <summary>After a death: the resurrection menu closed, the game-over screen left, the map's notices closed.</summary>

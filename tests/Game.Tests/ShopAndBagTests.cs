@@ -24,7 +24,7 @@ public class ShopAndBagTests
 
 		// A card goes to the billing stand-in, which answers unpaid: nothing is granted, the shop says so.
 		p.Tap(cards[0]);
-		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Text(null, "tMesh_description"));
+		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Play.Text("tMesh_description"));
 		Assert.Equal(0, globalVals.gold_Amount);
 		p.Click(10, 10);
 		p.Wait(1);
@@ -33,7 +33,7 @@ public class ShopAndBagTests
 
 		// Restore with no purchase in the store grants nothing; with the unlimited-energy item bought once it grants it.
 		p.Tap("GameShop_Restore");
-		Assert.Equal(res.localization["words"]["RetrieveTransactionSuccess"], Text(null, "tMesh_description"));
+		Assert.Equal(res.localization["words"]["RetrieveTransactionSuccess"], Play.Text("tMesh_description"));
 		Assert.False(globalVals.HCE);
 		p.Click(10, 10);
 		p.Wait(1);
@@ -78,7 +78,7 @@ public class ShopAndBagTests
 		p.Wait(4);
 		p.EnterDungeon();
 		p.Tap("EventDialog_buyGoldenMeat");
-		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Text(null, "tMesh_description"));
+		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Play.Text("tMesh_description"));
 		p.Wait(2);
 		Assert.False(globalVals.HCE);
 		Assert.Equal(0, globalVals.heartContainer_amount);
@@ -132,15 +132,15 @@ public class ShopAndBagTests
 		ItemLoot steak = Steak();
 		p.Tap(Item(steak));
 		p.Wait(0.5f);
-		Assert.Equal("100", Text(null, "btn_buyItemPrice"));
+		Assert.Equal("100", Play.Text("btn_buyItemPrice"));
 		p.Tap("buy_selected_item");
 		p.Wait(0.5f);
 		Assert.Equal(0, steak.amount);
 		Assert.Equal(0, globalVals.gold_Amount);
 		p.Tap("inventory_upgradeBag");
 		p.Wait(1);
-		Assert.Equal("3000", Text(null, "tMesh_goldPrice"));
-		Assert.Equal("0/4", Text(null, "tMesh_skinPrice"));
+		Assert.Equal("3000", Play.Text("tMesh_goldPrice"));
+		Assert.Equal("0/4", Play.Text("tMesh_skinPrice"));
 		Assert.Null(p.Button("bag_upgrade"));
 		p.Tap("bag_upgradeExit");
 		p.Wait(1);
@@ -162,18 +162,12 @@ public class ShopAndBagTests
 	}
 
 	[Fact]
-	public void RunsEarnTheBiggerBagWhichTakesGoldAndLeatherAndIsKept()
-	{
-		FreshGame.Launches(GetType(), Enumerable.Repeat(nameof(EarnBag), 14).Append(nameof(BuyBag)).ToArray());
-	}
+	public void RunsEarnTheBiggerBagWhichTakesGoldAndLeatherAndIsKept() =>
+		FreshGame.Until(GetType(), nameof(EarnBag), 14, nameof(BuyBag));
 
 	// Runs of dungeon 0 while the hearts last, then a pause away from the game brings them back.
-	static void EarnBag(string save)
-	{
-		Play p = Play.Launch(save);
-		p.Runs(() => globalVals.gold_Amount >= 3000 && (int)res.craftLoot["leather_01"]["amount"] >= 4);
-		p.QuitAndPause();
-	}
+	static bool EarnBag(string save) =>
+		Play.Launch(save).Earned(() => globalVals.gold_Amount >= 3000 && (int)res.craftLoot["leather_01"]["amount"] >= 4);
 
 	static void BuyBag(string save)
 	{
@@ -183,13 +177,13 @@ public class ShopAndBagTests
 		p.Wait(1);
 		p.Tap("inventory_upgradeBag");
 		p.Wait(1);
-		Assert.Equal(leather + "/4", Text(null, "tMesh_skinPrice"));
+		Assert.Equal(leather + "/4", Play.Text("tMesh_skinPrice"));
 		p.Tap("bag_upgrade");
 		p.Wait(1);
 		Assert.Equal(gold - 3000, globalVals.gold_Amount);
 		Assert.Equal(leather - 4, (int)res.craftLoot["leather_01"]["amount"]);
 		Assert.Equal(3, globalVals.spoils_MaxAmount);
-		Assert.Equal("0/3", Text(null, "tMesh_amount"));
+		Assert.Equal("0/3", Play.Text("tMesh_amount"));
 		p.Tap("prepMenu_exit");
 		p.Wait(3);
 		p.NoExceptions();
@@ -213,11 +207,11 @@ public class ShopAndBagTests
 		p.Wait(0.5f);
 		Assert.Equal(1, steak.amount);
 		Assert.Equal(gold - 100, globalVals.gold_Amount);
-		Assert.Equal((gold - 100).ToString(), Text(null, "TMesh_goldAmount"));
+		Assert.Equal((gold - 100).ToString(), Play.Text("TMesh_goldAmount"));
 		p.Tap(Item(steak));
 		p.Wait(0.5f);
 		Assert.True(steak.isSelected);
-		Assert.Equal("1/2", Text(null, "tMesh_amount"));
+		Assert.Equal("1/2", Play.Text("tMesh_amount"));
 		p.Tap("prepMenu_exit");
 		p.Wait(3);
 		p.NoExceptions();
@@ -232,7 +226,7 @@ public class ShopAndBagTests
 		p.Wait(1);
 		Assert.True(Steak().isSelected);
 		Assert.Equal(1, Steak().amount);
-		Assert.Equal("1/2", Text(null, "tMesh_amount"));
+		Assert.Equal("1/2", Play.Text("tMesh_amount"));
 		p.NoExceptions();
 	}
 
@@ -263,9 +257,9 @@ public class ShopAndBagTests
 		}
 		// The stash shows what the death stored; closing it gives it to the hero and empties it.
 		heroStashVals vals = globalVals.heroStashVals;
-		Assert.Equal(vals.hpVal.ToString(), Text(null, "tMesh_hpVal"));
-		Assert.Equal(vals.shVal.ToString(), Text(null, "tMesh_shVal"));
-		Assert.Equal(res.localization["words"]["stash_tip"], Text(null, "tMesh_tip"));
+		Assert.Equal(vals.hpVal.ToString(), Play.Text("tMesh_hpVal"));
+		Assert.Equal(vals.shVal.ToString(), Play.Text("tMesh_shVal"));
+		Assert.Equal(res.localization["words"]["stash_tip"], Play.Text("tMesh_tip"));
 		int hp = HeroClass.Instance._HP.baseVal;
 		p.Tap("close_stashMenu");
 		p.Wait(1);
@@ -282,7 +276,7 @@ public class ShopAndBagTests
 	static GameObject Item(ItemLoot loot) =>
 		EngineHost.Objects.Select(o => o.GetComponent<Button_inventoryItem>()).First(b => b != null && b.item == loot).uiItem.gameObject;
 
-	// The text of the active text mesh with that name (under owner, if given).
+	// The text of the active text mesh with that name under owner.
 	static string Text(GameObject owner, string name) =>
-		EngineHost.Objects.First(o => o.name == name && o.activeInHierarchy && (owner == null || o.transform.parent == owner.transform)).GetComponent<tk2dTextMesh>().text;
+		EngineHost.Objects.First(o => o.name == name && o.activeInHierarchy && o.transform.parent == owner.transform).GetComponent<tk2dTextMesh>().text;
 }
