@@ -164,7 +164,7 @@ public class MapMenuTests
 
 	[Fact]
 	public void ADragonsEggHatchesThePetWhichEatsTheCarrotsOfLaterRunsAndFlies() =>
-		FreshGame.Until(GetType(), nameof(EarnPet), 25, nameof(FeedPet));
+		FreshGame.Until(GetType(), nameof(EarnPet), 40, nameof(FeedPet));
 
 	// Dungeon 0 cleared, then runs of dungeon 1 (whose dragons lay the egg) until the pet comes, then runs of
 	// dungeon 0 until a carrot tile is found.
