@@ -32,8 +32,8 @@ EngineHost.Quit();
 static bool Num(string s, out float v) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
 
 // Each active object showing a visible text or playing a sound, each active button with its action id and screen
-// point (tk2d items with the method their click sends or a bag item's loot, armory slots with their artifact), and on the dungeon level
-// each tile of the board.
+// point (tk2d items with the method their click sends or a bag item's loot, armory slots with their artifact), each
+// chest and spoil on the board, and on the dungeon level each tile of the board.
 static void Show()
 {
 	foreach (GameObject go in EngineHost.Objects.Where(o => o.activeInHierarchy))
@@ -46,7 +46,14 @@ static void Show()
 		if (audio != null && audio.clip != null) Console.WriteLine("audio  " + path + ": " + audio.clip.name + (audio.mute ? " (muted)" : ""));
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
-			if (mb is tk2dUIItem item && go.GetComponent<ButtonListener>() == null)
+			// A chest and a spoil on the board, at a point where a tap reaches them.
+			if (mb is Chest || mb is LootSpoilScript)
+			{
+				Vector3? tap = Scenes.TapPoint(go);
+				string what = mb is Chest c ? "chest  " + path + ": " + c.chest_type + (c.openEvent != null ? " closed" : " open") : "spoil  " + path;
+				Console.WriteLine(what + (tap.HasValue ? " at " + Math.Round(tap.Value.x) + " " + Math.Round(tap.Value.y) : " (covered)"));
+			}
+			if (mb is tk2dUIItem item && go.GetComponent<ButtonListener>() == null && go.GetComponent<LootSpoilScript>() == null)
 			{
 				// A bag item shows its loot.
 				ItemLoot l = go.transform.parent?.GetComponent<Button_inventoryItem>()?.item;

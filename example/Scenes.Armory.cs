@@ -13,14 +13,17 @@ public static partial class Scenes
 	{
 		Transform menuPanel = prep.transform.Find("panel");
 		Part<tk2dTextMesh>(prep.GetComponent<DungeonMenu>(), "TMesh_RelicAmount", menuPanel.Find("progress"), new Vector3(320, 540, 0));
-		Button("btn_blacksmith", menuPanel, new Vector3(200, 340, 0), "prepMenu_Armory");
+		// Clear of the map's dungeon buttons (y 330-430 from x 110), which answer under the open menu.
+		Button("btn_blacksmith", menuPanel, new Vector3(580, 340, 0), "prepMenu_Armory");
 		tk2dUIItem armory = UIItem("btn_armory", menuPanel, new Vector3(440, 340, 0));
 		armory.sendMessageTarget = map;
 		armory.SendMessageOnClickMethodName = "prepMenu_Armory";
 
 		GameObject root = new GameObject("blacksmith");
 		CraftClass craft = root.AddComponent<CraftClass>();
-		Get<GameObject>(craft, "obj_bg").AddComponent<tk2dSprite>();
+		// Its backdrop lies between the dungeon menu and its panel, so the menu's tk2d items take no tap while it is open.
+		Backdrop(craft, "obj_bg");
+		Get<GameObject>(craft, "obj_bg").transform.localPosition = new Vector3(320, 480, -20);
 		Get<GameObject>(craft, "obj_bg").SetActive(false);
 		GameObject panel = Get<GameObject>(craft, "obj_armory");
 		panel.SetActive(false);
@@ -84,7 +87,7 @@ public static partial class Scenes
 	}
 
 	// The upgrade's roll (CraftProcess, with its two components), the rune payment pop-up, whose buttons answer
-	// on the map's layer, and what the dungeon adds.
+	// on the layer the open blacksmith raises, and what the dungeon adds.
 	static void ArmoryPrefabs()
 	{
 		GameObject end = Prefab("prefabs/craftEnd");
@@ -107,7 +110,7 @@ public static partial class Scenes
 
 		GameObject runes = Prefab("menus/notify_payRunes");
 		BlackSmithMenu_upgradeRunes pay = runes.AddComponent<BlackSmithMenu_upgradeRunes>();
-		Replace(pay, "obj_btnNo", Button("btn_no", runes.transform, new Vector3(-100, -230, 0), "refuseRuneBuy_blacksmith"));
-		Replace(pay, "obj_btnYes", Button("btn_yes", runes.transform, new Vector3(100, -230, 0), "agreeRuneBuy_blacksmith"));
+		Replace(pay, "obj_btnNo", PopupButton("btn_no", runes.transform, new Vector3(-100, -230, 0), "refuseRuneBuy_blacksmith"));
+		Replace(pay, "obj_btnYes", PopupButton("btn_yes", runes.transform, new Vector3(100, -230, 0), "agreeRuneBuy_blacksmith"));
 	}
 }

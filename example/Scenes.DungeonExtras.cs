@@ -70,6 +70,14 @@ public static partial class Scenes
 		Event<EventDialog_Portal>("menus/event_portal", 4, "EventDialog_Portal_exit", "EventDialog_Portal_stepIn");
 		Event<EventDialog_CaravanGuard>("menus/event_caravanGuard", 1, "eventCaravanGuard_exit", "eventCaravanGuard_accept");
 		Event<EventDialog_bard>("menus/event_bard", 2, "eventBard_exit", "eventBard_accept");
+		// The caravan (exit, attack, buy): the bombs and their price on its first page, the health an attack took on its second.
+		EventDialog_Caravan caravan = Event<EventDialog_Caravan>("menus/event_caravan", 2, "eventCaravan_exit", "eventCaravan_attack", "eventCaravan_buy");
+		Transform caravanPages = Get<GameObject>(caravan, "parent").transform;
+		Replace(caravan, "obj_bombs", Child("obj_bombs", caravanPages.Find("part_0"), new Vector3(0, 100, 0)));
+		Part<tk2dTextMesh>(caravan, "valPrice", caravanPages.Find("part_0"), new Vector3(0, 50, 0));
+		GameObject hpLost = Child("obj_hpLost", caravanPages.Find("part_1"), new Vector3(0, 100, 0));
+		Replace(caravan, "obj_hpLost", hpLost);
+		Part<tk2dTextMesh>(caravan, "valHpPrice", hpLost.transform, new Vector3(0, -50, 0));
 
 		// The level's trait, shown over the board until a tap.
 		InfoDungeonTrait trait = Prefab("menus/notify_DungeonTrait").AddComponent<InfoDungeonTrait>();

@@ -82,7 +82,8 @@ public static partial class Scenes
 		box.center = new Vector3(0, -345, 0);
 		box.size = new Vector3(40, 690, 1);
 		Part<tk2dTextMesh>(g, "tMesh_descr_reward", Get<GameObject>(g, "obj_reward").transform, new Vector3(320, 300, -50));
-		Button<button_scale>("btn_close", book, new Vector3(320, 100, -50), "glossary_close");
+		// The close button above the hand of cards (y 62, raised 30 when picked), which answers taps on any layer.
+		Button<button_scale>("btn_close", book, new Vector3(320, 200, -50), "glossary_close");
 	}
 
 	// A HUD button of tk2d's UI (ButtonListener on its tk2dUIItem): it fires on the press, whatever the game layer.

@@ -26,7 +26,12 @@ public static partial class Scenes
 		Menu_GameShop shop = root.AddComponent<Menu_GameShop>();
 		GameObject loader = Child("loader", root.transform, new Vector3(320, 480, -5));
 		Set(shop, "loader", loader.AddComponent<LoaderScript>());
-		Get<GameObject>(loader.GetComponent<LoaderScript>(), "obj_bg").AddComponent<tk2dSprite>();
+		// Its message's backdrop takes the taps under the message (the loader's collider).
+		GameObject bg = Get<GameObject>(loader.GetComponent<LoaderScript>(), "obj_bg");
+		bg.AddComponent<tk2dSprite>();
+		BoxCollider shield = bg.AddComponent<BoxCollider>();
+		shield.size = new Vector3(1280, 1920, 1);
+		Replace(loader.GetComponent<LoaderScript>(), "collider", shield);
 		loader.SetActive(false);
 		Transform main = Get<GameObject>(shop, "obj_mainMenu").transform;
 		Button("btn_meat", main, new Vector3(160, 600, 0), "event_openMeatShop");
@@ -72,6 +77,8 @@ public static partial class Scenes
 		Child("spr", buy.transform, Vector3.zero).AddComponent<tk2dSprite>();
 		ButtonListener b = buy.AddComponent<ButtonListener>();
 		b.ACTION_ID = "buy_selected_item";
+		// Off until an item without copies is shown (showInventory_buyBtn).
+		b.inactive = true;
 		b.uiItem.gameObject.AddComponent<BoxCollider>().size = new Vector3(160, 80, 1);
 		Set(inv, "btn_buyItem", b);
 		Button("btn_exit", root.transform, new Vector3(80, 60, 0), "prepMenu_exit");

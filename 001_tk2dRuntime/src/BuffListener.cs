@@ -200,8 +200,38 @@ public class BuffListener : MonoBehaviour
         this.TraitsHeroList[(string)_hash["perkID"]].Invoke(_hash);
     }
 
+    /// <summary>
+    /// The game event each BUFFTYPE runs a packed item's perks on (AddOncreate runs them at once, none never).
+    /// </summary>
+    private static readonly Dictionary<BUFFTYPE, string> InventoryBuffEvents = new Dictionary<BUFFTYPE, string>
+    {
+        { BUFFTYPE.BeforeBattle, "event_FightStart" }, { BUFFTYPE.AfterHit, "event_MonsterAttack" },
+        { BUFFTYPE.MonsterDeath, "event_MonsterKilled" }, { BUFFTYPE.AfterStrike, "event_HeroAttack" },
+        { BUFFTYPE.LevelStart, "event_LevelStart" }, { BUFFTYPE.GameStart, "event_GameStart" },
+        { BUFFTYPE.event_LevelStart, "event_LevelStart" }, { BUFFTYPE.event_EachFloor, "event_EachFloor" },
+        { BUFFTYPE.event_heroAttack, "event_HeroAttack" }, { BUFFTYPE.event_FightStart, "event_FightStart" },
+        { BUFFTYPE.event_GameStart, "event_GameStart" }
+    };
+
+    /// <summary>
+    /// At a run's start: the perks of each packed item with copies left listen to the event of its bTYPE. The run's
+    /// end removes these events' listeners.
+    /// </summary>
     public void GetInventoryBuffs()
     {
+        foreach(ItemLoot item in globalVals.playerLoots.FindAll((ItemLoot _it) => { return _it.isSelected && _it.amount > 0; }))
+        {
+            foreach(string perkID in item.perkIDs)
+            {
+                Callback perk = item.BuffItemsLootList[perkID];
+                if(item.bTYPE == BUFFTYPE.AddOncreate)
+                    perk();
+                else if(item.bTYPE == BUFFTYPE.MonsterDeath)
+                    Messenger.AddListener<MonsterClass>("event_MonsterKilled", (MonsterClass m) => perk());
+                else if(item.bTYPE != BUFFTYPE.none)
+                    Messenger.AddListener(InventoryBuffEvents[item.bTYPE], perk);
+            }
+        }
     }
 
     private void npcGoblinQquest01()

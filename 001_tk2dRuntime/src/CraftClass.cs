@@ -168,6 +168,8 @@ public class CraftClass : MonoBehaviour
 
 	IEnumerator coPrepMenu_Armory ()
 	{
+		// Raised while open, as the armory and the repair menu do, so the buttons under the menu take no tap.
+		gameState.Instance.gameLayer++;
 		obj_bg.SetActive (true);
 		obj_armory.SetActive (true);
 		// The cash bar is moved forward on z (-105) so it stays in front of the menu while the
@@ -200,6 +202,7 @@ public class CraftClass : MonoBehaviour
 		yield return new WaitForSeconds (0.3f);
 		obj_bg.SetActive (false);
 		obj_armory.SetActive (false);
+		gameState.Instance.gameLayer--;
 	}
 
 

@@ -286,6 +286,7 @@ public class gameController : MonoBehaviour
 		DungeonEventIDs.Add("event_bard");
 		DungeonEventIDs.Add("event_blackSmith");
 		DungeonEventIDs.Add("event_runeMaster");
+		DungeonEventIDs.Add("event_caravan");
 	}
 	void AddGameScore(int toAdd)
 	{

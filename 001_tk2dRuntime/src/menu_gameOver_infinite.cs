@@ -280,6 +280,9 @@ public class menu_gameOver_infinite : MonoBehaviour
 			
 			gameVals.Instance.chestAmount = 0;
 			gameVals.Instance.levelPassed = 0;
+			// The run spends one copy of each packed item.
+			foreach(ItemLoot _v in globalVals.playerLoots.FindAll((ItemLoot _it)=>{return _it.isSelected;}).ToArray())
+				_v.ChangeDurability();
 			
 			Messenger.Broadcast("CloseBADGES");
 		}

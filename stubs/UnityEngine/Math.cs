@@ -217,7 +217,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random rng = new System.Random(0);
+		static System.Random rng = new System.Random(seedValue = Environment.TickCount); // from the clock, anew each launch, as the engine's
 		static int seedValue;
 		// Setting the seed restarts the sequence, as the engine's does.
 		public static int seed { get => seedValue; set { seedValue = value; rng = new System.Random(value); } }

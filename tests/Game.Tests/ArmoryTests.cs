@@ -148,6 +148,15 @@ public class ArmoryTests
 		p.OpenDungeonMenu();
 		p.Tap("prepMenu_Armory");
 		p.Wait(1);
+		// The pop-up's "no" lies on the tavern's health button, which takes no tap while the blacksmith is open.
+		int gold = globalVals.gold_Amount, tavernHP = globalVals.TavernData.hp;
+		p.Tap("PayRunes_ForRate");
+		p.Wait(1);
+		p.Tap("refuseRuneBuy_blacksmith");
+		p.Wait(1);
+		Assert.Empty(Play.Alive<BlackSmithMenu_upgradeRunes>());
+		Assert.Equal(gold, globalVals.gold_Amount);
+		Assert.Equal(tavernHP, globalVals.TavernData.hp);
 		p.Tap("PayRunes_ForRate");
 		p.Wait(1);
 		Assert.Equal(runes + "/3", Text(Play.Alive<BlackSmithMenu_upgradeRunes>().Single(), "tMesh_number"));

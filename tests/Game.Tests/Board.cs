@@ -20,7 +20,7 @@ static class Board
 	internal static void PlayUntil(Play p, Func<bool> done, bool fight = false) =>
 		Assert.True(Reached(p, done, fight), "not reached, level " + gameController.Instance?.currentDungeonLevel);
 
-	// As PlayUntil, telling whether done was reached.
+	// As PlayUntil, telling whether done was reached on the board.
 	internal static bool Reached(Play p, Func<bool> done, bool fight = false)
 	{
 		var tried = new Dictionary<object, int>();
@@ -44,7 +44,7 @@ static class Board
 				&& (!tried.ContainsKey(b) || tried[b] < 2));
 			if (Play.MenuButton() != null || gameState.Instance.gameLayer != 0) p.PlayLevel(false, 1);
 			else if (idol != null) p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject));
-			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; p.Tap(chest.gameObject); }
+			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; p.Reach(chest.gameObject); }
 			else if (item >= 0) { tried[p.Tiles[item]] = tried.TryGetValue(p.Tiles[item], out int t) ? t + 1 : 1; p.TapTile(item); }
 			else if (Monster(p) >= 0 && (fight || closed < 0)) p.TapTile(Monster(p));
 			else if (closed >= 0) p.TapTile(closed);
@@ -52,7 +52,8 @@ static class Board
 			else if (rest++ < 10) p.PlayLevel(false);
 			p.Wait(1.5f);
 		}
-		return done();
+		// Out of hearts the play ends on the map, with no board to ask.
+		return gameController.Instance != null && done();
 	}
 
 	// After a death: the resurrection menu closed, the game-over screen left for the map, and dungeon 0 entered anew.

@@ -103,12 +103,14 @@ public class EndOfRunTests
 		Play p = Launch(save);
 		int hearts = globalVals.heartContainer_amount;
 		Dictionary<string, string> run = globalVals.dInfo.RawSave;
-		int hp = int.Parse(run["heartAmount"]), mana = int.Parse(run["manaAmount"]);
+		int hp = int.Parse(run["heartAmount"]), mana = int.Parse(run["manaAmount"]), level = int.Parse(run["currentLevel"]);
 		p.Tap("EventSave_continueGame");
 		p.Wait(7);
 		p.NoExceptions();
 		Assert.Equal(hearts, globalVals.heartContainer_amount);
-		Assert.Equal(2, gameController.Instance.currentDungeonLevel);
+		// The new run's level as stored (past its first).
+		Assert.True(level > 1);
+		Assert.Equal(level, gameController.Instance.currentDungeonLevel);
 		Assert.Equal(hp, HeroClass.Instance._HP.current_val);
 		Assert.Equal(mana, gameVals.Instance.mana);
 	}

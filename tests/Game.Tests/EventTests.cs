@@ -182,4 +182,40 @@ public class EventTests
 		Assert.Equal(gold + 100, globalVals.gold_Amount);
 		Assert.Equal(level + 1, gameController.Instance.currentDungeonLevel);
 	}
+
+	[Fact]
+	public void TheCaravanSellsFiveBombsFor200GoldOrIsAttackedForHealth() => FreshGame.Run(GetType(), nameof(CaravanTrade));
+
+	static void CaravanTrade(string save)
+	{
+		Play p = Play.FirstRun(save);
+		// The first run's gold (175) is short of the price: the buy is refused.
+		EventDialog_Caravan caravan = p.Drawn<EventDialog_Caravan>("event_caravan");
+		Assert.Equal("200", Play.Text("valPrice"));
+		int gold = globalVals.gold_Amount, bombs = gameVals.Instance.bombs;
+		Assert.True(gold < 200, gold + " gold");
+		p.Tap("eventCaravan_buy");
+		p.Wait(1);
+		Assert.Equal(gold, globalVals.gold_Amount);
+		// The attack costs 7.5 % of the base health, shown on the second page, and brings two bombs.
+		Vital hp = HeroClass.Instance._HP;
+		int life = hp.current_val, cost = Mathf.CeilToInt(hp.baseVal * 0.075f);
+		p.Tap("eventCaravan_attack");
+		p.Wait(1);
+		Assert.Equal(life - cost, hp.current_val);
+		Assert.Equal(cost.ToString(), Play.Text("valHpPrice"));
+		p.Tap("eventCaravan_exit");
+		Closed(p, caravan);
+		Assert.Equal(bombs + 2, gameVals.Instance.bombs);
+
+		// With the gold, a buy takes 200 and brings five bombs, and the caravan leaves.
+		Board.PlayUntil(p, () => globalVals.gold_Amount >= 220 && !HeroClass.Instance.isDead);
+		caravan = p.Drawn<EventDialog_Caravan>("event_caravan");
+		gold = globalVals.gold_Amount;
+		bombs = gameVals.Instance.bombs;
+		p.Tap("eventCaravan_buy");
+		Closed(p, caravan);
+		Assert.Equal(gold - 200, globalVals.gold_Amount);
+		Assert.Equal(bombs + 5, gameVals.Instance.bombs);
+	}
 }

@@ -140,6 +140,8 @@ public class MenuTests
 			p.Wait(0.5f);
 			p.Tap("glossary_close");
 			p.Wait(2);
+			// The close lies clear of the hand: no card was picked under it.
+			Assert.Empty(Play.Alive<menu_cardDescription>());
 			Assert.Equal(5, globalVals.saveRunesAmount);
 			Assert.Equal(gold + 250, globalVals.gold_Amount);
 		}

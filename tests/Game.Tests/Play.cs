@@ -167,6 +167,13 @@ sealed class Play
 
 	public void Tap(GameObject go) => Click(At(go).x, At(go).y);
 
+	/// <summary>A chest or a spoil on the board, tapped where `show` places it (Scenes.TapPoint), else at its middle.</summary>
+	public void Reach(GameObject go)
+	{
+		Vector3 at = Scenes.TapPoint(go) ?? At(go);
+		Click(at.x, at.y);
+	}
+
 	static Vector3 At(GameObject go) => go.transform.position - Camera.main.transform.position;
 
 	/// <summary>From the map: dungeon id's menu, the first visit's tavern notice closed (it pays the first-run gold).</summary>
@@ -222,8 +229,8 @@ sealed class Play
 			else if (Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse)) Click(320, 40);
 			else if (curse != null) Tap(curse.gameObject);
 			else if (monster != null) TapTile(Tiles.IndexOf(monster));
-			else if (chest != null) { tried[chest] = Tries(chest) + 1; Tap(chest.gameObject); }
-			else if (spoil != null) { taken.Add(spoil); Tap(spoil.gameObject); }
+			else if (chest != null) { tried[chest] = Tries(chest) + 1; Reach(chest.gameObject); }
+			else if (spoil != null) { taken.Add(spoil); Reach(spoil.gameObject); }
 			else if (item != null) { tried[item] = Tries(item) + 1; TapTile(Tiles.IndexOf(item)); }
 			else if (gameController.Instance.hasMasterKey && !clear) TapTile(Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));
 			else if (closed != null) TapTile(Tiles.IndexOf(closed));

@@ -70,7 +70,20 @@ public class RunTests
 		while (gameController.Instance.currentDungeonLevel < 5 && !HeroClass.Instance.isDead)
 			p.PlayLevel(false);
 		Assert.Single(p.Tiles, b => b.initAction == b.INIT_boss);
-		// A level play ends after thirty taps that change nothing (a boss's long fight can): the user plays on.
+		// A level play ends after thirty taps that change nothing (a boss's long fight can): the user plays on, up to
+		// the red chest that the boss's master key brings (its notices closed), then taps it where `show` lists it: it
+		// opens the door.
+		Chest Red() => Play.Alive<Chest>().FirstOrDefault(c => c.chest_type == Chest.CHESTTYPE.red && c.openEvent != null && Scenes.TapPoint(c.gameObject) != null);
+		for (int i = 0; i < 6 && Red() == null && !HeroClass.Instance.isDead; i++)
+			p.PlayLevel(false, stop: () => Red() != null);
+		Chest red = Red();
+		Assert.NotNull(red);
+		Vector3? at = Scenes.TapPoint(red.gameObject);
+		Assert.NotNull(at);
+		p.Click(at.Value.x, at.Value.y);
+		p.Wait(1);
+		Assert.Null(red.openEvent);
+		Assert.True(gameController.Instance.hasMasterKey);
 		for (int i = 0; i < 6 && gameController.Instance.currentDungeonLevel == 5 && !HeroClass.Instance.isDead; i++)
 			p.PlayLevel(false);
 		p.NoExceptions();

@@ -26,6 +26,14 @@ public class ShopAndBagTests
 		p.Tap(cards[0]);
 		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Play.Text("tMesh_description"));
 		Assert.Equal(0, globalVals.gold_Amount);
+		// The message takes the tap under it: the card there is not pressed, and the next card's message stays up.
+		p.Wait(0.5f);
+		p.Tap(cards[1]);
+		p.Wait(1);
+		Assert.Empty(Play.Alive<LoaderScript>());
+		p.Tap(cards[1]);
+		p.Wait(0.5f);
+		Assert.Equal(res.localization["words"]["BuyInShopFailed"], Play.Text("tMesh_description"));
 		p.Click(10, 10);
 		p.Wait(1);
 		p.Tap("event_exitIMenu_Shop");
@@ -200,6 +208,10 @@ public class ShopAndBagTests
 		Assert.True(gold >= 100);
 		p.Tap("prepMenu_Bag");
 		p.Wait(1);
+		// The buy button is off until an item is chosen.
+		p.Tap("buy_selected_item");
+		p.Wait(0.5f);
+		Assert.Equal(gold, globalVals.gold_Amount);
 		ItemLoot steak = Steak();
 		p.Tap(Item(steak));
 		p.Wait(0.5f);
@@ -215,9 +227,11 @@ public class ShopAndBagTests
 		p.Tap("prepMenu_exit");
 		p.Wait(3);
 		p.NoExceptions();
-		p.Quit();
+		p.QuitAndPause();
 	}
 
+	// Still packed in the next launch, it goes into the run: its perk raises the hero's attack by a tenth as the run
+	// starts, and the run's end spends the copy, which the bag and the save show.
 	static void StillPacked(string save)
 	{
 		Play p = new Play(save);
@@ -227,7 +241,28 @@ public class ShopAndBagTests
 		Assert.True(Steak().isSelected);
 		Assert.Equal(1, Steak().amount);
 		Assert.Equal("1/2", Play.Text("tMesh_amount"));
+		p.Tap("prepMenu_exit");
+		p.Wait(3);
+		p.EnterDungeon();
+		// A run that the earning launch left is started anew.
+		if (p.Button("EventSave_newGame") != null)
+		{
+			p.Tap("EventSave_newGame");
+			p.Wait(7);
+		}
+		int at = globalVals.heroData.at + globalVals.TavernData.at;
+		Assert.Equal((at + Mathf.CeilToInt(at * 0.1f)).ToString(), guiController.Instance.txt_hero_at.text);
+		for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
+			p.PlayLevel(false);
+		p.BackToMap();
+		Assert.Equal(0, Steak().amount);
+		Assert.False(Steak().isSelected);
+		p.Tap("prepMenu_Bag");
+		p.Wait(1);
+		Assert.Equal("0/2", Play.Text("tMesh_amount"));
 		p.NoExceptions();
+		p.Quit();
+		Assert.Equal(0, ES2.LoadDictionary<string, int>("gmisc.rw?tag=loots")["steak"]);
 	}
 
 	[Fact]
