@@ -202,12 +202,14 @@ public class BuffListener : MonoBehaviour
 
     /// <summary>
     /// The game event each BUFFTYPE runs a packed item's perks on (AddOncreate runs them at once, none never).
+    /// LevelStart is every level: event_EachFloor, as event_LevelStart drops its listeners once a level has
+    /// started.
     /// </summary>
     private static readonly Dictionary<BUFFTYPE, string> InventoryBuffEvents = new Dictionary<BUFFTYPE, string>
     {
         { BUFFTYPE.BeforeBattle, "event_FightStart" }, { BUFFTYPE.AfterHit, "event_MonsterAttack" },
         { BUFFTYPE.MonsterDeath, "event_MonsterKilled" }, { BUFFTYPE.AfterStrike, "event_HeroAttack" },
-        { BUFFTYPE.LevelStart, "event_LevelStart" }, { BUFFTYPE.GameStart, "event_GameStart" },
+        { BUFFTYPE.LevelStart, "event_EachFloor" }, { BUFFTYPE.GameStart, "event_GameStart" },
         { BUFFTYPE.event_LevelStart, "event_LevelStart" }, { BUFFTYPE.event_EachFloor, "event_EachFloor" },
         { BUFFTYPE.event_heroAttack, "event_HeroAttack" }, { BUFFTYPE.event_FightStart, "event_FightStart" },
         { BUFFTYPE.event_GameStart, "event_GameStart" }

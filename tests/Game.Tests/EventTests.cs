@@ -188,8 +188,13 @@ public class EventTests
 
 	static void CaravanTrade(string save)
 	{
-		Play p = Play.FirstRun(save);
-		// The first run's gold (175) is short of the price: the buy is refused.
+		// The first run's gold (175) less the tavern's health (100) is short of the price: the buy is refused.
+		Play p = Play.FirstLaunch(save);
+		p.OpenDungeonMenu();
+		p.Tap("tavern_buyHP");
+		p.Wait(1);
+		p.Tap("dungeonMenu_start");
+		p.Wait(6);
 		EventDialog_Caravan caravan = p.Drawn<EventDialog_Caravan>("event_caravan");
 		Assert.Equal("200", Play.Text("valPrice"));
 		int gold = globalVals.gold_Amount, bombs = gameVals.Instance.bombs;
@@ -208,8 +213,13 @@ public class EventTests
 		Closed(p, caravan);
 		Assert.Equal(bombs + 2, gameVals.Instance.bombs);
 
-		// With the gold, a buy takes 200 and brings five bombs, and the caravan leaves.
-		Board.PlayUntil(p, () => globalVals.gold_Amount >= 220 && !HeroClass.Instance.isDead);
+		// The glossary's reward (250 gold, read to its end) pays: a buy takes 200 and brings five bombs, and the caravan leaves.
+		p.Tap("glossaryOpen");
+		p.Wait(1);
+		p.Click(620, 180);
+		p.Wait(0.5f);
+		p.Tap("glossary_close");
+		p.Wait(2);
 		caravan = p.Drawn<EventDialog_Caravan>("event_caravan");
 		gold = globalVals.gold_Amount;
 		bombs = gameVals.Instance.bombs;

@@ -101,11 +101,20 @@ sealed class Play
 		PlayLevel(false);
 	}
 
-	/// <summary>As DrawEvent, with the event's dialog then up over the board, its buttons slid in.</summary>
+	/// <summary>
+	/// As DrawEvent, with the event's dialog then up over the board, its buttons slid in. The menus queued before it
+	/// (a level trait's notice, drawn first, or the fifth level's perk choice) are closed first, as a user would.
+	/// </summary>
 	public T Drawn<T>(string id) where T : EventDialogHandler
 	{
 		DrawEvent(id);
 		Wait(2);
+		for (int n = 0; n < 3 && !Alive<T>().Any(); n++)
+		{
+			if (Alive<InfoDungeonTrait>().Any()) Click(320, 900);
+			else if (MenuButton() != null) Tap(MenuButton());
+			Wait(2);
+		}
 		T dialog = Alive<T>().FirstOrDefault();
 		Assert.True(dialog != null, id + " not up on level " + gameController.Instance.currentDungeonLevel);
 		Assert.Equal(1, gameState.Instance.gameLayer);
