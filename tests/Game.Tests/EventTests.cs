@@ -214,12 +214,7 @@ public class EventTests
 		Assert.Equal(bombs + 2, gameVals.Instance.bombs);
 
 		// The glossary's reward (250 gold, read to its end) pays: a buy takes 200 and brings five bombs, and the caravan leaves.
-		p.Tap("glossaryOpen");
-		p.Wait(1);
-		p.Click(620, 180);
-		p.Wait(0.5f);
-		p.Tap("glossary_close");
-		p.Wait(2);
+		p.ReadGlossary();
 		caravan = p.Drawn<EventDialog_Caravan>("event_caravan");
 		gold = globalVals.gold_Amount;
 		bombs = gameVals.Instance.bombs;

@@ -133,13 +133,7 @@ public class MenuTests
 		int gold = globalVals.gold_Amount;
 		for (int i = 0; i < 2; i++)
 		{
-			p.Tap("glossaryOpen");
-			p.Wait(1);
-			// The foot of the scrollbar: the end of the book.
-			p.Click(620, 180);
-			p.Wait(0.5f);
-			p.Tap("glossary_close");
-			p.Wait(2);
+			p.ReadGlossary();
 			// The close lies clear of the hand: no card was picked under it.
 			Assert.Empty(Play.Alive<menu_cardDescription>());
 			Assert.Equal(5, globalVals.saveRunesAmount);

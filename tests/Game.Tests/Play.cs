@@ -121,6 +121,17 @@ sealed class Play
 		return dialog;
 	}
 
+	/// <summary>The dungeon's glossary opened, read to its end (the foot of its scrollbar) and closed.</summary>
+	public void ReadGlossary()
+	{
+		Tap("glossaryOpen");
+		Wait(1);
+		Click(620, 180);
+		Wait(0.5f);
+		Tap("glossary_close");
+		Wait(2);
+	}
+
 	/// <summary>After a death: the resurrection menu closed, the game-over screen left, the map's notices closed.</summary>
 	public void BackToMap()
 	{
