@@ -13,7 +13,8 @@ static class Board
 
 	internal static MonsterClass MonsterOn(Play p, int tile) => p.Tiles[tile].blockObject.GetComponent<monsterPrefab>().MonsterClass;
 
-	// Plays on until done: closes the menus that come (as Play.PlayLevel does), destroys the idols its mana pays for,
+	// Plays on until done: closes the menus that come (as Play.PlayLevel does), taps the idols its mana pays for (twice
+	// at most: a greedy door may lie over one),
 	// opens chests, takes what open tiles hold (scrolls aside), opens closed tiles (fighting the monster in view first
 	// with fight), fights what is left in view, goes through the open door, and else plays the level out as
 	// Play.PlayLevel does (the boss's chest); after a death it starts a new run while a heart is left.
@@ -37,13 +38,13 @@ static class Board
 			still = now == last ? still + 1 : 0;
 			last = now;
 			int closed = p.Tiles.FindIndex(b => !b.opened && !b.undiscovered && b.crossed == 0);
-			idol idol = gameVals.Instance.idols[0].FirstOrDefault(i => i.price <= gameVals.Instance.mana);
+			idol idol = gameVals.Instance.idols[0].FirstOrDefault(i => i.price <= gameVals.Instance.mana && (!tried.ContainsKey(i) || tried[i] < 2));
 			Chest chest = Play.Alive<Chest>().FirstOrDefault(c => c.openEvent != null && (!tried.ContainsKey(c) || tried[c] < 2));
 			int item = p.Tiles.FindIndex(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() == null
 				&& b.blockObject.GetComponent<idol>() == null && !new Action[] { b.free, b.OpenLevelDoor, b.openScroll }.Contains(b.openAction)
 				&& (!tried.ContainsKey(b) || tried[b] < 2));
 			if (Play.MenuButton() != null || gameState.Instance.gameLayer != 0) p.PlayLevel(false, 1);
-			else if (idol != null) p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject));
+			else if (idol != null) { tried[idol] = tried.TryGetValue(idol, out int t) ? t + 1 : 1; p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject)); }
 			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; p.Reach(chest.gameObject); }
 			else if (item >= 0) { tried[p.Tiles[item]] = tried.TryGetValue(p.Tiles[item], out int t) ? t + 1 : 1; p.TapTile(item); }
 			else if (Monster(p) >= 0 && (fight || closed < 0)) p.TapTile(Monster(p));
@@ -52,7 +53,9 @@ static class Board
 			else if (rest++ < 10) p.PlayLevel(false);
 			p.Wait(1.5f);
 		}
-		// Out of hearts the play ends on the map, with no board to ask.
+		// Out of hearts the play ends on the map, with no board to ask; what was reached is left clear of the notices
+		// over it (an idol's notice lies over the tiles).
+		if (gameController.Instance != null && done()) Settle(p);
 		return gameController.Instance != null && done();
 	}
 
@@ -65,12 +68,14 @@ static class Board
 		return p.Button("EventDialog_buyGoldenMeat") == null;
 	}
 
-	// Closes the notices on screen.
+	// Closes the notices on screen: those with a button, and those that any tap closes.
 	internal static void Settle(Play p)
 	{
-		for (int n = 0; n < 5 && p.Button("notify_nextPage") != null; n++)
+		for (int n = 0; n < 5; n++)
 		{
-			p.Tap("notify_nextPage");
+			if (p.Button("notify_nextPage") != null) p.Tap("notify_nextPage");
+			else if (Play.Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse || m is InfoDungeonTrait)) p.CloseNotice();
+			else break;
 			p.Wait(1.5f);
 		}
 	}

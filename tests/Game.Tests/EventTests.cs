@@ -98,24 +98,25 @@ public class EventTests
 	[Fact]
 	public void TheGoblinThievesTakeAnItemOrHealth() => FreshGame.Until(GetType(), nameof(Goblins), 3);
 
-	// Items come from chests: runs go on until one is in the bag, each launch after a pause that brings the hearts back.
+	// Items come from chests: runs go on until one is in the bag, each launch after a pause that brings the hearts back
+	// (also when the hero falls on a level played for a draw).
 	static bool Goblins(string save)
 	{
 		bool first = !Directory.Exists(save);
 		Play p = Play.Launch(save);
 		p.EnterDungeon();
-		System.Collections.Generic.List<ButtonInventory> bag = InventoryController.Instance.inventory_items;
-		Vital hp = HeroClass.Instance._HP;
+		// The bag of the run on the board (a death's new run has its own).
+		System.Collections.Generic.List<ButtonInventory> Bag() => InventoryController.Instance.inventory_items;
 		if (first)
 		{
 			// With an empty bag there is nothing to steal: the dialog leaves at once.
-			Assert.All(bag, b => Assert.True(b.isEmpty));
+			Assert.All(Bag(), b => Assert.True(b.isEmpty));
 			p.DrawEvent("event_goblinThiefs");
 			p.Wait(2);
 			Assert.Empty(Play.Alive<EventDialog_GoblinThieves>());
 			Assert.Equal(0, gameState.Instance.gameLayer);
 		}
-		if (!Board.Reached(p, () => bag.Any(b => !b.isEmpty)))
+		if (!Board.Reached(p, () => Bag().Any(b => !b.isEmpty)))
 		{
 			p.QuitAndPause();
 			return false;
@@ -123,23 +124,34 @@ public class EventTests
 
 		// With items, fighting costs a tenth of the base health and keeps them (giving up is refused after).
 		EventDialog_GoblinThieves thieves = p.Drawn<EventDialog_GoblinThieves>("event_goblinThiefs");
-		int items = bag.Count(b => !b.isEmpty), life = hp.current_val;
+		if (thieves == null)
+		{
+			p.QuitAndPause();
+			return false;
+		}
+		Vital hp = HeroClass.Instance._HP;
+		int items = Bag().Count(b => !b.isEmpty), life = hp.current_val;
 		p.Tap("EventDialog_GoblinThieves_attack");
 		p.Wait(1);
 		Assert.Equal(Mathf.Max(hp.minVal, life - Mathf.RoundToInt(hp.baseVal * 0.1f)), hp.current_val);
 		p.Tap("EventDialog_GoblinThieves_giveup");
 		p.Wait(1);
-		Assert.Equal(items, bag.Count(b => !b.isEmpty));
+		Assert.Equal(items, Bag().Count(b => !b.isEmpty));
 		p.Tap("EventDialog_GoblinThieves_exit");
 		Closed(p, thieves);
 
 		// Giving up loses one of them.
 		thieves = p.Drawn<EventDialog_GoblinThieves>("event_goblinThiefs");
-		items = bag.Count(b => !b.isEmpty);
+		if (thieves == null)
+		{
+			p.QuitAndPause();
+			return false;
+		}
+		items = Bag().Count(b => !b.isEmpty);
 		life = hp.current_val;
 		p.Tap("EventDialog_GoblinThieves_giveup");
 		p.Wait(1);
-		Assert.Equal(items - 1, bag.Count(b => !b.isEmpty));
+		Assert.Equal(items - 1, Bag().Count(b => !b.isEmpty));
 		Assert.Equal(life, hp.current_val);
 		p.Tap("EventDialog_GoblinThieves_exit");
 		Closed(p, thieves);
@@ -176,6 +188,8 @@ public class EventTests
 		Play p = Play.FirstRun(save);
 		EventDialog_CaravanGuard caravan = p.Drawn<EventDialog_CaravanGuard>("event_caravanGuard");
 		int gold = globalVals.gold_Amount, level = gameController.Instance.currentDungeonLevel;
+		// The level it leads to draws no event of its own.
+		p.SeedEvent(null);
 		p.Tap("eventCaravanGuard_accept");
 		p.Wait(3);
 		Closed(p, caravan);

@@ -123,19 +123,26 @@ public class IdolTests
 	}
 
 	[Fact]
-	public void AGoblinThiefTakesGoldAsItWakesAndGivesItBackAsItDies() => FreshGame.Run(GetType(), nameof(Thief));
+	public void AGoblinThiefTakesGoldAsItWakesAndGivesItBackAsItDies() => FreshGame.Until(GetType(), nameof(Thief), 3);
 
-	static void Thief(string save)
+	// A run that falls before the thief does leaves it to the next launch (after a pause that brings the hearts back).
+	static bool Thief(string save)
 	{
-		Play p = Play.FirstRun(save);
+		Play p = Play.Launch(save);
+		p.EnterDungeon();
 		monsterPrefab thief = null;
 		Board.PlayUntil(p, () => (thief = Play.Alive<monsterPrefab>().FirstOrDefault(m => m.goldAmountHold > 0)) != null);
 		// 5 % of the run's gold, rounded up, held between 1 and 10.
 		Assert.InRange(thief.goldAmountHold, 1, 10);
 		int held = thief.goldAmountHold, gold = globalVals.gold_Amount;
-		Board.PlayUntil(p, () => thief.MonsterClass.isDead, true);
+		if (!Board.Reached(p, () => thief.MonsterClass.isDead, true))
+		{
+			p.QuitAndPause();
+			return false;
+		}
 		p.Wait(1);
 		Assert.True(globalVals.gold_Amount >= gold + held, globalVals.gold_Amount + " after, " + gold + " before, " + held + " held");
 		p.NoExceptions();
+		return true;
 	}
 }

@@ -8,17 +8,23 @@ public class InventoryTests
 	static bool Rated(string rate, string id) => HeroClass.Instance.AllRates[rate].rateBuffs.Any(b => b.ID == id);
 
 	[Fact]
-	public void AnItemTakenActsAndItsPassiveLeavesWithIt() => FreshGame.Run(GetType(), nameof(Item));
+	public void AnItemTakenActsAndItsPassiveLeavesWithIt() => FreshGame.Until(GetType(), nameof(Item), 3);
 
-	static void Item(string save)
+	static bool Item(string save)
 	{
-		Play p = Play.FirstRun(save);
+		Play p = Play.Launch(save);
+		p.EnterDungeon();
 		ButtonInventory slot = null;
 		// Boots (heal when used, add dodge while carried) once the hero is hurt, or a vial (poisons a chosen monster,
-		// adds magic resistance while carried) with a monster in view, from a chest.
-		Board.PlayUntil(p, () => (slot = InventoryController.Instance?.inventory_items.FirstOrDefault(s => !s.isEmpty
+		// adds magic resistance while carried) with a monster in view, from a chest; the hearts' runs may find neither,
+		// and the next launch (after a pause) plays on.
+		if (!Board.Reached(p, () => (slot = InventoryController.Instance?.inventory_items.FirstOrDefault(s => !s.isEmpty
 			&& (s.child_objLoot.ref_item.actionID_active == "item_heal" ? HeroClass.Instance._HP.current_val < HeroClass.Instance._HP.maxVal
-			: s.child_objLoot.ref_item.actionID_active == "item_poison" && Board.Monster(p) >= 0))) != null);
+			: s.child_objLoot.ref_item.actionID_active == "item_poison" && Board.Monster(p) >= 0))) != null))
+		{
+			p.QuitAndPause();
+			return false;
+		}
 		p.Wait(1);
 		ItemSpoil item = slot.child_objLoot.ref_item;
 		bool boots = item.actionID_active == "item_heal";
@@ -52,6 +58,7 @@ public class InventoryTests
 		Assert.True(slot.isEmpty);
 		Assert.False(Rated(rate, passive));
 		p.NoExceptions();
+		return true;
 	}
 
 	[Fact]

@@ -82,10 +82,19 @@ sealed class Play
 
 	/// <summary>
 	/// Plays the shown level until the next one starts, and that start draws the named dungeon event (a 5 % draw, then
-	/// one of the list): as the level's floor event goes out, just before that draw, the engine's random numbers are
-	/// seeded (as a test may) where it falls so.
+	/// one of the list): as in SeedEvent.
 	/// </summary>
 	public void DrawEvent(string id)
+	{
+		SeedEvent(id);
+		PlayLevel(false);
+	}
+
+	/// <summary>
+	/// The next level's start draws the named dungeon event, or none for null: as the level's floor event goes out, just
+	/// before that draw, the engine's random numbers are seeded (as a test may) where it falls so.
+	/// </summary>
+	public void SeedEvent(string id)
 	{
 		bool drawn = false;
 		Messenger.AddListener("event_EachFloor", () =>
@@ -94,29 +103,30 @@ sealed class Play
 			for (int seed = 0; !drawn; seed++)
 			{
 				UnityEngine.Random.seed = seed;
-				drawn = UnityEngine.Random.value < 0.05f && UnityEngine.Random.Range(0, ids.Count) == ids.IndexOf(id);
+				drawn = id == null ? UnityEngine.Random.value >= 0.05f : UnityEngine.Random.value < 0.05f && UnityEngine.Random.Range(0, ids.Count) == ids.IndexOf(id);
 				UnityEngine.Random.seed = seed;
 			}
 		});
-		PlayLevel(false);
 	}
 
 	/// <summary>
 	/// As DrawEvent, with the event's dialog then up over the board, its buttons slid in. The menus queued before it
 	/// (a level trait's notice, drawn first, or the fifth level's perk choice) are closed first, as a user would.
+	/// Null when the hero fell in the level's play: no next level, no draw.
 	/// </summary>
 	public T Drawn<T>(string id) where T : EventDialogHandler
 	{
 		DrawEvent(id);
+		if (HeroClass.Instance.isDead) return null;
 		Wait(2);
 		for (int n = 0; n < 3 && !Alive<T>().Any(); n++)
 		{
-			if (Alive<InfoDungeonTrait>().Any()) Click(320, 900);
+			if (Alive<InfoDungeonTrait>().Any()) CloseNotice();
 			else if (MenuButton() != null) Tap(MenuButton());
 			Wait(2);
 		}
 		T dialog = Alive<T>().FirstOrDefault();
-		Assert.True(dialog != null, id + " not up on level " + gameController.Instance.currentDungeonLevel);
+		Assert.True(dialog != null, id + " not up on level " + gameController.Instance.currentDungeonLevel + ": " + string.Join(", ", EngineHost.Objects.Where(o => o.activeInHierarchy && o.name.EndsWith("(Clone)") && !o.name.StartsWith("deck_card")).Select(o => o.name)));
 		Assert.Equal(1, gameState.Instance.gameLayer);
 		return dialog;
 	}
@@ -151,6 +161,9 @@ sealed class Play
 	}
 
 	public void Wait(float seconds) => EngineHost.Run(seconds);
+
+	/// <summary>A notice over the board that any tap closes: the tap at its top edge, clear of the tiles and the hand.</summary>
+	public void CloseNotice() => Click(320, 900);
 
 	/// <summary>click X Y: press and release at a screen point, a frame each.</summary>
 	public void Click(float x, float y)
@@ -208,12 +221,20 @@ sealed class Play
 		}
 	}
 
-	/// <summary>From the map: dungeon id's menu, its start, the gates and the first level laid out.</summary>
+	/// <summary>
+	/// From the map: dungeon id's menu, its start, the gates and the first level laid out. A run that a quit left is
+	/// asked about first: it is started anew.
+	/// </summary>
 	public void EnterDungeon(int id = 0)
 	{
 		OpenDungeonMenu(id);
 		Tap("dungeonMenu_start");
 		Wait(6);
+		if (Button("EventSave_newGame") != null)
+		{
+			Tap("EventSave_newGame");
+			Wait(7);
+		}
 	}
 
 	/// <summary>
@@ -246,7 +267,7 @@ sealed class Play
 				&& b.blockObject.GetComponent<monsterPrefab>() == null && Tries(b) < 2);
 			block closed = Tiles.FirstOrDefault(b => !b.opened && !b.undiscovered && b.crossed == 0);
 			if (menuButton != null) Tap(menuButton);
-			else if (Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse)) Click(320, 40);
+			else if (Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse || m is InfoDungeonTrait)) CloseNotice();
 			else if (curse != null) Tap(curse.gameObject);
 			else if (monster != null) TapTile(Tiles.IndexOf(monster));
 			else if (chest != null) { tried[chest] = Tries(chest) + 1; Reach(chest.gameObject); }

@@ -67,15 +67,25 @@ public class RunTests
 	static void Boss(string save)
 	{
 		Play p = Play.FirstRun(save);
-		while (gameController.Instance.currentDungeonLevel < 5 && !HeroClass.Instance.isDead)
-			p.PlayLevel(false);
-		Assert.Single(p.Tiles, b => b.initAction == b.INIT_boss);
-		// A level play ends after thirty taps that change nothing (a boss's long fight can): the user plays on, up to
-		// the red chest that the boss's master key brings (its notices closed), then taps it where `show` lists it: it
-		// opens the door.
+		// The red chest that the boss's master key brings, once its notices are closed, where `show` lists it.
 		Chest Red() => Play.Alive<Chest>().FirstOrDefault(c => c.chest_type == Chest.CHESTTYPE.red && c.openEvent != null && Scenes.TapPoint(c.gameObject) != null);
-		for (int i = 0; i < 6 && Red() == null && !HeroClass.Instance.isDead; i++)
-			p.PlayLevel(false, stop: () => Red() != null);
+		// A run that falls before it is followed by another (a heart each), as a user would.
+		for (int run = 0; run < 3 && Red() == null; run++)
+		{
+			if (run > 0)
+			{
+				p.BackToMap();
+				p.EnterDungeon();
+			}
+			while (gameController.Instance.currentDungeonLevel < 5 && !HeroClass.Instance.isDead)
+				p.PlayLevel(false);
+			if (HeroClass.Instance.isDead) continue;
+			Assert.Single(p.Tiles, b => b.initAction == b.INIT_boss);
+			// A level play ends after thirty taps that change nothing (a boss's long fight can): the user plays on.
+			for (int i = 0; i < 6 && Red() == null && !HeroClass.Instance.isDead; i++)
+				p.PlayLevel(false, stop: () => Red() != null);
+		}
+		// Tapped where `show` lists it, it opens the door.
 		Chest red = Red();
 		Assert.NotNull(red);
 		Vector3? at = Scenes.TapPoint(red.gameObject);

@@ -244,12 +244,6 @@ public class ShopAndBagTests
 		p.Tap("prepMenu_exit");
 		p.Wait(3);
 		p.EnterDungeon();
-		// A run that the earning launch left is started anew.
-		if (p.Button("EventSave_newGame") != null)
-		{
-			p.Tap("EventSave_newGame");
-			p.Wait(7);
-		}
 		int at = globalVals.heroData.at + globalVals.TavernData.at;
 		Assert.Equal((at + Mathf.CeilToInt(at * 0.1f)).ToString(), guiController.Instance.txt_hero_at.text);
 		for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)

@@ -18,9 +18,9 @@ public class SpellTests
 	static void Scroll(string save)
 	{
 		Play p = Play.FirstRun(save);
-		// Scrolls lie on the levels after the first.
+		// Scrolls lie on the levels after the first; the mana must pay for one.
 		Scroll_spell scroll = null;
-		Board.PlayUntil(p, () => (scroll = Scroll_spell.spells.FirstOrDefault()) != null && Board.Monster(p) >= 0);
+		Board.PlayUntil(p, () => (scroll = Scroll_spell.spells.FirstOrDefault()) != null && Board.Monster(p) >= 0 && scroll.price <= gameVals.Instance.mana);
 		int tile = Board.Monster(p);
 		MonsterClass m = Board.MonsterOn(p, tile);
 		int mana = gameVals.Instance.mana, price = scroll.price, before = Vitals(m);
