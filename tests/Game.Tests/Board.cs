@@ -74,7 +74,7 @@ static class Board
 		for (int n = 0; n < 5; n++)
 		{
 			if (p.Button("notify_nextPage") != null) p.Tap("notify_nextPage");
-			else if (Play.Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse || m is InfoDungeonTrait)) p.CloseNotice();
+			else if (Play.NoticeUp()) p.CloseNotice();
 			else break;
 			p.Wait(1.5f);
 		}

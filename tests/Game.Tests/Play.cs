@@ -165,6 +165,9 @@ sealed class Play
 	/// <summary>A notice over the board that any tap closes: the tap at its top edge, clear of the tiles and the hand.</summary>
 	public void CloseNotice() => Click(320, 900);
 
+	/// <summary>Whether such a notice is up.</summary>
+	public static bool NoticeUp() => Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse || m is InfoDungeonTrait);
+
 	/// <summary>click X Y: press and release at a screen point, a frame each.</summary>
 	public void Click(float x, float y)
 	{
@@ -267,7 +270,7 @@ sealed class Play
 				&& b.blockObject.GetComponent<monsterPrefab>() == null && Tries(b) < 2);
 			block closed = Tiles.FirstOrDefault(b => !b.opened && !b.undiscovered && b.crossed == 0);
 			if (menuButton != null) Tap(menuButton);
-			else if (Alive<MonoBehaviour>().Any(m => m is SimpleItemNotify || m is DialogHandlerAnalog || m is Notify_curse || m is InfoDungeonTrait)) CloseNotice();
+			else if (NoticeUp()) CloseNotice();
 			else if (curse != null) Tap(curse.gameObject);
 			else if (monster != null) TapTile(Tiles.IndexOf(monster));
 			else if (chest != null) { tried[chest] = Tries(chest) + 1; Reach(chest.gameObject); }
