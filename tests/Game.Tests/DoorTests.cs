@@ -120,8 +120,7 @@ public class DoorTests
 	static bool Ally(string save)
 	{
 		Play p = Play.Launch(save);
-		if (globalVals.dungeon_current == 0)
-			p.RunToTheEnd();
+		p.Runs(() => globalVals.dungeon_current > 0);
 		Func<bool> met = () => gameController.Instance != null && p.Tiles.Any(b => b.opened && b.blockType == block.BLOCKTYPE.ally) && Board.Monster(p) >= 0;
 		while (globalVals.heartContainer_amount >= res.dungeonInfos[1].enterFee)
 		{
@@ -163,6 +162,9 @@ public class DoorTests
 			p.TapTile(closed);
 			p.Wait(1.5f);
 		}
+		// An idol on the board shields or heals the monsters as each tile opens: the blow is told apart without one.
+		if (Play.Alive<idol>().Any())
+			return false;
 		Assert.Equal(Math.Max(0, vitals - power), target.isDead ? 0 : target._HP.current_val + target._SH.current_val);
 		p.NoExceptions();
 		return true;

@@ -44,11 +44,11 @@ public class MapMenuTests
 		FreshGame.Launches(GetType(), nameof(ClearAndChoose), nameof(ChosenHeroKept));
 	}
 
-	// A run to the first boss's master key clears dungeon 0; back on the map the Thief is offered and chosen.
+	// Runs to the first boss's master key (another after a fall) clear dungeon 0; back on the map the Thief is offered and chosen.
 	static void ClearAndChoose(string save)
 	{
 		Play p = Play.FirstLaunch(save);
-		p.RunToTheEnd();
+		p.Runs(() => globalVals.dungeon_current > 0);
 		Assert.Equal(1, globalVals.dungeon_current);
 		p.Tap("mm_openHeroMenu");
 		p.Wait(1);
@@ -171,8 +171,7 @@ public class MapMenuTests
 	static bool EarnPet(string save)
 	{
 		Play p = Play.Launch(save);
-		if (globalVals.dungeon_current == 0)
-			p.RunToTheEnd();
+		p.Runs(() => globalVals.dungeon_current > 0);
 		p.Runs(() => Pet.Instance.isPetAvailable, 1);
 		p.NoExceptions();
 		return p.Earned(() => globalVals.carrot_amount > 0);
