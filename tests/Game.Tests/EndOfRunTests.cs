@@ -112,7 +112,8 @@ public class EndOfRunTests
 		Assert.True(level > 1);
 		Assert.Equal(level, gameController.Instance.currentDungeonLevel);
 		Assert.Equal(hp, HeroClass.Instance._HP.current_val);
-		Assert.Equal(mana, gameVals.Instance.mana);
+		// The stored mana, and a mana power-up's when a tile that the level opens by itself holds one.
+		Assert.True(gameVals.Instance.mana == mana || gameVals.Instance.mana == mana + 1, gameVals.Instance.mana + " after " + mana);
 	}
 
 	// A later launch that taps dungeon 0's start over its saved run.
