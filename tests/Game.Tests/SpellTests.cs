@@ -69,9 +69,11 @@ public class SpellTests
 		Assert.DoesNotContain(folded, hand);
 		Assert.Equal(5, hand.Count);
 
-		// After a blow, the heal card pays its price and heals; the fire card burns the monster fought.
+		// After a blow, with the mana for both, the heal card pays its price and heals; the fire card burns the monster fought.
 		Vital hp = HeroClass.Instance._HP;
-		Board.PlayUntil(p, () => hp.current_val < hp.maxVal && MonsterClass.Instance != null && !MonsterClass.Instance.isDead, true);
+		int Price(string id) => hand.First(c => c.card.id == id).card.priceVal;
+		Board.PlayUntil(p, () => hp.current_val < hp.maxVal && MonsterClass.Instance != null && !MonsterClass.Instance.isDead
+			&& gameVals.Instance.mana >= Price("card_heal") + Price("card_fire"), true);
 		MonsterClass m = MonsterClass.Instance;
 		foreach (string id in new[] { "card_heal", "card_fire" })
 		{
