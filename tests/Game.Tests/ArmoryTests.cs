@@ -79,13 +79,23 @@ public class ArmoryTests
 	}
 
 	[Fact]
-	public void TheArmoryRepairsWithTheIronAndGoldOfARun() => FreshGame.Run(GetType(), nameof(Repair));
+	public void TheArmoryRepairsWithTheIronAndGoldOfARun() => FreshGame.Until(GetType(), nameof(EarnRepair), 4, nameof(Repair));
+
+	// Runs (the first launch's as EarnInRuns) until they have brought the iron and gold of a repair.
+	static bool EarnRepair(string save)
+	{
+		bool first = !System.IO.Directory.Exists(save);
+		Play p = Play.Launch(save);
+		if (first) EarnInRuns(p, Repairable);
+		return p.Earned(Repairable);
+	}
+
+	static bool Repairable() => (int)res.craftLoot["iron_01"]["amount"] >= 1 && globalVals.gold_Amount >= 31;
 
 	static void Repair(string save)
 	{
-		Play p = Play.FirstLaunch(save);
+		Play p = Play.Launch(save);
 		Hashtable iron = res.craftLoot["iron_01"];
-		EarnInRuns(p, () => (int)iron["amount"] >= 1 && globalVals.gold_Amount >= 31);
 		int gold = globalVals.gold_Amount, irons = (int)iron["amount"];
 		p.OpenDungeonMenu();
 		p.Click(440, 340);

@@ -112,7 +112,7 @@ public class DoorTests
 	}
 
 	[Fact]
-	public void AnAllyIsHiredForGoldAndStrikesOnTheThirdOpenedTile() => FreshGame.Until(GetType(), nameof(Ally), 4);
+	public void AnAllyIsHiredForGoldAndStrikesOnTheThirdOpenedTile() => FreshGame.Until(GetType(), nameof(Ally), 10);
 
 	// Dungeon 1 (open once dungeon 0 is cleared) offers an ally from level 3 on a coin flip. Hired, its next tap picks
 	// its target (a monster in view, else an open tile for none), and each tile opened while a monster is on the board
