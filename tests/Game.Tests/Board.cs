@@ -25,6 +25,7 @@ static class Board
 	internal static bool Reached(Play p, Func<bool> done, bool fight = false)
 	{
 		var tried = new Dictionary<object, int>();
+		int Tries(object o) => tried.TryGetValue(o, out int t) ? t : 0;
 		int rest = 0, still = 0, runs = 0;
 		string last = "";
 		for (int n = 0; n < 1500 && !done() && still < 30; n++)
@@ -38,15 +39,15 @@ static class Board
 			still = now == last ? still + 1 : 0;
 			last = now;
 			int closed = p.Tiles.FindIndex(b => !b.opened && !b.undiscovered && b.crossed == 0);
-			idol idol = gameVals.Instance.idols[0].FirstOrDefault(i => i.price <= gameVals.Instance.mana && (!tried.ContainsKey(i) || tried[i] < 2));
-			Chest chest = Play.Alive<Chest>().FirstOrDefault(c => c.openEvent != null && (!tried.ContainsKey(c) || tried[c] < 2));
+			idol idol = gameVals.Instance.idols[0].FirstOrDefault(i => i.price <= gameVals.Instance.mana && Tries(i) < 2);
+			Chest chest = Play.Alive<Chest>().FirstOrDefault(c => c.openEvent != null && Tries(c) < 2);
 			int item = p.Tiles.FindIndex(b => b.opened && b.blockObject != null && b.blockObject.GetComponent<monsterPrefab>() == null
 				&& b.blockObject.GetComponent<idol>() == null && !new Action[] { b.free, b.OpenLevelDoor, b.openScroll }.Contains(b.openAction)
-				&& (!tried.ContainsKey(b) || tried[b] < 2));
+				&& Tries(b) < 2);
 			if (Play.MenuButton() != null || gameState.Instance.gameLayer != 0) p.PlayLevel(false, 1);
-			else if (idol != null) { tried[idol] = tried.TryGetValue(idol, out int t) ? t + 1 : 1; p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject)); }
-			else if (chest != null) { tried[chest] = tried.TryGetValue(chest, out int t) ? t + 1 : 1; p.Reach(chest.gameObject); }
-			else if (item >= 0) { tried[p.Tiles[item]] = tried.TryGetValue(p.Tiles[item], out int t) ? t + 1 : 1; p.TapTile(item); }
+			else if (idol != null) { tried[idol] = Tries(idol) + 1; p.TapTile(p.Tiles.FindIndex(b => b.blockObject == idol.gameObject)); }
+			else if (chest != null) { tried[chest] = Tries(chest) + 1; p.Reach(chest.gameObject); }
+			else if (item >= 0) { tried[p.Tiles[item]] = Tries(p.Tiles[item]) + 1; p.TapTile(item); }
 			else if (Monster(p) >= 0 && (fight || closed < 0)) p.TapTile(Monster(p));
 			else if (closed >= 0) p.TapTile(closed);
 			else if (gameController.Instance.hasMasterKey) p.TapTile(p.Tiles.FindIndex(b => b.blockType == block.BLOCKTYPE.levelDoor));
@@ -60,7 +61,7 @@ static class Board
 	}
 
 	// After a death: the resurrection menu closed, the game-over screen left for the map, and dungeon 0 entered anew.
-	static bool Again(Play p)
+	internal static bool Again(Play p)
 	{
 		p.BackToMap();
 		p.EnterDungeon();

@@ -72,11 +72,8 @@ public class RunTests
 		// A run that falls before it is followed by another (a heart each), as a user would.
 		for (int run = 0; run < 3 && Red() == null; run++)
 		{
-			if (run > 0)
-			{
-				p.BackToMap();
-				p.EnterDungeon();
-			}
+			if (run > 0 && !Board.Again(p))
+				break;
 			while (gameController.Instance.currentDungeonLevel < 5 && !HeroClass.Instance.isDead)
 				p.PlayLevel(false);
 			if (HeroClass.Instance.isDead) continue;
