@@ -67,10 +67,14 @@ namespace UnityEngine
 	{
 		internal bool enabledF = true;
 		public bool enabled { get { return enabledF; } set { enabledF = value; } }
+		// A tap reaches the front-most collider under it: a collider's own cast answers only where no other collider
+		// lies in front, so a full-screen message or block takes the taps under it.
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = default;
-			return enabledF && gameObject.activeInHierarchy && HitTest(ray, distance, ref hitInfo);
+			if (!enabledF || !gameObject.activeInHierarchy || !HitTest(ray, distance, ref hitInfo)) return false;
+			RaycastHit[] all = Physics.RaycastAll(ray, distance);
+			return all.Length == 0 || all[0].distance >= hitInfo.distance;
 		}
 		internal virtual bool HitTest(Ray ray, float distance, ref RaycastHit hit) => false;
 	}

@@ -19,7 +19,12 @@ public class BootTests
 			Assert.Equal((string)run.Static("res", "localization")["words"]["pressToStart"], (string)run.Static("start_logo", "Instance").txt.txt.text);
 			Assert.False((bool)run.Static("globalVals", "HCE"));
 			run.Click();
-			run.Wait(17);
+			// A map button tapped while the ship sails: the intro's block takes the tap, no level loads.
+			run.Wait(5);
+			run.Click(180, 60);
+			run.Wait(1);
+			Assert.Null(run.Find("inventory"));
+			run.Wait(11);
 			Assert.Empty(run.Exceptions);
 			Assert.True((bool)run.Static("globalVals", "notifyInfo_bools")["notify_shipIntro"]);
 			Assert.Same(run.Static("menu_globalMap", "Instance").listButton_levels[0], run.Static("res", "dungeonInfos")[0].dBtn);
@@ -27,6 +32,10 @@ public class BootTests
 			Assert.Equal("0", (string)gui.bar_gold.tMesh_value.text);
 			gui.ChangeValue("gold", 175);
 			run.Wait(1);
+			// Once the hero has arrived, the same button opens the bag.
+			run.Click(180, 60);
+			run.Wait(1);
+			Assert.NotNull(run.Find("inventory"));
 			run.Quit();
 
 			// Next run: no ship intro; the map opens with the saved gold and a button per dungeon.
@@ -70,11 +79,12 @@ public class BootTests
 		public IList Exceptions => (IList)Static("UnityEngine.EngineHost", "Exceptions");
 		public void Wait(float seconds) => Call("UnityEngine.EngineHost", "Run", seconds);
 		public void Quit() => Call("UnityEngine.EngineHost", "Quit");
+		public object Find(string name) => Call("UnityEngine.GameObject", "Find", name);
 
-		// Press and release at the middle of the screen, a frame each.
-		public void Click()
+		// Press and release at a screen point (the middle unless given), a frame each.
+		public void Click(float x = 320, float y = 480)
 		{
-			object at = Activator.CreateInstance(Type("UnityEngine.Vector3"), 320f, 480f, 0f);
+			object at = Activator.CreateInstance(Type("UnityEngine.Vector3"), x, y, 0f);
 			foreach (bool held in new[] { true, false })
 			{
 				Call("UnityEngine.EngineHost", "SetMouse", at, held);

@@ -15,8 +15,7 @@ public class DungeonTests
 		int hearts = globalVals.heartContainer_amount;
 
 		// The menu shows the dungeon; back closes it, and the map's button opens it again.
-		p.TapDungeon(0);
-		p.Wait(1.5f);
+		p.OpenDungeonMenu();
 		Assert.Equal(d.name, Play.Text("TMesh_DungeonLeib"));
 		Assert.Equal("0/" + d.dungeonFloors, Play.Text("TMesh_DungeonFloorAmount"));
 		p.Tap("dungeonMenu_back");

@@ -43,11 +43,13 @@ public class ShopAndBagTests
 		p.Tap("GameShop_Restore");
 		Assert.Equal(res.localization["words"]["RetrieveTransactionSuccess"], Play.Text("tMesh_description"));
 		Assert.False(globalVals.HCE);
+		p.Wait(0.5f);
 		p.Click(10, 10);
 		p.Wait(1);
 		Unibiller.SetPurchaseCount("dungelot2_buyMeat03", 1);
 		p.Tap("GameShop_Restore");
 		Assert.True(globalVals.HCE);
+		p.Wait(0.5f);
 		p.Click(10, 10);
 		p.Wait(1);
 
@@ -71,8 +73,7 @@ public class ShopAndBagTests
 	{
 		Play p = Play.Launch(save);
 		int hearts = globalVals.heartContainer_amount;
-		p.TapDungeon(0);
-		p.Wait(1.5f);
+		p.OpenDungeonMenu();
 		p.Tap("dungeonMenu_start");
 		Assert.Equal(hearts - 1, globalVals.heartContainer_amount);
 		Assert.StartsWith("00:5", GlobalGUI.Instance.bar_hearts.tMesh_timer.text);
@@ -269,8 +270,7 @@ public class ShopAndBagTests
 		Play p = Play.FirstLaunch(save);
 		for (int run = 0; run < 5 && StashMenu() == null; run++)
 		{
-			p.TapDungeon(0);
-			p.Wait(1.5f);
+			p.OpenDungeonMenu();
 			heroStashVals stash = globalVals.heroStashVals;
 			if (run > 0)
 				Assert.Equal(stash.stashLevel.ToString(), EngineHost.Objects.Select(o => o.GetComponent<CursorItem>()).First(c => c != null).tMesh_level.text);
