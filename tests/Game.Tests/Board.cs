@@ -81,11 +81,12 @@ static class Board
 		}
 	}
 
-	// Folds cards of the hand (2 mana each) while the mana is at least min.
+	// Folds cards of the hand (2 mana each) while the mana is at least min, once the notices over them are closed.
 	internal static void Fold(Play p, int min)
 	{
 		while (gameVals.Instance.mana >= min && gameVals.Instance.mana >= 2)
 		{
+			Settle(p);
 			p.Tap(cardController.Instance.deck_cards[0].gameObject);
 			p.Wait(1);
 			p.Tap("menu_cardDescription_foldCard");
