@@ -104,7 +104,7 @@ public class Artifact: Item {
 		string values = (string)hash["val"];
 		// "val" holds "base_mod", e.g. "10_2.5" gives base 10 that grows by 2.5 per level.
 		string[] parsedValues = values.Split('_');
-		artifactValue = new ArtifactBaseVal(System.Convert.ToInt32(parsedValues[0]), 0f, System.Convert.ToSingle(parsedValues[1]), this);
+		artifactValue = new ArtifactBaseVal(System.Convert.ToInt32(parsedValues[0], System.Globalization.CultureInfo.InvariantCulture), 0f, System.Convert.ToSingle(parsedValues[1], System.Globalization.CultureInfo.InvariantCulture), this);
 		
 		values = (string)hash["trait"];		
 		// Traits are "id_base_max_mod" joined by '#'; a duplicate id throws in Dictionary.Add.
@@ -112,7 +112,7 @@ public class Artifact: Item {
 		
 		foreach (string s in parsedValues) {
 			string[] vals = s.Split('_');
-			Traits.Add(vals[0], new ArtifactTrait(vals[0], System.Convert.ToSingle(vals[1]), System.Convert.ToSingle(vals[2]), System.Convert.ToSingle(vals[3]), 0f, this));
+			Traits.Add(vals[0], new ArtifactTrait(vals[0], System.Convert.ToSingle(vals[1], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(vals[2], System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(vals[3], System.Globalization.CultureInfo.InvariantCulture), 0f, this));
 		}
 		
 		heroID = (int)hash["heroID"];
@@ -309,6 +309,7 @@ public class Artifact: Item {
 	}
 	
 	private void shRegen() {					
+		if ( MonsterClass.tempInstance == null ) return;
 		MonsterClass.tempInstance.event_attackDamage += this.shRegen_handler;
 	}
 	
@@ -321,19 +322,20 @@ public class Artifact: Item {
 	}
 	
 	private void wDouble() {
-		if ( Random.Range(0.0f, 100f) > Traits["wDouble"].curVal) return;
 		// Alternating the flag stops the extra attack it queues from queuing another, so a
 		// successful roll never chains endlessly.
 		if ( isWDouble ) {
 			isWDouble = false;
 			return;
 		}
+		if ( Random.Range(0.0f, 100f) > Traits["wDouble"].curVal) return;
 		
 		isWDouble = true;
 		battleManager.Instance.actions.Push( battleManager.Instance.HeroAttack );
 	}
 	
 	private void aReflect() {
+		if ( MonsterClass.tempInstance == null ) return;
 		MonsterClass.tempInstance.event_attackDamage += this.aReflect_handler;
 	}
 	
