@@ -25,8 +25,8 @@ public class BadgeInfo : MonoBehaviour {
 	/// bounce.
 	/// </summary>
 	public void INI(Badge BadgeInfo){
-		bg.color = new Color(0f,0f,0f,1f);
-		icon.color = new Color(0f,0f,0f,1f);
+		bg.color = new Color(1f,1f,1f,1f);
+		icon.color = new Color(1f,1f,1f,1f);
 
 		// The handler unsubscribes itself in EndAnim; calling INI again before the clip ends adds
 		// a second subscription.
