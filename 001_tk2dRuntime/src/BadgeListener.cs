@@ -49,9 +49,10 @@ public class BadgeListener : MonoBehaviour{
 		badge_bloody_val=0;
 		badge_looter_val=0;
 
-		// badge_warrior and badge_traveler are not unhooked here, and unhooking badge_miss and
-		// badge_killBlow does not reset a counter. Handlers that were already removed when their
-		// badge was awarded are simply absent.
+		// Unhooking badge_miss and badge_killBlow does not reset a counter. Handlers that were
+		// already removed when their badge was awarded are simply absent.
+		gameController.Instance.event_openBlock-=badge_traveler;
+		Messenger.RemoveListener<MonsterClass>("event_MonsterKilled", badge_warrior);
 		Messenger.RemoveListener("Perform_Magic",badge_spellCaster);
 		Messenger.RemoveListener("event_TakeGoldenCoin",badge_goldenCoin);
 		Messenger.RemoveListener("event_TakeCopperCoin",badge_copperCoin);
@@ -88,6 +89,7 @@ public class BadgeListener : MonoBehaviour{
 		Messenger.AddListener("Perform_Magic",badge_spellCaster);
 		Messenger.AddListener("event_gameOver",badge_wizdom);
 		Messenger.AddListener("event_MakeCriticalHit",badge_critHits);
+		Messenger.AddListener("event_HeroMiss",badge_miss);
 		Messenger.AddListener("event_badge_killBlow",badge_killBlow);
 		Messenger.AddListener("event_totemKill",badge_totemHater);
 		Messenger.AddListener("event_floor_cleared",badge_bloody);
