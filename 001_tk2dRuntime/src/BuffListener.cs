@@ -484,9 +484,9 @@ public class BuffListener : MonoBehaviour
     /// </summary>
     private IEnumerator CogItems_SplashDamage(Vector3 pos)
     {
-        // Iterates the live list while yielding. If a monster is removed from the list mid-chain,
-        // the enumerator throws; the item versions use ToArray instead.
-        foreach (monsterPrefab _m in gameVals.Instance.mPrefabs[gameController.Instance.currentFLoor])
+        // Iterates a copy of the list while yielding, so monsters removed mid-chain do not break
+        // the loop, as in the item versions.
+        foreach (monsterPrefab _m in gameVals.Instance.mPrefabs[gameController.Instance.currentFLoor].ToArray())
         {
             MonsterClass m = _m.MonsterClass;
             if (m._gui != null)
@@ -1437,8 +1437,8 @@ public class BuffListener : MonoBehaviour
         {
             return;
         }
-        // Only one fireball is in flight at a time. The flag is cleared after the hit, and stays
-        // set if the monster is gone by then.
+        // Only one fireball is in flight at a time. The flag is cleared after the flight, whether
+        // or not the monster is gone by then.
         if (isFireBallMasterWork)
         {
             return;
@@ -1465,12 +1465,12 @@ public class BuffListener : MonoBehaviour
         // Matches the 0.7 s travel time given to moveTo above, so damage lands as the fireball
         // arrives.
         yield return new WaitForSeconds(0.7f);
+        isFireBallMasterWork = false;
         if (m == null)
         {
             yield break;
         }
         m.ApplyWound(Mathf.CeilToInt(m._HP.baseVal * 0.2f));
-        isFireBallMasterWork = false;
     }
 
     //Items
