@@ -67,7 +67,7 @@ public class EventDialog_Portal : EventDialogHandler
 			action = actTreasures;
 			break;
 		case 2:
-			action = actNothing;
+			action = actNewLevel;
 			break;
 		}
 		action();

@@ -159,7 +159,7 @@ public class EventTests
 	}
 
 	[Fact]
-	public void ThePortalGivesNothingOrATreasure() => FreshGame.Run(GetType(), nameof(Portal));
+	public void ThePortalGivesNothingATreasureOrTheLastLevel() => FreshGame.Run(GetType(), nameof(Portal));
 
 	static void Portal(string save)
 	{
@@ -167,8 +167,17 @@ public class EventTests
 		EventDialog_Portal portal = p.Drawn<EventDialog_Portal>("event_portal");
 		int gold = globalVals.gold_Amount, level = gameController.Instance.currentDungeonLevel;
 		int spoils = globalVals.spoilsList.Sum(s => (int)s["amount"]);
+		// The level it may lead to draws no event of its own.
+		p.SeedEvent(null);
 		p.Tap("EventDialog_Portal_stepIn");
 		p.Wait(2);
+		if (gameController.Instance.currentDungeonLevel != level)
+		{
+			// The leap: a dungeon not yet cleared goes on to its last level, and the portal closes.
+			Assert.Equal(gameController.Instance.dungeonStages, gameController.Instance.currentDungeonLevel);
+			Closed(p, portal);
+			return;
+		}
 		int goldGain = globalVals.gold_Amount - gold, spoilGain = globalVals.spoilsList.Sum(s => (int)s["amount"]) - spoils;
 		Assert.True(goldGain == 0 && spoilGain == 0 || goldGain == level * 10 && spoilGain == 0 || goldGain == 0 && spoilGain == 1, goldGain + " gold, " + spoilGain + " spoils");
 		// Stepped in once: the portal is closed after.
