@@ -133,8 +133,10 @@ public class EventDialog_RuneMaster : EventDialogHandler
 
 	private void eventRuneMaster_upgrade()
 	{
-		// Spends one inhibitor of the current type and saves the counts straight away.
+		// Spends one inhibitor of the current type and saves the counts straight away. The price is
+		// shown again, which locks the button once none is left.
 		globalVals.inhibitors_amount[inhibitorIndex]--;
 		globalVals.SAVEINHIBITORS();
+		SetInhibitorPrice(inhibitorIndex);
 	}
 }
