@@ -38,6 +38,7 @@ public class ItemLoot : Item
 		lootDescription = (string)itemHash["loot_descr"];
 
 		amount = (int)itemHash["amount"];
+		this.duratation = duratation;
 
 		bTYPE = (BUFFTYPE)(int)itemHash["BuffType"];
 		sTYPE = (SPOILTYPE)(int)itemHash["lootType"];
