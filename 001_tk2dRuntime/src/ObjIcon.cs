@@ -62,6 +62,8 @@ public class ObjIcon : MonoBehaviour
 		
 		//set this to dropstack position
 		_chest.obj_chestLoot=this;
+		parentButton.child_objLoot=null;
+		parentButton.isEmpty=true;
 		transform.parent=_chest.transform;
 		
 		// Reparenting happens before the wait; the icon snaps to the chest slot only after the
