@@ -134,6 +134,7 @@ public class QuestClass : MonoBehaviour {
         globalVals.TavernData.price = Mathf.Clamp(globalVals.TavernData.price, 0,12500);
 
         tMesh_priceAmount.text = globalVals.TavernData.price + "";
+        tMesh_priceAmount.Commit();
         Tween.Scale(tMesh_priceAmount.gameObject, 1, 1.15f, 0.2f, null, EasingType.Sine, Easing.EaseWithReturn);
 
         buyTavern_actions();
