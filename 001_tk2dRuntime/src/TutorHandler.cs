@@ -107,6 +107,8 @@ public class TutorHandler : MonoBehaviour
     void OnDisable()
     {
         alltutors.Remove(tutID);
+        if (gameState.Instance.temp_pointersObj.ContainsKey(tutID))
+            gameState.Instance.temp_pointersObj.Remove(tutID);
         Destroy(gameObject);
     }
 
