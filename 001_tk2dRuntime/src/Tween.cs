@@ -235,11 +235,12 @@ public static class Tween
 
 
     /// <summary>
-    /// easingFunction is not defaulted here, so it must be passed. size.x and size.y are the start
+    /// easingFunction defaults to EaseInOut when not passed. size.x and size.y are the start
     /// and end Z angles in degrees.
     /// </summary>
     public static IEnumerator _Rotate(Transform selfTransform, float time, Vector2 size, [Optional, DefaultParameterValue(EasingType.Linear)]EasingType ease, Func<double, EasingType, float> easingFunction = null)
     {
+        easingFunction = easingFunction ?? Easing.EaseInOut;
         var t = 0.0f;
 
         while (t < 1f)
