@@ -94,6 +94,9 @@ public class button_spell : MonoBehaviour
     public void reINI(deck_cardInfo card, int _t, int level = 1)
     {
         this.card = card;
+        this.level = level;
+        maxTimer = card.baseActivationTime - ( level - 1 );
+        timer = _t;
         spr_border.SetSprite("icon_border");
         spr_icon.SetSprite(card.sprID);
         spr_icon.gameObject.SetActive(true);
