@@ -20,7 +20,7 @@ public class button_sprite : base_button {
 			// hidden.
 			if (_inactive && selfSprite != null)
 			{
-				if (spriteID_deactivated != null)
+				if (!string.IsNullOrEmpty(spriteID_deactivated))
 				{
 					
 					selfSprite.SetSprite(spriteID_deactivated);
@@ -32,13 +32,14 @@ public class button_sprite : base_button {
 				return;
 			}
 			
-			// The object is only reactivated when selfSprite is null; otherwise it just gets the
+			// The object is reactivated if it was hidden; when selfSprite is set it also gets the
 			// off sprite back.
 			if (!_inactive)
 			{
 				if (selfSprite != null)
 				{
-					
+					if (!gameObject.active)
+						gameObject.SetActiveRecursively(true);
 					selfSprite.SetSprite(spriteID_toggleOff);
 					return;
 				}
@@ -98,7 +99,7 @@ public class button_sprite : base_button {
 	public void handleGraphics(bool onHold){
 
 		// While inactive, the deactivated sprite wins over the hold and release sprites.
-		if (inactive && spriteID_deactivated != null) {
+		if (inactive && !string.IsNullOrEmpty(spriteID_deactivated)) {
 
 			selfSprite.spriteId = selfSprite.GetSpriteIdByName (spriteID_deactivated);
 			return;

@@ -77,7 +77,8 @@ public class IdolTests
 		if (idol.idolType == idol.IDOLTYPE.attack) Assert.True(hero._HP.current_val + hero._SH.current_val < heroVitals);
 		if (idol.idolType == idol.IDOLTYPE.shield) Assert.All(monsters, m => Assert.True(m._SH.current_val > shields[System.Array.IndexOf(monsters, m)]));
 
-		// Without its price in mana, the idol's menu offers a bomb, which a hero without bombs cannot use.
+		// Without its price in mana, the idol's menu offers a bomb, which a hero without bombs cannot use: the use
+		// button, which has no sprite for its off state, is hidden.
 		int price = idol.price;
 		Board.Fold(p, price);
 		if (gameVals.Instance.mana < price)
@@ -85,9 +86,7 @@ public class IdolTests
 			p.TapTile(tile);
 			p.Wait(1.5f);
 			Assert.Equal(1, gameState.Instance.gameLayer);
-			p.Tap("menu_idolDescription_use");
-			p.Wait(1);
-			Assert.Contains(idol, gameVals.Instance.idols[0]);
+			Assert.Null(p.Button("menu_idolDescription_use"));
 			p.Tap("menu_idolDescription_exit");
 			p.Wait(1.5f);
 			Assert.Equal(0, gameState.Instance.gameLayer);
