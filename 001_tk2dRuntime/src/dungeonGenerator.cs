@@ -837,8 +837,8 @@ public class dungeonGenerator {
 					break;
 				}
 				//choose random block from the pot
-				int cellX = rand.Next(0, num_x_blocks - 1);
-				int cellY = rand.Next(0, num_y_blocks - 1);
+				int cellX = rand.Next(0, num_x_blocks);
+				int cellY = rand.Next(0, num_y_blocks);
 				//check if block number not called for super cases
 				//formula to enumerate sequent row of blocks - required for first and last blocks in rows
 				int cell = Mathf.Clamp(cellY * num_x_blocks + cellX + UnityEngine.Random.Range(-2,3),0,29);//UR
