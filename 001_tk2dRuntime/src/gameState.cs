@@ -95,9 +95,9 @@ public class gameState : MonoBehaviour
 		level_pointerArrow = null;
 		temp_pointersObj = new Dictionary<string, GameObject>();
 		// timer_base is the heart regen period in minutes. timer_heartTemp is the seconds per
-		// minute used by CheckHpRestore, so 1 × 30 is 30 s per heart.
+		// minute used by CheckHpRestore, so 1 × 60 is 60 s per heart.
 		timer_base = 1f;
-		timer_heartTemp = 30;
+		timer_heartTemp = 60;
 	}
 
 	/// <summary>
@@ -529,8 +529,8 @@ public class gameState : MonoBehaviour
 			int num = timer_heart;
 			Debug.Log(num + " in seconds  ");
 			// Elapsed time shows up as a negative gap, so the floored quotient is negated to count
-			// whole regen periods. With timer_base 1 and timer_heartTemp 30, a gap of -95 s gives
-			// floor(-95/30) = -4, so 4 hearts are restored. A gap still ahead restores none and keeps its
+			// whole regen periods. With timer_base 1 and timer_heartTemp 60, a gap of -95 s gives
+			// floor(-95/60) = -2, so 2 hearts are restored. A gap still ahead restores none and keeps its
 			// whole wait.
 			int num2 = Mathf.Max(0, Mathf.FloorToInt((float)num / (timer_base * (float)timer_heartTemp)) * -1);
 			Debug.Log(num2 + " hearts restored");
@@ -548,7 +548,7 @@ public class gameState : MonoBehaviour
 			else
 			{
 				// Time still owed on the current heart, converted to minutes for AddTimer. For gap
-				// -95 s with 4 hearts restored, 4*30 + (-95) = 25 s, which is about 0.42 min.
+				// -95 s with 2 hearts restored, 2*60 + (-95) = 25 s, which is about 0.42 min.
 				float num3 = (float)num2 * (timer_base * (float)timer_heartTemp) + Convert.ToSingle(num);
 				num3 /= 60f;
 				// The sign is flipped so AddTimer always gets a non-negative minute count.

@@ -103,11 +103,12 @@ public class ShopAndBagTests
 		p.Quit();
 	}
 
-	// Time away from the game: the saved refill time lies 55 s in the past, enough for two hearts at 30 s each.
+	// Time away from the game: the saved refill time lies 115 s in the past, enough for two hearts at 60 s each (the
+	// live timer's period).
 	static void Pause(string save)
 	{
 		Application.persistentDataPath = save;
-		ES2.Save(DateTime.Now.AddSeconds(-55).Ticks.ToString(), "gmisc.rw?tag=heartTimer");
+		ES2.Save(DateTime.Now.AddSeconds(-115).Ticks.ToString(), "gmisc.rw?tag=heartTimer");
 	}
 
 	// The next launch adds what the time away earned; the live timer then brings the next heart when its time runs out.
