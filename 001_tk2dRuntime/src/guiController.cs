@@ -71,6 +71,7 @@ public class guiController : MonoBehaviour
 
 		Messenger.RemoveListener("OpenGameAtributeMenu", OpenGameAtributeMenu);
 		Messenger.RemoveListener("press_optionsInGame",press_optionsInGame);
+		showingMenu = false;
 	}
 	private void press_optionsInGame()
 	{
@@ -363,8 +364,8 @@ target.GetComponent<poolHandler>().ReturnToPool));
 		txtMesh.Commit();
 	}
 	/// <summary>
-	/// Each call starts a new showQueuedMenu coroutine; a later one may dequeue menus meant for an
-	/// earlier one, but the queue keeps their order.
+	/// Each call starts a showQueuedMenu coroutine; if one is already draining the queue, the new one
+	/// exits at once and the queue keeps their order.
 	/// </summary>
 	public void AddMenuToQueue(string menuID)//gamestate handler
 	{
@@ -406,6 +407,8 @@ target.GetComponent<poolHandler>().ReturnToPool));
 
 	public IEnumerator showQueuedMenu()//gamestate handler
 	{
+		if(showingMenu) yield break;
+		showingMenu = true;
 		GameObject obj = null;
 		while (menuQueue.Count > 0)
 		{
@@ -431,8 +434,10 @@ target.GetComponent<poolHandler>().ReturnToPool));
 			}
 			yield return 0;
 		}
+		showingMenu = false;
 	}
 	public Queue<bool> extraQueueMenus = new Queue<bool>();
+	private bool showingMenu;
 	//---------help building
 	public void menu_moveNextLevel()//some how reference
 	{
@@ -455,7 +460,12 @@ target.GetComponent<poolHandler>().ReturnToPool));
         // Throws on an empty queue; call it only after createMenu_showValue has queued something.
         var obj = indicatorQueue.Dequeue();
         showingIndicator = true;
-        StartCoroutine(obj.GetComponent<base_show>().coShow());
+        StartCoroutine(coShowIndicator(obj));
+    }
+    private IEnumerator coShowIndicator(GameObject obj)
+    {
+        yield return StartCoroutine(obj.GetComponent<base_show>().coShow());
+        showingIndicator = false;
     }
 	#region EFFECTS
 	public void efx_shieldAddedEffect(Vector3 pos)
