@@ -44,6 +44,7 @@ public class hex_curse : MonoBehaviour
 
     IEnumerator coINI(Vector3 endPos, MonsterClass m)
     {
+        _pressed = true;
         // The fly-in waits while menus are queued, unless gameLayer is 0.
         while(guiController.Instance.menuQueue.Count != 0 && gameState.Instance.gameLayer != 0)
         {
