@@ -240,10 +240,11 @@ public class menu_cardDescription : MonoBehaviour
 		}
 			
 		/// <summary>
-		/// Fold does not set menuClosed, so a click outside during the fade can also start
+		/// Fold sets menuClosed, so a click outside during the fade does not also start
 		/// closeMenuStart.
 		/// </summary>
 		public void closeMenuFold(){
+			menuClosed = true;
 			selectedCard.moveCard(false);
 			cardController.Instance.tempSelectedCard = null;
 			guiController.Instance.DeleteBlackField();
