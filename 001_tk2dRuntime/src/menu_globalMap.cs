@@ -200,10 +200,10 @@ public class menu_globalMap : MonoBehaviour {
 			btn_shop.SetActive(false);
 		}
 		// With the ship intro pending the shop button keeps its current state; otherwise it is
-		// shown, even on the local store after being hidden just above.
+		// shown, except on the local store where it stays hidden.
 		if (globalVals.notifyInfo_bools["notify_shipIntro"]) {
 			ShipIntroScript.Instance.SetShip();
-		} else {
+		} else if (gameState.Instance.gamePlatformType != GAMEPLATFORMTYPE.local) {
 			btn_shop.SetActive(true);
 		}
 		Instance.sound_land.SetActive(true);
