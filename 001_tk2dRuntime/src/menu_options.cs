@@ -230,6 +230,7 @@ public class menu_options : MonoBehaviour {
 		yield return new WaitForSeconds(0.11f);
 		// Runs the queued action before taps are allowed again and the menu hides.
 		if (endAct != null) endAct();
+		endAct	= null;
 		globalVals.notAllowedToTapGlobal	= false;
 		gameObject.SetActive(false);
 	}
