@@ -88,8 +88,8 @@ public class menu_spoils : MonoBehaviour
 	#region Methods
 	private IEnumerator generateArtifacts()
 	{
-		// Roll index 1 is counted as artifacts here, while the 75% entry in ini() is index 0.
-		int amount = differentLootTypes.FindAll(_item => _item == 1).Count;
+		// Roll index 0, the 75% entry in ini(), is counted as artifacts here.
+		int amount = differentLootTypes.FindAll(_item => _item == 0).Count;
 		List<float> Artifact_type = new List<float>();
 		// % типа лута ARTIFACT WEAPON
 		Artifact_type.Add(40f);
@@ -133,7 +133,7 @@ public class menu_spoils : MonoBehaviour
 		// Coin icons continue the same x/y cursor, so they fill the grid right after the
 		// artifacts.
 		int lastAmount = amount;
-		int toAmount = differentLootTypes.FindAll(_item => _item == 0).Count + lastAmount;
+		int toAmount = differentLootTypes.FindAll(_item => _item == 1).Count + lastAmount;
 		
 		List<float> Spoil_type = new List<float>();
 		for (int i = lastAmount; i < toAmount; i ++)
