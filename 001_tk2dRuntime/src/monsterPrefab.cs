@@ -189,7 +189,7 @@ public class monsterPrefab : MonoBehaviour
 		List<Vector2> usedCombinations = new List<Vector2>();
 		// (-1,-1) can never come from Random.Range(0,3), so it only keeps the list non-empty.
 		usedCombinations.Add(new Vector2(-1, -1));
-		while(extraSpoilsAmount > 0){
+		while(extraSpoilsAmount > 0 && usedCombinations.Count < 10){
 			
 			int x = Random.Range(0, 3);
 			int y = Random.Range(0, 3);
@@ -215,10 +215,11 @@ public class monsterPrefab : MonoBehaviour
 				}
 				yield return 0;
 			}
+			usedCombinations.Add(combination);
 			
 			
-			// Cells outside the mask, or off the board, are not marked used, so they can be picked
-			// again; the outer loop runs until enough loot lands on valid cells.
+			// Every tried cell is marked used; the outer loop runs until enough loot lands on valid
+			// cells or all nine cells have been tried.
 			if(bitmask[x, y] == 1){
 				bool spawned = false;
 				SpawnLootToBlock(parentBlock.current_piece_xpos + (x - 1),
@@ -227,7 +228,6 @@ public class monsterPrefab : MonoBehaviour
 				if(spawned){
 					extraSpoilsAmount--;
 					
-					usedCombinations.Add(new Vector2(x, y));
 					
 					DizzleSplash();
 					yield return new WaitForSeconds(0.4f);
@@ -389,9 +389,12 @@ public class monsterPrefab : MonoBehaviour
 			
 			creatureEventsBlockOpened -= countSleepMoves;
 			
-			GameObject sleepEffect = transform.Find("efx_sleep").gameObject;
-			sleepEffect.GetComponent<effectHandler>().shot = true;
-			sleepEffect.transform.parent = null;
+			Transform sleepTr = transform.Find("efx_sleep");
+			if(sleepTr != null){
+				GameObject sleepEffect = sleepTr.gameObject;
+				sleepEffect.GetComponent<effectHandler>().shot = true;
+				sleepEffect.transform.parent = null;
+			}
 			RevealCrosses();
 			
 		}
