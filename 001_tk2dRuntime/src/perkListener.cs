@@ -39,6 +39,8 @@ public class perkListener : MonoBehaviour {
         actions.Add("mazohism",mazohism);
         actions.Add("powerlifting",powerlifting);
         actions.Add("rage",rage);
+        actions.Add("Rogue",Rogue);
+        actions.Add("Mage",Mage);
     }
 
     public void Invoke(perk p){
