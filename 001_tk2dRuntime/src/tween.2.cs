@@ -524,7 +524,7 @@ public class tween : MonoBehaviour {
             obTransform.localPosition = Vector3.Lerp(start, end, t);
             yield return 0;
         }
-        if (objState == OBJSTATE.Destroy)
+        if (objState == OBJSTATE.Destroy && obTransform != null)
         {
             // Destroy takes effect at the end of the frame, so act still runs and can read the
             // object.
