@@ -91,9 +91,8 @@ public class GreedyDoorHandler : MonoBehaviour
 		// Seeded with (-1,-1), which no pick in 0..2 can equal, so the list is never empty.
 		usedCombinations.Add(new Vector2(-1,-1));//guard
 
-		// Loops until three spoils land; if fewer than three allowed cells can spawn, this never
-		// ends, though it yields each frame so the game keeps running.
-		while (extraSpoilsAmount>0){
+		// Loops until three spoils land or all nine cells have been tried.
+		while (extraSpoilsAmount>0 && usedCombinations.Count<10){
 			int i=UnityEngine.Random.Range(0,3);
 			int j=UnityEngine.Random.Range(0,3);
 
@@ -114,9 +113,9 @@ public class GreedyDoorHandler : MonoBehaviour
 				}
 				yield return 0;
 			}while(!haveFound);
+			usedCombinations.Add(combination);
 
-			// Only cells marked 1 in the mask get loot; other picks are discarded without being
-			// recorded, so they may be picked again.
+			// Only cells marked 1 in the mask get loot; every pick is recorded, so none is tried twice.
 			if (bitmask[i,j]==1){
 				
 				bool spawned=false;
@@ -125,7 +124,6 @@ public class GreedyDoorHandler : MonoBehaviour
 				if (spawned) {
 
 					extraSpoilsAmount--;
-					usedCombinations.Add(new Vector2(i,j));
 					yield return new WaitForSeconds(0.4f);
 
 				}
