@@ -82,16 +82,16 @@ public class dungeon_infoClass {
 	/// </summary>
 	public dungeon_infoClass(int id, string[] _dungeonMods, string dungeonTYPE, string startMonstersRaw, string midMonstersRaw, string endMonstersRaw, string bossMonster, int price, int keys_amountMax, int floorAmount, string BIOMID, Hashtable dungeonTraits, List<int> dungeonTraitsLevels, string dungeonBonusDescription_ID, string dungeonBonus_ID, string[] _dungeonBonusRates,int lootLvl, int artifactLvl,int monsterLevel)
 	{
-        mod_score = System.Convert.ToSingle(_dungeonMods[0]);
-        mod_gold = System.Convert.ToSingle(_dungeonMods[1]);
+        mod_score = System.Convert.ToSingle(_dungeonMods[0], System.Globalization.CultureInfo.InvariantCulture);
+        mod_gold = System.Convert.ToSingle(_dungeonMods[1], System.Globalization.CultureInfo.InvariantCulture);
 
         this.dungeonTraitsLevels = new List<int>(dungeonTraitsLevels);
 
         loot_level = lootLvl;
         artifact_level = artifactLvl;
 
-        extraRate_hp = System.Convert.ToSingle(_dungeonBonusRates[0]);
-        extraRate_attack = System.Convert.ToSingle(_dungeonBonusRates[1]);
+        extraRate_hp = System.Convert.ToSingle(_dungeonBonusRates[0], System.Globalization.CultureInfo.InvariantCulture);
+        extraRate_attack = System.Convert.ToSingle(_dungeonBonusRates[1], System.Globalization.CultureInfo.InvariantCulture);
 
         DungeonTYPE = (TYPE)System.Enum.Parse(typeof(TYPE), dungeonTYPE);
         // dungeonTYPE receives the biome ID, not the type argument; the parsed type lives in

@@ -82,14 +82,14 @@ public class xmlParser : MonoBehaviour {
 						type = node.Attributes["TYPE"].Value;
 						health = Convert.ToInt32(node.Attributes["HP"].Value);
 						damage = Convert.ToInt32(node.Attributes["AT"].Value);
-						speed = Convert.ToSingle(node.Attributes["SP"].Value);
+						speed = Convert.ToSingle(node.Attributes["SP"].Value, System.Globalization.CultureInfo.InvariantCulture);
 						armor = Convert.ToInt32(node.Attributes["ARMOR"].Value);
 						magic = Convert.ToInt32(node.Attributes["MN"].Value);
-						durability = Convert.ToSingle(node.Attributes["DURABILITY"].Value);
+						durability = Convert.ToSingle(node.Attributes["DURABILITY"].Value, System.Globalization.CultureInfo.InvariantCulture);
 						currentLevel = index;
-						accuracy = Convert.ToSingle(node.Attributes["ACCURACY"].Value);
-						crit = Convert.ToSingle(node.Attributes["CRIT"].Value);
-						resist = Convert.ToSingle(node.Attributes["RESIST"].Value);
+						accuracy = Convert.ToSingle(node.Attributes["ACCURACY"].Value, System.Globalization.CultureInfo.InvariantCulture);
+						crit = Convert.ToSingle(node.Attributes["CRIT"].Value, System.Globalization.CultureInfo.InvariantCulture);
+						resist = Convert.ToSingle(node.Attributes["RESIST"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
 						//-----------------PROCESS--------------------------
 						heroData.Add(index, new heroValues (name, spriteID, classIconID, 
@@ -196,7 +196,7 @@ public class xmlParser : MonoBehaviour {
 					}
 					if(node.HasAttribute("value"+i)){
 						string[] valueChunk = node.Attributes["value"+i].Value.Split('_');
-						vars.Add(valueChunk[0], Convert.ToSingle(valueChunk[1]));
+						vars.Add(valueChunk[0], Convert.ToSingle(valueChunk[1], System.Globalization.CultureInfo.InvariantCulture));
 						varsList.Add(valueChunk[0]);
 					}
 				}
@@ -256,16 +256,16 @@ public class xmlParser : MonoBehaviour {
 
 			name = node.Attributes["name"].Value;
 			spriteID = node.Attributes["sprID"].Value;
-			modHP = Convert.ToSingle(node.Attributes["modHP"].Value);
+			modHP = Convert.ToSingle(node.Attributes["modHP"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
 			// modAT, modSH, monsterBiom and chance live outside the loop. A monster that omits one
 			// of these attributes inherits the value from the previous monster that had it, and
 			// starts from the initial values ("Forest", 0) only before any monster sets them.
 			if(node.HasAttribute("modAT")){
-				modAT = Convert.ToSingle(node.Attributes["modAT"].Value);
+				modAT = Convert.ToSingle(node.Attributes["modAT"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if(node.HasAttribute("modSH")){
-				modSH = Convert.ToSingle(node.Attributes["modSH"].Value);
+				modSH = Convert.ToSingle(node.Attributes["modSH"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 
@@ -279,12 +279,9 @@ public class xmlParser : MonoBehaviour {
 			string[] chunk_attributes = node.Attributes["attributes"].Value.Split('_');
 			
 			foreach (string attr in chunk_attributes) {
-				// Convert.ToSingle uses the current culture. Data with '.' decimals can fail or
-				// misparse on cultures that use ',' as the decimal separator. The same applies to
-				// every ToSingle call in this file.
-				attributes.Add(Convert.ToSingle(attr));
+				attributes.Add(Convert.ToSingle(attr, System.Globalization.CultureInfo.InvariantCulture));
 			}
-			attributes.Add(Convert.ToSingle(node.Attributes["attack_rate"].Value));
+			attributes.Add(Convert.ToSingle(node.Attributes["attack_rate"].Value, System.Globalization.CultureInfo.InvariantCulture));
 
 
 			if(node.HasAttribute("monsterBiom")){
@@ -292,7 +289,7 @@ public class xmlParser : MonoBehaviour {
 			}
 
 			if(node.HasAttribute("chance")){
-				chance = Convert.ToSingle(node.Attributes["chance"].Value);
+				chance = Convert.ToSingle(node.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			List<string> MonsterTraitsStructure = new List<string>();
@@ -524,15 +521,15 @@ public class xmlParser : MonoBehaviour {
 			
 			string valChunk = node.Attributes["perkVal"].Value;
 
-			chance = Convert.ToSingle(node.Attributes["chance"].Value);
-			maxVal = Convert.ToSingle(node.Attributes["maxVal"].Value);
+			chance = Convert.ToSingle(node.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
+			maxVal = Convert.ToSingle(node.Attributes["maxVal"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
 			string[] chunk_attributes = valChunk.Split('_');
 
 			List<float> _values = new List<float>();
 			
 			foreach (string attr in chunk_attributes) {
-				_values.Add(Convert.ToSingle(attr));
+				_values.Add(Convert.ToSingle(attr, System.Globalization.CultureInfo.InvariantCulture));
 			}
 
 			System.Collections.Hashtable local_hash = new System.Collections.Hashtable();
@@ -771,8 +768,8 @@ public class xmlParser : MonoBehaviour {
 			type = node.Attributes["type"].Value;
 			spriteID = node.Attributes["spriteID"].Value;
 
-			perkVal = Convert.ToSingle(node.Attributes["perkVal"].Value);
-			chance = Convert.ToSingle(node.Attributes["chance"].Value);
+			perkVal = Convert.ToSingle(node.Attributes["perkVal"].Value, System.Globalization.CultureInfo.InvariantCulture);
+			chance = Convert.ToSingle(node.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
 			level = Convert.ToInt32(node.Attributes["level"].Value);
 			heroID = Convert.ToInt32(node.Attributes["heroID"].Value);
@@ -837,9 +834,9 @@ public class xmlParser : MonoBehaviour {
 			lootType = (SPOILTYPE)Enum.Parse(typeof(SPOILTYPE), node.Attributes["lootType"].Value);
 
 			//drop chance
-			float dropChance = Convert.ToSingle(node.Attributes["dropChance"].Value);
+			float dropChance = Convert.ToSingle(node.Attributes["dropChance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
-			chance = Convert.ToSingle(node.Attributes["chance"].Value);
+			chance = Convert.ToSingle(node.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			maxStep = Convert.ToInt32(node.Attributes["maxStep"].Value);
 
 			level = Convert.ToInt32(node.Attributes["level"].Value);
@@ -855,7 +852,7 @@ public class xmlParser : MonoBehaviour {
 			}
 			
 			foreach (string value in spoilChunk) {
-				Value.Add(Convert.ToSingle(value));
+				Value.Add(Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture));
 			}
 			
 			Hashtable itemData_Local = new Hashtable();
@@ -923,7 +920,7 @@ public class xmlParser : MonoBehaviour {
 			type = node.Attributes["type"].Value;
 
 			level = Convert.ToInt32(node.Attributes["level"].Value);
-			chance = Convert.ToSingle(node.Attributes["chance"].Value);
+			chance = Convert.ToSingle(node.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			// passiveMax, passiveVal and activeVal are declared before the loop. An item without
 			// the attribute keeps the previous item's value; only items before the first
 			// occurrence get 999 or 0.
@@ -931,10 +928,10 @@ public class xmlParser : MonoBehaviour {
 				passiveMax = Convert.ToInt32(node.Attributes["passiveMax"].Value);
 			}
 			if(node.HasAttribute("passiveVal")){
-				passiveVal = Convert.ToSingle(node.Attributes["passiveVal"].Value);
+				passiveVal = Convert.ToSingle(node.Attributes["passiveVal"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if(node.HasAttribute("activeVal")){
-				passiveMaxVal = Convert.ToSingle(node.Attributes["activeVal"].Value);
+				passiveMaxVal = Convert.ToSingle(node.Attributes["activeVal"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			Hashtable itemData_Local = new Hashtable();
@@ -1017,7 +1014,7 @@ public class xmlParser : MonoBehaviour {
 					));
 				
 				
-				float chance = Convert.ToSingle(childNode.Attributes["chance"].Value);
+				float chance = Convert.ToSingle(childNode.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 				
 				int goldPrice = Convert.ToInt32(childNode.Attributes["price"].Value);
 
@@ -1076,9 +1073,9 @@ public class xmlParser : MonoBehaviour {
 			itemID = node.Attributes["id"].Value;
 			spriteID = node.Attributes["sprId"].Value;
 			name = node.Attributes["name"].Value;
-			chance = Convert.ToSingle(node.Attributes["chance"].Value);
+			chance = Convert.ToSingle(node.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			val = Convert.ToInt32(node.Attributes["val"].Value);
-			multiply = Convert.ToSingle(node.Attributes["multiply"].Value);
+			multiply = Convert.ToSingle(node.Attributes["multiply"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			usedOn = node.Attributes["usedOn"].Value;
 			
 			//******************
@@ -1154,7 +1151,7 @@ public class xmlParser : MonoBehaviour {
 			val = Convert.ToInt32(node.Attributes["value"].Value);
 			
 			
-			chance = Convert.ToSingle(node.Attributes["chance"].Value);
+			chance = Convert.ToSingle(node.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
 			Hashtable itemData_Local = new Hashtable();
 			itemData_Local.Add("itemID", itemID);
@@ -1346,7 +1343,7 @@ public class xmlParser : MonoBehaviour {
 			spriteID = node.Attributes["spriteID"].Value;
 			actionID = node.Attributes["actionID"].Value;
 			
-			chance = Convert.ToSingle(node.Attributes["chance"].Value);
+			chance = Convert.ToSingle(node.Attributes["chance"].Value, System.Globalization.CultureInfo.InvariantCulture);
 
 			// timer is declared outside the loop. A trait without a timer attribute reuses the
 			// last timer read, or 0 before any trait had one.
