@@ -71,9 +71,9 @@ public class EventDialog_GoblinThieves : EventDialogHandler
 	private void EventDialog_GoblinThieves_attack()
 	{
 		// Fighting costs 10% of base HP, rounded to the nearest integer. Base 120 gives 12.
-		int num = Mathf.RoundToInt((float)HeroClass.Instance._HP.baseVal * 0.1f);
-		HeroClass.Instance.UpdateHP(-num, true, true);
-		healthValueText.text = num.ToString();
+		int hpLoss = Mathf.RoundToInt(HeroClass.Instance._HP.baseVal * 0.1f);
+		HeroClass.Instance.UpdateHP(-hpLoss, true, true);
+		healthValueText.text = hpLoss.ToString();
 		healthValueText.Commit();
 		// Swaps the loot display for the health-loss display on the result page.
 		lootObj.SetActiveRecursively(state: false);

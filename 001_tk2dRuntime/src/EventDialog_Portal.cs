@@ -55,10 +55,10 @@ public class EventDialog_Portal : EventDialogHandler
 	{
 		// Outcome weights are 0.1, 0.6 and 0.3 for results 0, 1 and 2. Any other result keeps
 		// actNewLevel as the default.
-		float[] array = new float[3] { 0.1f, 0.6f, 0.3f };
-		int num = Tween.Choose(array);
+		float[] weights = new float[3] { 0.1f, 0.6f, 0.3f };
+		int outcome = Tween.Choose(weights);
 		Action action = actNewLevel;
-		switch (num)
+		switch (outcome)
 		{
 		case 0:
 			action = actNothing;
@@ -99,55 +99,54 @@ public class EventDialog_Portal : EventDialogHandler
 	{
 		StartCoroutine(showPage(3));
 		SetBtnDissalow(1, dissalow: true);
-		float[] probs2 = new float[2] { 0.1f, 0.5f };
-		List<float> list = new List<float>();
-		switch (Tween.Choose(probs2))
+		float[] treasureWeights = new float[2] { 0.1f, 0.5f };
+		List<float> weights = new List<float>();
+		switch (Tween.Choose(treasureWeights))
 		{
 		case 0:
 		{
 			// Gold scales with depth. Level 4 gives 40.
-			int num = gameController.Instance.currentDungeonLevel * 10;
-			text_coinValue.text = num.ToString();
+			int gold = gameController.Instance.currentDungeonLevel * 10;
+			text_coinValue.text = gold.ToString();
 			text_coinValue.Commit();
-			guiController.Instance.AddIndicatorToQueue("gold", num, resIndicator.TYPE.gold);
+			guiController.Instance.AddIndicatorToQueue("gold", gold, resIndicator.TYPE.gold);
 			obj_cash.SetActiveRecursively(state: true);
 			break;
 		}
 		case 1:
 		{
-			List<Hashtable> list3 = new List<Hashtable>();
+			List<Hashtable> allLoot = new List<Hashtable>();
 			foreach (Hashtable value in res.craftLoot.Values)
 			{
-				list3.Add(value);
+				allLoot.Add(value);
 			}
-			list = new List<float>();
+			weights = new List<float>();
 			List<Hashtable> eligible = new List<Hashtable>();
-			for (int i = 0; i < list3.Count; i++)
+			for (int i = 0; i < allLoot.Count; i++)
 			{
 				// Only loot whose biom is at or below the current loot level can drop. Its
 				// "chance" field becomes the weight.
-				int num3 = Convert.ToInt32(list3[i]["biom"]);
-				if (num3 <= globalVals.dInfo.loot_level)
+				int biom = Convert.ToInt32(allLoot[i]["biom"]);
+				if (biom <= globalVals.dInfo.loot_level)
 				{
-					list.Add(Convert.ToSingle(list3[i]["chance"]));
-					eligible.Add(list3[i]);
+					weights.Add(Convert.ToSingle(allLoot[i]["chance"]));
+					eligible.Add(allLoot[i]);
 				}
 			}
-			int index = Choose(list);
-			Hashtable hashtable = eligible[index];
+			int index = Choose(weights);
+			Hashtable loot = eligible[index];
 			// Increments the count on the shared loot table entry itself. The entry is added to
 			// spoilsList only once, so repeats raise amount without duplicating the entry.
-			int value2 = (int)hashtable["amount"] + 1;
-			hashtable["amount"] = value2;
-			if (!globalVals.spoilsList.Contains(hashtable))
+			loot["amount"] = (int)loot["amount"] + 1;
+			if (!globalVals.spoilsList.Contains(loot))
 			{
-				globalVals.spoilsList.Add(hashtable);
+				globalVals.spoilsList.Add(loot);
 			}
-			iconLoot.SetSprite((string)hashtable["spriteID"]);
+			iconLoot.SetSprite((string)loot["spriteID"]);
 			// The localized entry holds several fields separated by '#'. Only the first, the name,
 			// is shown.
-			string[] array = res.localization["dungeonSpoils"][(string)hashtable["itemID"]].Split('#');
-			name_loot.text = array[0];
+			string[] nameParts = res.localization["dungeonSpoils"][(string)loot["itemID"]].Split('#');
+			name_loot.text = nameParts[0];
 			name_loot.maxChars = name_loot.text.Length;
 			name_loot.Commit();
 			obj_loot.SetActive(value: true);
@@ -165,19 +164,19 @@ public class EventDialog_Portal : EventDialogHandler
 	/// </summary>
 	private int Choose(List<float> probs)
 	{
-		float num = 0f;
+		float total = 0f;
 		foreach (float prob in probs)
 		{
-			num += prob;
+			total += prob;
 		}
-		float num2 = UnityEngine.Random.value * num;
+		float roll = UnityEngine.Random.value * total;
 		for (int i = 0; i < probs.Count; i++)
 		{
-			if (num2 < probs[i])
+			if (roll < probs[i])
 			{
 				return i;
 			}
-			num2 -= probs[i];
+			roll -= probs[i];
 		}
 		return probs.Count - 1;
 	}

@@ -107,11 +107,11 @@ public class EventDialog_RuneMaster : EventDialogHandler
 		}
 		crystalSprite.transform.parent.gameObject.SetActiveRecursively(state: true);
 		priceVal_text.gameObject.SetActive(value: true);
-		int num = globalVals.inhibitors_amount[index];
+		int owned = globalVals.inhibitors_amount[index];
 		// The cost is always one inhibitor. Green with the button enabled when at least one is
 		// owned, red with it locked otherwise.
-		priceVal_text.text = num + "/1";
-		if (num >= 1)
+		priceVal_text.text = owned + "/1";
+		if (owned >= 1)
 		{
 			priceVal_text.color = new Color(0.21568628f, 1f, 0f, 1f);
 			SetBtnDissalow(1, dissalow: false);
