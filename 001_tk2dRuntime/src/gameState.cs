@@ -322,9 +322,9 @@ public class gameState : MonoBehaviour
 			globalVals.STASHSAVED.Add(dungeonInfo.id, string.Empty);
 		}
 		boolEventHandler += checkFirstTutorArrow;
-		foreach (Hashtable value2 in res.items.Values)
+		foreach (Hashtable itemHash in res.items.Values)
 		{
-			globalVals.playerLoots.Add(new ItemLoot(value2, 1, false));
+			globalVals.playerLoots.Add(new ItemLoot(itemHash, 1, false));
 		}
 		// LoadData runs after every default key is added, so missing saved entries keep their
 		// defaults.
@@ -526,17 +526,17 @@ public class gameState : MonoBehaviour
 			// TotalSeconds is used because the gap can span hours or days since the last session,
 			// and Minutes/Seconds alone would drop that part.
 			timer_heart = Convert.ToInt32(timeGap.TotalSeconds);
-			int num = timer_heart;
-			Debug.Log(num + " in seconds  ");
+			int gapSeconds = timer_heart;
+			Debug.Log(gapSeconds + " in seconds  ");
 			// Elapsed time shows up as a negative gap, so the floored quotient is negated to count
 			// whole regen periods. With timer_base 1 and timer_heartTemp 60, a gap of -95 s gives
 			// floor(-95/60) = -2, so 2 hearts are restored. A gap still ahead restores none and keeps its
 			// whole wait.
-			int num2 = Mathf.Max(0, Mathf.FloorToInt((float)num / (timer_base * (float)timer_heartTemp)) * -1);
-			Debug.Log(num2 + " hearts restored");
-			if (num2 > 0)
+			int heartsRestored = Mathf.Max(0, Mathf.FloorToInt(gapSeconds / (timer_base * timer_heartTemp)) * -1);
+			Debug.Log(heartsRestored + " hearts restored");
+			if (heartsRestored > 0)
 			{
-				globalVals.heartContainer_amount += num2;
+				globalVals.heartContainer_amount += heartsRestored;
 				globalVals.heartContainer_amount = Mathf.Clamp(globalVals.heartContainer_amount, 0, globalVals.heartContainer_amountMax);
 				GlobalGUI.Instance.bar_hearts.SetText(globalVals.heartContainer_amount.ToString());
 			}
@@ -549,15 +549,15 @@ public class gameState : MonoBehaviour
 			{
 				// Time still owed on the current heart, converted to minutes for AddTimer. For gap
 				// -95 s with 2 hearts restored, 2*60 + (-95) = 25 s, which is about 0.42 min.
-				float num3 = (float)num2 * (timer_base * (float)timer_heartTemp) + Convert.ToSingle(num);
-				num3 /= 60f;
+				float timeOwed = heartsRestored * (timer_base * timer_heartTemp) + gapSeconds;
+				timeOwed /= 60f;
 				// The sign is flipped so AddTimer always gets a non-negative minute count.
-				if (num3 < 0f)
+				if (timeOwed < 0f)
 				{
-					num3 *= -1f;
+					timeOwed *= -1f;
 				}
-				Debug.Log(num3 + " in seconds past");
-				Instance.AddTimer(num3, true, false);
+				Debug.Log(timeOwed + " in seconds past");
+				Instance.AddTimer(timeOwed, true, false);
 			}
 		}
 	}
