@@ -161,15 +161,15 @@ public class Chest : MonoBehaviour {
 		if(Messenger.eventTable.ContainsKey("event_chestLoot"))Messenger.Broadcast("event_chestLoot");
 		isOpening = true;
 		openEvent = null;
-		GameObject o1 = null;
+		GameObject item = null;
 
 		// Loops until an item not already held is picked; if every candidate is held, it never
 		// ends.
 		do{
-			o1 = GenerateItem();
-		}while(o1 == null);
-		obj_item = o1;
-		StartCoroutine(coProceedItem(o1));
+			item = GenerateItem();
+		}while(item == null);
+		obj_item = item;
+		StartCoroutine(coProceedItem(item));
 		
 		BaseOpenAction();
 		// Keeps the static lock for 0.1s so other chests ignore the same tap.

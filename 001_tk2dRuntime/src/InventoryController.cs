@@ -136,17 +136,17 @@ public class InventoryController : MonoBehaviour
     }
 
     /// <summary>
-    /// Order matters here. item2 goes back to the chest before item1 takes its button, and then
-    /// item3 moves into slot 0. So inventory_items must have at least one entry.
+    /// Order matters here. slot1Item goes back to the chest before slot0Item takes its button, and
+    /// then chestItem moves into slot 0. So inventory_items must have at least one entry.
     /// </summary>
-    public void ChangePlaces(ObjIcon item1, ObjIcon item2, ObjIcon item3, Chest _chest)
+    public void ChangePlaces(ObjIcon slot0Item, ObjIcon slot1Item, ObjIcon chestItem, Chest _chest)
     {
 
-        if (item2.gameObject != null && item1.gameObject != null)
+        if (slot1Item.gameObject != null && slot0Item.gameObject != null)
         {
-            item2.SwipeFromInventory(_chest);
-            item2.parentButton.GrabItem(item1.gameObject, true);
-            item3.SwipeToInventory(this.inventory_items[0]);
+            slot1Item.SwipeFromInventory(_chest);
+            slot1Item.parentButton.GrabItem(slot0Item.gameObject, true);
+            chestItem.SwipeToInventory(this.inventory_items[0]);
         }
 
 

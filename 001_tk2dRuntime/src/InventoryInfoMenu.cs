@@ -75,11 +75,11 @@ public class InventoryInfoMenu : MonoBehaviour
 		tMesh_textPassive.maxChars=text.Length;
 		tMesh_textPassive.Commit();
 
-		string text2=item.item_descriptionActive.Replace("$val",item.final_activeVal.ToString());
-		text2=text2.Replace("$baseval",item.base_activeVal.ToString());
+		string activeText=item.item_descriptionActive.Replace("$val",item.final_activeVal.ToString());
+		activeText=activeText.Replace("$baseval",item.base_activeVal.ToString());
 
-		tMesh_textActive.text=text2;
-		tMesh_textActive.maxChars=text2.Length;
+		tMesh_textActive.text=activeText;
+		tMesh_textActive.maxChars=activeText.Length;
 		tMesh_textActive.Commit();
 
 		tMesh_spoilType.text=item.item_desctipyionType;

@@ -18,11 +18,11 @@ public static class MathHelper
 	/// </summary>
 	public static int GeometricProgression(int baseVal, int i, int j)
 	{
-		int num = baseVal;
+		int result = baseVal;
 		for (int k = 0; k < j - 1; k++)
 		{
-			num *= i;
+			result *= i;
 		}
-		return num;
+		return result;
 	}
 }
