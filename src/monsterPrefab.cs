@@ -389,12 +389,7 @@ public class monsterPrefab : MonoBehaviour
 			
 			creatureEventsBlockOpened -= countSleepMoves;
 			
-			Transform sleepTr = transform.Find("efx_sleep");
-			if(sleepTr != null){
-				GameObject sleepEffect = sleepTr.gameObject;
-				sleepEffect.GetComponent<effectHandler>().shot = true;
-				sleepEffect.transform.parent = null;
-			}
+			// RevealCrosses also lets the sleep effect go, if a click has not already detached it.
 			RevealCrosses();
 			
 		}
