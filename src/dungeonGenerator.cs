@@ -613,9 +613,7 @@ public class dungeonGenerator {
 		List<System.Collections.ArrayList> valueList= new List<System.Collections.ArrayList>();
 		System.Collections.ArrayList val = new System.Collections.ArrayList();
 		
-		// A trait only applies from its unlock depth in dungeonTraitsLevels onward. The
-		// idol_health entry actually places an attack idol, because the idol_health case below
-		// uses the attack-idol init.
+		// A trait only applies from its unlock depth in dungeonTraitsLevels onward.
 		if((bool)globalVals.dInfo.dungeonTraits["idol_heal"] && globalVals.dInfo.dungeonTraitsLevels[0] <= gameController.Instance.currentDungeonLevel) {
 			// The first entry reuses val. Every later entry gets a new ArrayList, so the entries
 			// already in valueList are not overwritten.
@@ -1061,7 +1059,7 @@ public class dungeonGenerator {
 						break;
 					case BLOCKTYPE.idol_health:
 							tempBlock.blockType = block.BLOCKTYPE.idol;
-							tempBlock.chooseType(tempBlock.INIT_attackIdol,tempBlock.openAttackIdol);
+							tempBlock.chooseType(tempBlock.INIT_idolHeal,tempBlock.open_idolHeal);
 							cellsLeft[floor] -= 1;
 							amount--;
 						break;

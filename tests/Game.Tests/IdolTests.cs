@@ -96,6 +96,32 @@ public class IdolTests
 	}
 
 	[Fact]
+	public void DungeonOnesHealTraitRaisesHealIdols() => FreshGame.Until(GetType(), nameof(HealTrait), 10);
+
+	// Dungeon 1 (open once dungeon 0 is cleared) has the heal idol trait from its first level: its idols are drawn
+	// with a 0.4 chance a try, and goblin shamans raise only attack and shield idols.
+	static bool HealTrait(string save)
+	{
+		Play p = Play.Launch(save);
+		p.Runs(() => globalVals.dungeon_current > 0);
+		System.Func<bool> heal = () => gameController.Instance != null && gameVals.Instance.idols[0].Any(i => i.idolType == idol.IDOLTYPE.heal);
+		while (globalVals.heartContainer_amount >= res.dungeonInfos[1].enterFee)
+		{
+			p.EnterDungeon(1);
+			for (int level = 0; level < 30 && !HeroClass.Instance.isDead && !heal(); level++)
+				p.PlayLevel(false, stop: heal);
+			if (heal())
+			{
+				p.NoExceptions();
+				return true;
+			}
+			p.BackToMap();
+		}
+		p.QuitAndPause();
+		return false;
+	}
+
+	[Fact]
 	public void ALevelsTraitIsShownAndItsBuffListens() => FreshGame.Until(GetType(), nameof(Trait), 3);
 
 	// About one level in seven opens with the dungeon's trait (played on across launches, a pause bringing the hearts
