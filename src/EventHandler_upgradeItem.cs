@@ -67,6 +67,11 @@ public class EventHandler_upgradeItem : MonoBehaviour
 	{
 		bg.SetActive(true);
 		parentObj.SetActiveRecursively(true);
+		iconSprite.SetSprite(artifact.artifactSpriteID);
+		artifactName.text = artifact.lootName;
+		artifactName.maxChars = artifactName.text.Length;
+		artifactName.Commit();
+		SetArtifactRarityPrice();
 		anim.gameObject.SetActive(false);
 		ps_sparks.Stop();
 		Tween.ChangeAlpha<tk2dBaseSprite>(bgWhite, 1, 0f, 0.25f, null, EasingType.Sine, Easing.EaseOut);
