@@ -19,9 +19,6 @@ public class NotifyArtifactLost : MonoBehaviour
      
     void OnEnable()
     {  
-        // Enabling destroys the object right away; the destroy only happens at frame end, so INI
-        // can still run in the same frame.
-        Destroy(gameObject);    
     }
     public void INI(Artifact artifact)
     {
