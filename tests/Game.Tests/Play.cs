@@ -203,7 +203,7 @@ sealed class Play
 
 	public void Tap(GameObject go) => Click(At(go).x, At(go).y);
 
-	/// <summary>A chest or a spoil on the board, tapped where `show` places it (Scenes.TapPoint), else at its middle.</summary>
+	/// <summary>A chest, a scroll or a spoil on the board, tapped where `show` places it (Scenes.TapPoint), else at its middle.</summary>
 	public void Reach(GameObject go)
 	{
 		Vector3 at = Scenes.TapPoint(go) ?? At(go);

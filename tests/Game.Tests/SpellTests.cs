@@ -26,8 +26,9 @@ public class SpellTests
 		int mana = gameVals.Instance.mana, price = scroll.price, before = Vitals(m);
 		Assert.Equal("enemy", scroll.card.usedOn);
 
-		// The fire scroll waits for its target; the tap on the monster casts it there instead of fighting.
-		p.Tap(scroll.gameObject);
+		// The fire scroll waits for its target; the tap on the monster casts it there instead of fighting. The scroll
+		// is tapped where `show` places it: on the top row an item slot lies over its middle.
+		p.Reach(scroll.gameObject);
 		p.Wait(0.5f);
 		Assert.True(SpellController.Instance.choosingTarget);
 		p.TapTile(tile);
