@@ -17,9 +17,6 @@ public class NotifyArtifactLost : MonoBehaviour
     [SerializeField]
     private ParticleSystem ps;
      
-    void OnEnable()
-    {  
-    }
     public void INI(Artifact artifact)
     {
         string _notifyMessage = res.localization["words"]["itemBroken"];
