@@ -262,18 +262,19 @@ public class ShopAndBagTests
 	}
 
 	[Fact]
-	public void ADeathLeavesAStashThatTheGraveGivesBackInALaterRun() => FreshGame.Run(GetType(), nameof(Stash));
+	public void ADeathLeavesAStashThatTheGraveGivesBackInALaterRun() => FreshGame.Until(GetType(), nameof(Stash), 3);
 
-	// Runs until one finds the grave on the level where the last one died (each death moves the stash there); the
-	// dungeon menu marks that level.
-	static void Stash(string save)
+	// Runs, while the hearts pay, until one finds the grave on the level where the last one died (each death moves
+	// the stash there); the dungeon menu marks that level. A run may fall before it finds the grave, about one in two:
+	// then a pause brings the hearts back for the next launch.
+	static bool Stash(string save)
 	{
-		Play p = Play.FirstLaunch(save);
-		for (int run = 0; run < 5 && StashMenu() == null; run++)
+		Play p = Play.Launch(save);
+		while (StashMenu() == null && globalVals.heartContainer_amount >= res.dungeonInfos[0].enterFee)
 		{
 			p.OpenDungeonMenu();
 			heroStashVals stash = globalVals.heroStashVals;
-			if (run > 0)
+			if (stash != null)
 				Assert.Equal(stash.stashLevel.ToString(), EngineHost.Objects.Select(o => o.GetComponent<CursorItem>()).First(c => c != null).tMesh_level.text);
 			p.Tap("dungeonMenu_start");
 			p.Wait(6);
@@ -284,6 +285,11 @@ public class ShopAndBagTests
 			}
 			if (HeroClass.Instance.isDead)
 				p.BackToMap();
+		}
+		if (StashMenu() == null)
+		{
+			p.QuitAndPause();
+			return false;
 		}
 		// The stash shows what the death stored; closing it gives it to the hero and empties it.
 		heroStashVals vals = globalVals.heroStashVals;
@@ -297,6 +303,7 @@ public class ShopAndBagTests
 		Assert.Equal(hp + vals.hpVal, HeroClass.Instance._HP.baseVal);
 		Assert.Equal(string.Empty, globalVals.STASHSAVED[0]);
 		p.NoExceptions();
+		return true;
 	}
 
 	static Menu_stash StashMenu() => EngineHost.Objects.Select(o => o.GetComponent<Menu_stash>()).FirstOrDefault(m => m != null);
