@@ -68,9 +68,7 @@ public class EventHandler_upgradeItem : MonoBehaviour
 		bg.SetActive(true);
 		parentObj.SetActiveRecursively(true);
 		iconSprite.SetSprite(artifact.artifactSpriteID);
-		artifactName.text = artifact.lootName;
-		artifactName.maxChars = artifactName.text.Length;
-		artifactName.Commit();
+		creatureGUI.SetText(artifactName, artifact.lootName);
 		SetArtifactRarityPrice();
 		anim.gameObject.SetActive(false);
 		ps_sparks.Stop();
