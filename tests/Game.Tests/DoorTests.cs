@@ -17,7 +17,8 @@ public class DoorTests
 			for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
 			{
 				p.PlayLevel(clear(), stop: found);
-				if (found()) return true;
+				// A hero who falls in the play that brings it is not going on: the fall's menus take the next taps.
+				if (found() && !HeroClass.Instance.isDead) return true;
 			}
 			p.BackToMap();
 		}
@@ -127,7 +128,7 @@ public class DoorTests
 			p.EnterDungeon(1);
 			for (int level = 0; level < 30 && !HeroClass.Instance.isDead && !met(); level++)
 				p.PlayLevel(false, stop: met);
-			if (met() && Hire(p))
+			if (met() && !HeroClass.Instance.isDead && Hire(p))
 				return true;
 			// The run is played out, so that no saved run waits at the next start.
 			for (int level = 0; level < 30 && !HeroClass.Instance.isDead; level++)
